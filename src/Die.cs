@@ -1,0 +1,46 @@
+using UnityEngine;
+using System.Collections;
+
+public class Die : MonoBehaviour {
+
+	/// <summary>
+	/// Needs an object tagged Menu carrying Die; the lookup throws otherwise.
+	/// </summary>
+	public static void respawnPlayer(){
+		Die die = GameObject.FindWithTag ("Menu").GetComponent<Die>();
+		die.respScript ();
+	}
+
+	public static void killThisEnemy(Transform enemyObj, Vector3 epicenter, float impuls = 0){
+
+		Enemy enemy = enemyObj.GetComponent<Enemy> ();
+		if (enemy != null) {
+						enemy.Die (epicenter, impuls);
+		} else {
+						Muk muk = enemyObj.GetComponent<Muk> ();
+						if (muk != null) {
+								muk.die ();
+						}		
+		}
+	}
+	
+	public void respScript(){
+		DB.obj.getPlayerInfo().dieCount ++;
+
+		StartCoroutine("dieScene");
+
+	}
+	
+	IEnumerator dieScene() {
+		// Waiting a frame lets the current frame finish before the player is prepared to die.
+		yield return new WaitForEndOfFrame ();
+
+		Player player = Player.getPlayer ();
+		player.prepareToDie ();
+
+		// The death plays out for three seconds before the level reloads.
+		yield return new WaitForSeconds(3);
+
+		LevelLoader.obj.reload ();
+	}
+}

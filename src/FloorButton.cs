@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Inherits all behaviour from Button and adds nothing.
+/// </summary>
+public class FloorButton : Button {
+}

@@ -1,0 +1,59 @@
+using UnityEngine;
+
+/// <summary>
+/// On player contact, either switches control from the hero to the train or, with reverceSwitch
+/// set, only hides the stick control.
+/// </summary>
+public class PlayerTrainSwap : MonoBehaviour {
+
+	public Transform player,
+					 train,
+					 stickControll;
+
+	public float startTrainSpeed;
+
+	Transform trainSuspension;
+
+	public Rockzilla rockzilla;
+
+	public bool reverceSwitch;
+
+	public Vector3 playerForce;
+
+	// Use this for initialization
+	void Start () {
+		trainSuspension = train.FindChild("TrainSuspension");
+	}
+
+	void OnTriggerEnter(Collider other) {
+		if (other.tag == "Player") {
+			swapPlayerAndTrain();
+		}
+	}
+
+	void swapPlayerAndTrain() {
+
+		if (!reverceSwitch) {
+			// The hero is deactivated and parented to the train, so it moves with the train until
+			// it is switched back.
+			player.gameObject.SetActive(false);
+			train.gameObject.SetActive(true);
+			player.parent = train;
+			stickControll.gameObject.SetActive(true);
+			// Camera and rockzilla follow the suspension child, which holds the NewTrain that
+			// takes the start speed.
+			var cam = Camera.main.GetComponent<Camera2D>();
+			cam.target = trainSuspension;
+
+			var tr = trainSuspension.GetComponent<NewTrain>();
+			var pl = Player.getPlayer();
+			tr.setSpeed(startTrainSpeed);
+			if (rockzilla != null) {
+				rockzilla.setNewTarget(trainSuspension);
+			}
+		} else {
+			stickControll.gameObject.SetActive(false);
+			var pl = Player.getPlayer();
+		}
+	}
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class Respawn : MonoBehaviour {
+
+    bool activeChekpoint = false;
+
+    /// <summary>
+    /// Any collider entering activates this checkpoint, with no tag check.
+    /// </summary>
+    void OnTriggerEnter(Collider coll){
+            // Every "Respawn"-tagged object must carry Respawn, or r is null here. Clearing all
+            // others first keeps at most one checkpoint active.
+            GameObject[] g = GameObject.FindGameObjectsWithTag("Respawn");
+		
+		    foreach(GameObject t in g){
+                Respawn r = t.GetComponent<Respawn>();
+                if (r.isActive()) {
+                    r.deactivate();
+                }
+            }
+		
+		    activeChekpoint = true;
+    }
+
+    public void deactivate() {
+		activeChekpoint = false;
+	}
+	
+	public bool isActive(){
+		return activeChekpoint;
+	}
+
+}

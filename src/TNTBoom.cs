@@ -1,0 +1,50 @@
+using UnityEngine;
+using System.Collections;
+
+public class TNTBoom : PlayerAction {
+	public Detonator detonator;
+	public LevelEnd levelEnd;
+	public float delayToDetonation = 0.2f;
+
+	public override int getCinematicIndex() {
+		return 1;
+	}
+
+	/// <summary>
+	/// Removed from the player first so the action cannot fire twice.
+	/// </summary>
+	public override void action()  {
+		Player playerScript = Player.getPlayer ();
+		playerScript.removeAction (this);
+		toggleTooltip (false);
+		// Only the delayed branch ends the level; with zero delay the detonator fires but
+		// cinematicDone is never called.
+		if (delayToDetonation > 0.0f) {
+			StartCoroutine("delayCor");
+		}
+		else {
+			detonator.turnOn ();
+		}
+	}
+
+	IEnumerator delayCor() {
+		yield return new WaitForSeconds (delayToDetonation);
+		detonator.turnOn ();
+		yield return new WaitForSeconds (1.5f);
+		levelEnd.cinematicDone ();
+	}
+
+	/// <summary>
+	/// The player halts at the charge while the tooltip shows; leaving resumes movement.
+	/// </summary>
+	public override void prepToAction() {
+		Player playerScript = Player.getPlayer ();
+		toggleTooltip (true);
+		playerScript.stop ();
+	}
+
+	public override void leaveAction() {
+		Player playerScript = Player.getPlayer ();
+		playerScript.go ();
+	}
+}
