@@ -1,0 +1,55 @@
+// Stand-in for UnityEngine.Resources: reads Resources/<path>.<ext> beside the program (formats in shared/DESIGN.md).
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine {
+	public static class Resources {
+		static Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		internal static string folder = Path.Combine(AppContext.BaseDirectory, "Resources");
+
+		internal static void forget() { cache.Clear(); }
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static Object Load(string path, Type type) {
+			string dir = Path.Combine(folder, Path.GetDirectoryName(path) ?? "");
+			if(!Directory.Exists(dir)) return null;
+			foreach(string file in Directory.GetFiles(dir, Path.GetFileName(path) + ".*")) {
+				Object o = loadFile(file, type);
+				if(o != null) return o;
+			}
+			return null;
+		}
+		public static T[] LoadAll<T>(string path) where T : Object {
+			List<T> found = new List<T>();
+			string dir = Path.Combine(folder, path);
+			List<string> files = new List<string>();
+			if(Directory.Exists(dir)) files.AddRange(Directory.GetFiles(dir));
+			string parent = Path.GetDirectoryName(dir);
+			if(Directory.Exists(parent)) files.AddRange(Directory.GetFiles(parent, Path.GetFileName(dir) + ".*"));
+			files.Sort(StringComparer.Ordinal);
+			foreach(string f in files) { T o = loadFile(f, typeof(T)) as T; if(o != null) found.Add(o); }
+			return found.ToArray();
+		}
+
+		internal static Object loadFile(string file, Type type) {
+			string key = file + "|" + type.FullName;
+			Object o;
+			if(cache.TryGetValue(key, out o) && o != null) return o;
+			string name = Path.GetFileNameWithoutExtension(file);
+			switch(Path.GetExtension(file).ToLowerInvariant()) {
+				case ".prefab": o = Prefabs.load(File.ReadAllText(file), name); break;
+				case ".txt": case ".xml": case ".json": case ".bytes": o = new TextAsset(File.ReadAllText(file)); break;
+				case ".wav": case ".mp3": case ".ogg": o = new AudioClip(); break;
+				case ".mat": o = new Material(); break;
+				default: o = type == typeof(Sprite) ? (Object)Sprite.blank() : new Texture2D(1, 1); break;
+			}
+			if(o is GameObject && typeof(Component).IsAssignableFrom(type)) o = ((GameObject)o).GetComponent(type);
+			if(o == null || !type.IsInstanceOfType(o)) return null;
+			o.name = name;
+			cache[key] = o;
+			return o;
+		}
+	}
+}
