@@ -56,7 +56,7 @@ namespace UnityEngine {
 			for(Type t = from.GetType(); t != null && t != typeof(object); t = t.BaseType) {
 				bool engine = t.Assembly == typeof(Object).Assembly;
 				foreach(FieldInfo f in t.GetFields(fields)) {
-					if(f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
+					if((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || f.IsLiteral) continue;
 					if(!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					if(!engine && !serializable(f.FieldType)) continue;
 					f.SetValue(to, cloneValue(f.GetValue(from), map, 0));
@@ -69,7 +69,7 @@ namespace UnityEngine {
 			if(typeof(Object).IsAssignableFrom(t)) return true;
 			if(t.IsArray) return t.GetArrayRank() == 1 && serializable(t.GetElementType());
 			if(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return serializable(t.GetGenericArguments()[0]);
-			return t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t);
+			return (t.Attributes & TypeAttributes.Serializable) != 0 && !typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static object cloneValue(object v, Dictionary<object, object> map, int depth) {
