@@ -1,0 +1,6 @@
+// Stand-in for UnityEngine.UI.Text: keeps the string it shows.
+namespace UnityEngine.UI {
+	public class Text : MaskableGraphic {
+		public string text = "";
+	}
+}
