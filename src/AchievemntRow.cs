@@ -14,7 +14,7 @@ public class AchievemntRow : MonoBehaviour {
 	public Image img;
 	public Image imgBG;
 	public Image progress;
-	public Button crystalsBtn;
+	public UnityEngine.UI.Button crystalsBtn;
 	public AnimatedIcon check;
 	public AnimatedIcon tutorArrow;
 

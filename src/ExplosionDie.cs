@@ -37,7 +37,7 @@ public class ExplosionDie : DieScenario {
 		runScenario (null, Vector3.zero);
 	}
 
-	public override void runScenario (Transform _victim, Vector3 contactPoint, Vector3 victimVelocity){
+	public override void runScenario (Transform _victim, Vector3 contactPoint, Vector3 victimVelocity = default){
 
 				// flag allows one run unless multipleTimes; later victims are still skipped.
 				if (flag || multipleTimes) {

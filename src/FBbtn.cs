@@ -10,7 +10,7 @@ public class FBbtn : MonoBehaviour
 	private float startTime;
 	
 	private Image img;
-	private Button btn;
+	private UnityEngine.UI.Button btn;
 	// Use this for initialization
 	
 	void Start () {
@@ -18,7 +18,7 @@ public class FBbtn : MonoBehaviour
 		startTime = Time.unscaledTime;
 		
 		img = gameObject.GetComponent<Image>();
-		btn = gameObject.GetComponent<Button>();
+		btn = gameObject.GetComponent<UnityEngine.UI.Button>();
 	}
 	
 	// Update is called once per frame

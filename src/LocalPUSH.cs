@@ -40,7 +40,7 @@ public class LocalPUSH : MonoBehaviour {
 	public static void registerPush (string text, DateTime fireDate) {
 		// The delay is measured from local time now, so a fire date in the past gives a zero or
 		// negative delay.
-		TimeSpan ts = fireDate - DateTime.Now;
+		System.TimeSpan ts = fireDate - DateTime.Now;
 		
 		// The delay is rounded up to whole seconds, so 2.1 seconds becomes 3.
 		SA_Singleton<AndroidNotificationManager>.instance.ScheduleLocalNotification(GlobalVariables.gameName, text, (int)Mathf.Ceil((float)ts.TotalSeconds));

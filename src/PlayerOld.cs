@@ -213,7 +213,7 @@ public class PlayerOld : MonoBehaviour {
 		anim.SetBool("Run", false);
 		rigidbody.drag = 2;
 		var cam = Camera2D.iAm;
-		cam.setToForward();
+		cam.setToForward(0);
 	}
 
 	public void unPause() {

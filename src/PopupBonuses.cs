@@ -23,7 +23,7 @@ public class PopupBonuses : Popup
     public AnimatedIcon tutorArrowSlow;
     public AnimatedIcon tutorArrowLife;
 
-    public Button closeBtn;
+    public UnityEngine.UI.Button closeBtn;
 
     public Transform[] outerObjects;
 
@@ -187,7 +187,7 @@ public class PopupBonuses : Popup
     public void callbackBuyProduct(object[] _param)
     {
         Product prod = _param[0] as Product;
-        if (prod.Type == TypePurchase.NonConsumable)
+        if (prod.Type == ProductType.OuterConsumable)
         {
             Store.buyProduct(prod);
         }

@@ -66,7 +66,7 @@ public class PopupDressed : Popup {
         {
             if (selectorBtns[_index] != null && selectorBtns[_index].btns!=null)
             {
-                foreach (Button b in selectorBtns[_index].btns)
+                foreach (UnityEngine.UI.Button b in selectorBtns[_index].btns)
                 {
                     b.interactable = _activity;
                 }
@@ -198,5 +198,5 @@ public class PopupDressed : Popup {
 public class SelectorButtons
 {
     public string name;
-    public Button[] btns;
+    public UnityEngine.UI.Button[] btns;
 }

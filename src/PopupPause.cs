@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public class PopupPause : Popup {
 
-    public Button mapBtn;
+    public UnityEngine.UI.Button mapBtn;
 
     public bool instantShow = false;
 

@@ -318,7 +318,7 @@ public class PopupPrize : Popup {
 				// The crystal button stays visible but can't be pressed when the player can't
 				// afford the price.
 				if (DB.obj.getPlayerInfo().currentCrystalsCount < prize.prizeGrade * Prize.priceMultiplier) {
-					Button b = forCrystalBtn.GetComponent<Button>();
+					UnityEngine.UI.Button b = forCrystalBtn.GetComponent<UnityEngine.UI.Button>();
 					b.interactable = false;
 				}
 

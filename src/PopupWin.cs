@@ -16,8 +16,8 @@ public class PopupWin : Popup
     public Timer time;
     public PopupStar[] stars;
 
-    public Button mapBtn;
-    public Button nextBtn;
+    public UnityEngine.UI.Button mapBtn;
+    public UnityEngine.UI.Button nextBtn;
 
     public AnimatedIcon tutorArrowArtefact;
     public AnimatedIcon tutorArrowRoom;

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 public class StoreBox : MonoBehaviour {
 
-    public Button[] btns;
+    public UnityEngine.UI.Button[] btns;
     public AnimatedButton[] subBtns;
 
     private Animator anim;

@@ -62,7 +62,7 @@ public class Timer : MonoBehaviour
     {
         if(withHours)
         {
-            label.text = formatTimeWithH(TimeSpan.FromSeconds(time));
+            label.text = formatTimeWithH(System.TimeSpan.FromSeconds(time));
         }
         else
         {
@@ -113,7 +113,7 @@ public class Timer : MonoBehaviour
         return stringTime;
     }
 
-    public static string formatTimeWithH(TimeSpan t)
+    public static string formatTimeWithH(System.TimeSpan t)
     {
         // Total hours are not wrapped at 24: 90000 s shows "25:00:00".
         string lol = string.Format("{0:D1}:{1:D2}:{2:D2}", (int)t.TotalHours, t.Minutes, t.Seconds);

@@ -8,8 +8,8 @@ public class UpDownCounter : MonoBehaviour {
 
 
     public Counter counter;
-    public Button up;
-    public Button down;
+    public UnityEngine.UI.Button up;
+    public UnityEngine.UI.Button down;
     public Vector2 minMax = new Vector2(1, 10);
 
     private int curCount = 1;

@@ -1,0 +1,2 @@
+// What a rewarded ad was watched for.
+public enum ADSType { Unlock, AddCrystal }

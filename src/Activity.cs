@@ -1,0 +1,2 @@
+// On or off, for SwitchComponentActivity.
+public enum Activity { enable, disable }

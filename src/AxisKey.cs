@@ -1,0 +1,5 @@
+// Controll.getAxis() values.
+public static class AxisKey
+{
+	public const int UpDown = 1;
+}

@@ -1,0 +1,2 @@
+// Sound channels.
+public enum ChannelType { Default, Ambience, Support }

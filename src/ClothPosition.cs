@@ -1,0 +1,2 @@
+// Where a cloth part is worn.
+public enum ClothPosition { Head, Hair, Eyes, Body, Legs, Shoes, Arms }

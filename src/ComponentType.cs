@@ -1,0 +1,2 @@
+// Components that SwitchComponentActivity switches.
+public enum ComponentType { AnimatorComp, RigidbodyComp, ColliderComp }

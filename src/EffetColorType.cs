@@ -1,0 +1,2 @@
+// Colours of UICollectEffect.
+public enum EffetColorType { Crystal, Life, Checkpoint, SlowMo }

@@ -1,0 +1,2 @@
+// What EnemySendMessage makes an enemy do, matched by name.
+public enum EnemyActivity { Jump, Throw }

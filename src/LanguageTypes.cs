@@ -1,0 +1,2 @@
+// Languages; the name goes to the server as devLang.
+public enum LanguageTypes { ru }

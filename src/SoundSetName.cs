@@ -1,0 +1,2 @@
+// Step sound sets by surface.
+public enum SoundSetName { def, metal, stone, sand, wood }

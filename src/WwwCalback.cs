@@ -1,0 +1,2 @@
+// WebController's callback with the server's JSON answer.
+public delegate void WwwCalback(SimpleJSON.JSONNode node);
