@@ -14,6 +14,5 @@ namespace UnityEngine {
 	public class Sprite : Object {
 		internal static Sprite blank() { return new Sprite(); }
 	}
-	public class AudioClip : Object { }
 	public class Material : Object { }
 }

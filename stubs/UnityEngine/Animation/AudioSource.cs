@@ -1,0 +1,57 @@
+// Stand-in for UnityEngine.AudioSource: keeps clip, volume, pitch, loop; a clip plays for its length (scaled by pitch) on the real-time clock until stopped.
+using System;
+
+namespace UnityEngine {
+	public class AudioSource : Behaviour {
+		public AudioClip clip;
+		public float volume = 1f;
+		public bool mute, playOnAwake = true;
+		bool _loop;
+		float _pitch = 1f;
+		// Seconds of the clip played and the longest one-shot's seconds left, both as of the real time mark.
+		[NonSerialized] float played, shotLeft, mark;
+		[NonSerialized] bool playing, paused;
+
+		float run { get { return paused ? 0f : (Time.unscaledTime - mark) * Math.Abs(_pitch); } }
+		void rebase() { float e = run; if(playing) played += e; shotLeft -= e; mark = Time.unscaledTime; }
+		float position { get { return played + (playing ? run : 0f); } }
+
+		public float pitch { get { return _pitch; } set { rebase(); _pitch = value; } }
+		// Turning looping off lets the clip end at the end of its current round.
+		public bool loop {
+			get { return _loop; }
+			set { if(_loop && !value && playing && clip != null) { rebase(); played %= clip.length; } _loop = value; }
+		}
+		public float time {
+			get { return clip == null ? 0f : _loop ? position % clip.length : Math.Min(Math.Max(position, 0f), clip.length); }
+			set { rebase(); played = value; }
+		}
+		public bool isPlaying { get { return shotLeft > run || playing && !paused && clip != null && (_loop || position < clip.length); } }
+
+		// After Pause, Play goes on from where the clip was.
+		public void Play() {
+			if(clip == null) return;
+			rebase();
+			if(!paused) played = 0f;
+			playing = true; paused = false;
+		}
+		// The delay is in samples at 44.1 kHz.
+		public void Play(ulong delay) { Play(); played = -(delay / 44100f); }
+		public void Stop() { rebase(); playing = paused = false; played = shotLeft = 0f; }
+		public void Pause() { rebase(); paused = true; }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { rebase(); shotLeft = Math.Max(shotLeft, clip.length); }
+
+		// A temporary object "One shot audio" plays the clip there and is destroyed when it is over.
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) {
+			GameObject go = new GameObject("One shot audio");
+			go.transform.position = position;
+			AudioSource s = go.AddComponent<AudioSource>();
+			s.clip = clip; s.volume = volume;
+			s.Play();
+			Destroy(go, clip.length);
+		}
+
+		void OnEnable() { if(playOnAwake) Play(); }
+		void OnDisable() { Stop(); }
+	}
+}
