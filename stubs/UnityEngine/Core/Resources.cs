@@ -37,10 +37,17 @@ namespace UnityEngine {
 			string key = file + "|" + type.FullName;
 			Object o;
 			if(cache.TryGetValue(key, out o) && o != null) return o;
-			string name = Path.GetFileNameWithoutExtension(file);
-			switch(Path.GetExtension(file).ToLowerInvariant()) {
-				case ".prefab": o = Prefabs.load(File.ReadAllText(file), name); break;
-				case ".txt": case ".xml": case ".json": case ".bytes": o = new TextAsset(File.ReadAllText(file)); break;
+			o = build(Path.GetFileNameWithoutExtension(file), Path.GetExtension(file), File.ReadAllBytes(file), type);
+			if(o != null) cache[key] = o;
+			return o;
+		}
+
+		// Builds an asset of the given type from a file's name (without extension), extension and content; null if it is not of that type.
+		internal static Object build(string name, string ext, byte[] content, Type type) {
+			Object o;
+			switch(ext.ToLowerInvariant()) {
+				case ".prefab": o = Prefabs.load(text(content), name); break;
+				case ".txt": case ".xml": case ".json": case ".bytes": o = new TextAsset(text(content)); break;
 				case ".wav": case ".mp3": case ".ogg": o = new AudioClip(); break;
 				case ".mat": o = new Material(); break;
 				default: o = type == typeof(Sprite) ? (Object)Sprite.blank() : new Texture2D(1, 1); break;
@@ -48,8 +55,8 @@ namespace UnityEngine {
 			if(o is GameObject && typeof(Component).IsAssignableFrom(type)) o = ((GameObject)o).GetComponent(type);
 			if(o == null || !type.IsInstanceOfType(o)) return null;
 			o.name = name;
-			cache[key] = o;
 			return o;
 		}
+		static string text(byte[] content) { return new StreamReader(new MemoryStream(content)).ReadToEnd(); }
 	}
 }
