@@ -1,0 +1,6 @@
+// Stand-in for UnityEngine.StaticBatchingUtility: nothing is drawn, so there is nothing to combine.
+namespace UnityEngine {
+	public static class StaticBatchingUtility {
+		public static void Combine(GameObject staticBatchRoot) { }
+	}
+}
