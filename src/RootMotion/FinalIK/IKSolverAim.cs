@@ -1,0 +1,7 @@
+// Plain stand-in for the FinalIK Aim solver: its wrapper only makes it and drives it through IKSolver, so it solves nothing.
+using System;
+
+namespace RootMotion.FinalIK {
+	[Serializable]
+	public class IKSolverAim : IKSolver {}
+}
