@@ -1,0 +1,87 @@
+// A location on the menu's map: tapped while the map is shown, it opens its levels, or, while progress hasn't reached it, offers to buy it (PopupBuyLoc).
+using UnityEngine;
+
+public class LocationSprites : MonoBehaviour {
+
+	// 1 desert, 2 pyramid, 3 ship, 4 factory.
+	public int locationId = 1;
+	// The id DB keeps among the bought products once the location is bought.
+	public string productId = "";
+	public float selectedScale = 1.1f;
+
+	// The price PopupBuyLoc shows.
+	const int price = 100;
+
+	Menu menu;
+	Vector3 normalScale;
+
+	void Awake() {
+		normalScale = transform.localScale;
+	}
+
+	public void activate(Menu m) {
+		menu = m;
+	}
+
+	public void deactivate() {
+		menu = null;
+	}
+
+	public void returnToNormalScale() {
+		transform.localScale = normalScale;
+	}
+
+	void OnMouseDown() {
+		if (menu == null || Popup.countPopupInPool() > 0)
+			return;
+		transform.localScale = normalScale * selectedScale;
+		if (isOpened()) {
+			menu.levelSelect(getLevels());
+		}
+		else {
+			PopupBuyLoc popup = Popup.createPopup(PopupType.BuyLoc) as PopupBuyLoc;
+			popup.setLocIndex(locationId);
+			popup.setADSDelegate(unlock);
+		}
+	}
+
+	/// <summary>
+	/// Paid in crystals; without enough of them the store's offer opens instead.
+	/// </summary>
+	public void buyThisLoc() {
+		PlayerInfo info = DB.obj.getPlayerInfo();
+		if (info.currentCrystalsCount < price) {
+			Store.popupNotEnoughCrystals();
+			return;
+		}
+		info.currentCrystalsCount -= price;
+		DB.obj.savePlayerInfo(false);
+		unlock();
+	}
+
+	void unlock() {
+		DB.obj.addBoughtProduct(productId);
+		menu.levelSelect(getLevels());
+	}
+
+	/// <summary>
+	/// Open once every level before it is completed, or when bought.
+	/// </summary>
+	bool isOpened() {
+		return DB.obj.getPlayerInfo().levelCompleted + 1 >= LevelMainInfo.firstLevel(locationId) || DB.obj.boughtProductsHasId(productId);
+	}
+
+	/// <summary>
+	/// A level is open up to the one after the last completed, or all of them in a bought location.
+	/// </summary>
+	LevelMainInfo[] getLevels() {
+		int first = LevelMainInfo.firstLevel(locationId);
+		bool bought = DB.obj.boughtProductsHasId(productId);
+		LevelMainInfo[] levels = new LevelMainInfo[LevelMainInfo.locationLevelCounts()[locationId - 1]];
+		for (int i = 0; i < levels.Length; i++) {
+			levels[i] = new LevelMainInfo(first + i);
+			levels[i].opened = bought || first + i <= DB.obj.getPlayerInfo().levelCompleted + 1;
+		}
+		return levels;
+	}
+}
