@@ -2,6 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Collections;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
 	public static class Host {
@@ -12,9 +15,11 @@ namespace UnityEngine {
 		public static List<Exception> exceptions { get { return Debug.exceptions; } }
 		static float fixedAccumulator;
 
-		// Empties the scene, the clocks, input and the scene table; the prefs start empty in a new data folder unless keepData.
+		// Empties the scene, the clocks, input and the scene table, and sets the scripts' static fields back to their
+		// start values, as a new run of the app; the prefs start empty in a new data folder unless keepData.
 		public static void Reset(bool keepData = false) {
 			Scene.reset();
+			resetStatics();
 			Time.reset();
 			Input.reset();
 			PlayerPrefs.forget();
@@ -26,6 +31,29 @@ namespace UnityEngine {
 			fixedAccumulator = 0f;
 			quitRequested = false;
 			if(!keepData) Application.dataPath = Path.Combine(Path.GetTempPath(), "unity-game-" + Guid.NewGuid().ToString("N"));
+		}
+
+		// The scripts' static fields as they were before any script ran, taken when their assembly loads.
+		static Dictionary<FieldInfo, Func<object>> startValues = new Dictionary<FieldInfo, Func<object>>();
+		static Host() {
+			foreach(Assembly a in AppDomain.CurrentDomain.GetAssemblies()) remember(a);
+			AppDomain.CurrentDomain.AssemblyLoad += (sender, e) => remember(e.LoadedAssembly);
+		}
+		static void remember(Assembly a) {
+			bool engine = a == typeof(Host).Assembly;
+			if(!engine && (a.GetName().Name.EndsWith(".Tests") || !Array.Exists(a.GetReferencedAssemblies(), n => n.Name == "UnityEngine"))) return;
+			foreach(Type t in a.GetTypes()) {
+				if(t.ContainsGenericParameters || engine && t.Namespace != "UnityEngine.Cloud.Analytics") continue;
+				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+				foreach(FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if(f.IsLiteral || f.IsInitOnly) continue;
+					object v = f.GetValue(null);
+					startValues[f] = v is ICollection ? () => Activator.CreateInstance(v.GetType()) : () => v;
+				}
+			}
+		}
+		static void resetStatics() {
+			foreach(KeyValuePair<FieldInfo, Func<object>> p in startValues) p.Key.SetValue(null, p.Value());
 		}
 
 		// Loads a level at once, as the engine does for the first scene.
