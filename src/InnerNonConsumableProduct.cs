@@ -16,6 +16,11 @@ public class InnerNonConsumableProduct : Product {
 		DB.obj.addBoughtProduct(ID);
 	}
 
+	// Once bought, the store's button only wears or drops it, whatever the crystals.
+	public override bool canBuy(int count) {
+		return Bought || base.canBuy(count);
+	}
+
 	public override void buyProduct(int count) {
 		saveProduct();
 		base.buyProduct(count);

@@ -340,7 +340,7 @@ public class PopupStore : Popup {
 					// to the purchase confirmation.
 					switch (action) {
 					case "get":
-						cc.setClothPart(clothp.location, prod.ID);
+						cc.setClothPart(clothp.location, clothPart.name);
 						resetProduct();
 						return;
 					case "drop":
