@@ -7,11 +7,7 @@ using Xunit;
 public class StoreTests {
 	// The menu scene's objects these jobs use: the canvas tagged Menu with DB and Menu, the camera rig, the store panel and its box,
 	// the crystal counter and the room character. Menu's own screens are issue 11's; here they are bare.
-	static Menu menu(int crystals = 0, params string[] bought) {
-		return menu(false, crystals, bought);
-	}
-
-	static Menu menu(bool keepData, int crystals, params string[] bought) {
+	static Menu menu(int crystals = 0, string bought = null, bool keepData = false) {
 		Menu m = null;
 		Host.Reset(keepData);
 		Host.Build(() => {
@@ -52,7 +48,7 @@ public class StoreTests {
 			cc.head.SetParent(p.transform);
 		});
 		DB.obj.getPlayerInfo().currentCrystalsCount = crystals;
-		foreach(string id in bought) DB.obj.addBoughtProduct(id);
+		if(bought != null) DB.obj.addBoughtProduct(bought);
 		Host.Run(0.1f);
 		return m;
 	}
@@ -60,7 +56,7 @@ public class StoreTests {
 	static T ui<T>(string name, Transform parent) where T : Component {
 		GameObject go = new GameObject(name, typeof(RectTransform));
 		go.transform.SetParent(parent, false);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
+		return go.AddComponent<T>();
 	}
 
 	static T find<T>() where T : UnityEngine.Object {
@@ -191,9 +187,36 @@ public class StoreTests {
 			click(ask, "Yes");
 			Assert.Equal("DefaultHead,CoolHair,Goggles,,StreetLegs,ExplorerJacket,StreetShoes", PlayerPrefs.GetString("clothParts"));
 			PlayerPrefs.Save();
-			menu(true, 0);
+			menu(0, null, true);
 			Assert.NotNull(worn("ExplorerJacket"));
 			Assert.NotNull(worn("Head/Goggles"));
+			Assert.Empty(Host.exceptions);
+		}
+		finally { server.stop(); }
+	}
+
+	// J10: leaving the dressing room unchanged asks nothing; a changed outfit not kept goes back to the saved one, and nothing is saved.
+	[Fact]
+	public void AnOutfitNotKeptIsReverted() {
+		GameServer server = Scenes.server();
+		try {
+			Menu m = menu(0, "Explorer");
+			m.storePanel.showDressed();
+			Host.Frame();
+			m.storePanel.backFromSubmenu();
+			Host.Frame();
+			Assert.Null(find<PopupDressed>());
+			Assert.Null(find<PopupYesNo>());
+			m.storePanel.showDressed();
+			Host.Frame();
+			click(find<PopupDressed>(), "Legs/Prev");
+			Assert.NotNull(worn("ExplorerLegs"));
+			m.storePanel.backFromSubmenu();
+			click(find<PopupYesNo>(), "No");
+			Assert.Null(worn("ExplorerLegs"));
+			Assert.NotNull(worn("StreetLegs"));
+			Assert.Null(find<PopupDressed>());
+			Assert.Equal("", PlayerPrefs.GetString("clothParts"));
 			Assert.Empty(Host.exceptions);
 		}
 		finally { server.stop(); }
@@ -220,6 +243,177 @@ public class StoreTests {
 			Assert.EndsWith(",ExplorerJacket,", PlayerPrefs.GetString("clothParts"));
 			click(pop, "Buy");
 			Assert.EndsWith(",ExplorerShoes", PlayerPrefs.GetString("clothParts"));
+			Assert.Empty(Host.exceptions);
+		}
+		finally { server.stop(); }
+	}
+
+	static readonly string[] bonuses = { "Life", "SlowMo", "Checkpoint" };
+
+	static int stock(string id = null) {
+		int n = 0;
+		foreach(string b in bonuses) if(id == null || id == b) n += DB.obj.getBonusInfoIntegerValue(b);
+		return n;
+	}
+
+	// The menu room's chest (here the locked medium prize) with the DailyBonuses that shows it.
+	static GameObject roomChest() {
+		GameObject chest = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prizes/MediumPrize"));
+		new GameObject("DailyBonuses").AddComponent<DailyBonuses>().prize = chest;
+		return chest;
+	}
+
+	// J12: the first menu of the day grants the daily bonus; the room's chest is locked with a three-hour timer kept in DB, unlocked here
+	// for its grade in crystals; opening it grants every prize it shows and sets the next chest a day later.
+	[Fact]
+	public void TheDailyBonusAndTheRoomChest() {
+		GameServer server = Scenes.server();
+		try {
+			Menu m = menu(5);
+			GameObject chest = roomChest();
+			Host.Run(1.5f);
+			PopupPrize daily = find<PopupPrize>();
+			Assert.Equal("Ежедневный бонус", text(daily, "Title"));
+			Assert.Equal(1, stock());
+			Assert.True(chest.activeSelf);
+			click(daily, "One/Slot0");
+			chest.transform.Find("Chest").SendMessage("OnMouseDown");
+			Host.Frame();
+			PopupPrize pop = find<PopupPrize>();
+			Assert.Matches(@"^(2:59:5\d|3:00:00)$", text(pop, "Timer"));
+			Assert.InRange((DB.obj.getUnlockDate(true) - DateTime.Now).TotalHours, 2.99, 3);
+			Assert.Equal("2", text(pop, "ForCrystals/Count"));
+			click(pop, "ForCrystals");
+			Host.Run(0.5f);
+			Assert.Equal(3, DB.obj.getPlayerInfo().currentCrystalsCount);
+			Assert.False(chest.transform.Find("Chest/Chain").gameObject.activeSelf);
+			Assert.Equal("Сундук", text(pop, "Title"));
+			int[] before = { stock("Life"), stock("SlowMo"), stock("Checkpoint"), 3 };
+			click(pop, "Icon");
+			Host.Run(2f);
+			int shown = 0;
+			foreach(string panel in new[] { "One", "Two", "Three" }) {
+				if(!pop.transform.Find(panel).gameObject.activeSelf) continue;
+				foreach(Transform slot in pop.transform.Find(panel)) {
+					string id = slot.GetComponent<Image>().sprite.name;
+					int n = slot.Find("Count").gameObject.activeSelf ? int.Parse(text(slot, "Count")) : 0;
+					int i = Array.IndexOf(bonuses, id);
+					shown++;
+					if(id == "Crystal") before[3] += n;
+					else if(i >= 0) before[i] += n;
+					else Assert.True(DB.obj.boughtProductsHasId(id));
+				}
+			}
+			Assert.InRange(shown, 1, 3);
+			Assert.Equal(before, new[] { stock("Life"), stock("SlowMo"), stock("Checkpoint"), DB.obj.getPlayerInfo().currentCrystalsCount });
+			Assert.Null(chest.transform.Find("Chest"));
+			Assert.False(DB.obj.isMenuPrizeCreated());
+			Assert.InRange((DB.obj.getPrizeCreateDate() - DateTime.Now).TotalHours, 23.9, 24);
+			Assert.Equal(0, DB.obj.getUnlockDate(true).ToBinary());
+			Assert.Empty(Host.exceptions);
+		}
+		finally { server.stop(); }
+	}
+
+	// J12: a level's prize: the first time through level 1 the slow-mo prize lies at a spawn point; collected, the level end opens it,
+	// which grants it and marks the level's prize collected. Later levels spawn a random chest until theirs is collected.
+	[Fact]
+	public void LevelsSpawnPrizesThatTheLevelEndGrants() {
+		Host.Reset();
+		PrizeSpawn spawn = null;
+		Transform point = null;
+		for(int level = 1; level <= 2; level++)
+			Host.scenes[level] = () => {
+				Scenes.canvas();
+				spawn = new GameObject("LevelEnd").AddComponent<PrizeSpawn>();
+				point = new GameObject("Spawn").transform;
+				point.position = new Vector3(4f, 2f, 0f);
+				spawn.spawnPoints = new[] { point };
+			};
+		Host.LoadLevel(1);
+		Host.Frame();
+		Assert.Equal(point.position, GameObject.Find("SlowMoPrize(Clone)").transform.position);
+		spawn.prizeCallback();
+		PopupPrize pop = Popup.createPopup(PopupType.Prize, null, string.Empty, null) as PopupPrize;
+		pop.setPrize(spawn.getPrize());
+		Host.Frame();
+		click(pop, "Icon");
+		Host.Run(1f);
+		Assert.Equal(1, stock("SlowMo"));
+		Assert.True(DB.obj.isPrizeCollectedForLevel(1));
+		Assert.True(pop.transform.Find("Close").gameObject.activeSelf);
+		Host.LoadLevel(2);
+		Host.Frame();
+		Assert.True(GameObject.Find("SimplePrize(Clone)") != null || GameObject.Find("MediumPrize(Clone)") != null);
+		DB.obj.setPrizeCollectedForLevel(2);
+		Host.LoadLevel(2);
+		Host.Frame();
+		Assert.Null(GameObject.Find("SimplePrize(Clone)") ?? GameObject.Find("MediumPrize(Clone)"));
+		Assert.Empty(Host.exceptions);
+	}
+
+	// J15: the store's ad button plays an ad (a second of unscaled time, while the menu's back is ignored), then two crystals fly to the
+	// counter; its first tap ends the ad tutorial.
+	[Fact]
+	public void AnAdInTheStoreGivesTwoCrystals() {
+		GameServer server = Scenes.server();
+		try {
+			Menu m = menu();
+			m.store();
+			Host.Run(1f);
+			m.storePanel.showBonuses();
+			Host.Frame();
+			ADSBtn ads = find<ADSBtn>();
+			Assert.True(ads.tutorArrow.gameObject.activeSelf);
+			ads.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+			Assert.True(ADSManager.inADS);
+			m.stepBack();
+			Assert.True(m.storePanel.inSubmenu);
+			Host.Run(1.05f);
+			Assert.False(ADSManager.inADS);
+			Assert.True(ads.gameObject.activeSelf);
+			Host.Run(1.5f);
+			Assert.Equal(2, DB.obj.getPlayerInfo().currentCrystalsCount);
+			Assert.True(DB.getTutorDoneByType(TutorialType.ADS));
+			Assert.Single(UnityEngine.Cloud.Analytics.UnityAnalytics.events.FindAll(e => e.name == "ADSViewed"));
+			Assert.Empty(Host.exceptions);
+		}
+		finally { server.stop(); }
+	}
+
+	// J12/J15: the locked chest unlocks after a confirmed ad, or tells the player when no ad is ready; its crystal button can't be
+	// pressed without the crystals; once its timer has run out in DB the chest is open without the popup.
+	[Fact]
+	public void TheChestUnlocksByAdOrByItsTimer() {
+		GameServer server = Scenes.server();
+		try {
+			menu(1);
+			DB.obj.setDailyCreateDate(DateTime.Now.AddHours(1));
+			GameObject chest = roomChest();
+			Host.Frame();
+			Assert.Null(find<PopupPrize>());
+			chest.transform.Find("Chest").SendMessage("OnMouseDown");
+			Host.Frame();
+			PopupPrize pop = find<PopupPrize>();
+			Assert.False(pop.transform.Find("ForCrystals").GetComponent<UnityEngine.UI.Button>().interactable);
+			AdService.isReady = false;
+			click(pop, "ADS");
+			Assert.Equal("Реклама сейчас недоступна. Попробуйте позже", text(find<PopupMassage>(), "Title"));
+			click(find<PopupMassage>(), "Ok");
+			AdService.isReady = true;
+			click(pop, "ADS");
+			click(find<PopupYesNo>(), "Yes");
+			Host.Run(1.5f);
+			Assert.False(chest.GetComponentInChildren<Prize>().locked);
+			Assert.Equal("Сундук", text(pop, "Title"));
+
+			menu(1);
+			DB.obj.setDailyCreateDate(DateTime.Now.AddHours(1));
+			DB.obj.menuPrizeCreated(true);
+			DB.obj.setUnlockDate(DateTime.Now.AddSeconds(-1));
+			chest = roomChest();
+			Host.Frame();
+			Assert.False(chest.GetComponentInChildren<Prize>().locked);
 			Assert.Empty(Host.exceptions);
 		}
 		finally { server.stop(); }
