@@ -5,12 +5,9 @@ public class LocationSprites : MonoBehaviour {
 
 	// 1 desert, 2 pyramid, 3 ship, 4 factory.
 	public int locationId = 1;
-	// The id DB keeps among the bought products once the location is bought.
+	// The location's product in the store's catalogue (Resources/Store.json), kept among DB's bought products once bought.
 	public string productId = "";
 	public float selectedScale = 1.1f;
-
-	// The price PopupBuyLoc shows.
-	const int price = 100;
 
 	Menu menu;
 	Vector3 normalScale;
@@ -46,17 +43,16 @@ public class LocationSprites : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Paid in crystals; without enough of them the store's offer opens instead.
+	/// Bought as its catalogue product, for crystals; without enough of them the store's offer opens instead.
 	/// </summary>
 	public void buyThisLoc() {
-		PlayerInfo info = DB.obj.getPlayerInfo();
-		if (info.currentCrystalsCount < price) {
+		Product product = Store.getProdById(Store.getInnerNonConsumableProducts(), productId);
+		if (!product.canBuy(1)) {
 			Store.popupNotEnoughCrystals();
 			return;
 		}
-		info.currentCrystalsCount -= price;
-		DB.obj.savePlayerInfo(false);
-		unlock();
+		product.buyProduct(1);
+		menu.levelSelect(getLevels());
 	}
 
 	void unlock() {

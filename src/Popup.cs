@@ -263,7 +263,7 @@ public class Popup: MonoBehaviour
                     {
                         return;
                     }
-                    // Bonuses and Store go through closeMe so their own cleanup runs instead of
+                    // Bonuses, Store and BuyLoc go through closeMe so their own cleanup runs instead of
                     // the plain close.
                     if (popupPool[i].GetType() == typeof(PopupBonuses))
                     {
@@ -277,6 +277,10 @@ public class Popup: MonoBehaviour
                         PopupStore storePopup = popupPool[i] as PopupStore;
                         storePopup.closeMe();
                        
+                    }
+                    else if (popupPool[i].GetType() == typeof(PopupBuyLoc))
+                    {
+                        (popupPool[i] as PopupBuyLoc).closeMe();
                     }
                     else
                     {
