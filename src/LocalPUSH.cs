@@ -34,7 +34,7 @@ public class LocalPUSH : MonoBehaviour {
 		Debug.Log("PUSH: ID="+newPush.id+"; TEXT="+newPush.text+"; SUBINFO="+newPush.subinfo+"; TIME="+newPush.time+"; STATUS="+newPush.status);
 		// A push is stored only if it has a nonzero id and some text.
 		if (newPush.id!=0 && newPush.text.Length>0)
-			DB.obj.setLastPush(newPush.serialize());
+			DB.obj.setLastPush((lastPush = newPush).serialize());
 	}
 	
 	public static void registerPush (string text, DateTime fireDate) {

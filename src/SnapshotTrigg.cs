@@ -22,8 +22,8 @@ public class SnapshotTrigg : MonoBehaviour {
 	}
 	
 	void OnTriggerEnter(Collider other) {
-		// Player contact with an active zone does nothing in this body.
 		if (other.tag == "Player" && isActive) {
+			StartCoroutine("prepareToSnapshot");
 		}
 	}
 }

@@ -8,7 +8,7 @@ namespace UnityEngine.Cloud.Analytics {
 		public static List<(string productId, decimal amount, string currency)> transactions = new List<(string, decimal, string)>();
 
 		public static void StartSDK(string appId) { projectId = appId; }
-		public static void CustomEvent(string customEventName, IDictionary<string, object> eventData) { events.Add((customEventName, eventData)); }
+		public static void CustomEvent(string customEventName, IDictionary<string, object> eventData) { events.Add((customEventName, new Dictionary<string, object>(eventData))); }
 		public static void Transaction(string productId, decimal amount, string currency) { transactions.Add((productId, amount, currency)); }
 	}
 }
