@@ -1,21 +1,24 @@
 // Tests of achievements (J11), Facebook (J13), the leaderboard (J14), analytics (J16) and push (J17).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.Cloud.Analytics;
-using Object = UnityEngine.Object;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class SocialTests {
-	// The menu scene's canvas: the Menu-tagged canvas with the scene's DB and its Menu (kept disabled: only what it holds and opens is used), and the crystal counter.
+	// The menu scene's canvas: the Menu-tagged canvas with the scene's DB and its Menu (kept disabled: only what it holds and opens is used), its Facebook button and the crystal counter.
 	static Menu menu() {
 		GameObject c = Scenes.canvas();
 		Menu m = c.AddComponent<Menu>();
 		m.enabled = false;
+		GameObject fb = new GameObject("FB", typeof(RectTransform), typeof(Image), typeof(UnityEngine.UI.Button), typeof(AnimatedButtonScale), typeof(FBbtn));
+		fb.transform.SetParent(c.transform, false);
+		m.menuBtns = new AnimatedButton[] { fb.GetComponent<AnimatedButtonScale>() };
 		UberMind.createCrystalCounter();
 		return m;
 	}
@@ -24,7 +27,7 @@ public class SocialTests {
 	static UnityEngine.UI.Button button(Component root, string path) { return root.transform.Find(path).GetComponent<UnityEngine.UI.Button>(); }
 	static string text(Component root, string path) { return root.transform.Find(path).GetComponent<Text>().text; }
 
-	// J11: new stats queue one popup per completed achievement, shown one after another; the list puts them first, and the crystal reward is paid once.
+	// J11: new stats queue one popup per completed achievement, shown one after another; the menu's counter shows the rewards waiting, the list puts them first, and a reward is paid once.
 	[Fact]
 	public void AchievementsPopUpOneByOneAndPayTheirRewardOnce() {
 		GameServer server = Scenes.server();
@@ -32,7 +35,10 @@ public class SocialTests {
 			Host.Reset();
 			Menu m = menu();
 			PlayerInfo info = DB.obj.getPlayerInfo();
+			AchievCounter badge = new GameObject("AchievCounter", typeof(Text)).AddComponent<AchievCounter>();
+			badge.label = badge.GetComponent<Text>();
 			Host.Frame();
+			Assert.Equal(Vector3.zero, badge.transform.localScale);
 			Assert.Equal(13, UberMind.instance.achievementsManager.achievements.Length);
 			info.levelCompleted = 1;
 			info.jumpCount = 620;
@@ -48,7 +54,7 @@ public class SocialTests {
 			button(second, "Ok").onClick.Invoke();
 			Host.Frame();
 			Assert.Empty(Object.FindObjectsOfType<PopupAchievement>());
-			Assert.Equal(2, UberMind.instance.achievementsManager.avaliableAchiveCount);
+			Assert.Equal("2", badge.label.text);
 
 			m.showAchievements();
 			Host.Run(1.2f);
@@ -60,7 +66,7 @@ public class SocialTests {
 			rows[0].crystalsBtn.onClick.Invoke();
 			Host.Run(1.5f);
 			Assert.Equal(5, info.crystalsCount);
-			Assert.Equal(1, UberMind.instance.achievementsManager.avaliableAchiveCount);
+			Assert.Equal("1", badge.label.text);
 			Assert.Equal((int)AchievementStat.Collected, DB.obj.getAchievementStat("firstSteps"));
 			Assert.Empty(Host.exceptions);
 		}
@@ -87,6 +93,85 @@ public class SocialTests {
 		Environment.SetEnvironmentVariable("HTTPS_PROXY", id == null ? null : Environment.GetEnvironmentVariable("HTTP_PROXY"));
 	}
 
+	// J11: a completed achievement is saved, so the next run neither queues it again nor forgets it; a collected one goes to the end of the list with its check; rows show progress (play time in minutes) and the pre-description until done.
+	[Fact]
+	public void AchievementStatesSurviveARunAndOrderTheList() {
+		GameServer server = Scenes.server();
+		try {
+			Host.Reset();
+			menu();
+			Host.Frame();
+			DB.obj.getPlayerInfo().levelCompleted = 3;
+			DB.obj.getPlayerInfo().jumpCount = 500;
+			DB.obj.getPlayerInfo().totalGameplay = 1530.5f;
+			AchievementsManager.checkForNewAchievement();
+			DB.obj.saveAchievemntStat("firstSteps", (int)AchievementStat.Collected);
+			Host.Quit();
+
+			Host.Reset(true);
+			Menu m = menu();
+			Host.Frame();
+			AchievementsManager.checkForNewAchievement();
+			UberMind.instance.achievementsManager.calculateAvaliableAchievCount();
+			Host.Run(1.2f);
+			Assert.Empty(Object.FindObjectsOfType<PopupAchievement>());
+			Assert.Equal(1, UberMind.instance.achievementsManager.avaliableAchiveCount);
+			Achievement first = UberMind.instance.achievementsManager.getAchievementByID("firstSteps");
+			Assert.Equal(100f, first.progress);
+			Assert.Equal(new Color(1f, 200 / 255f, 0f, 1f), first.color);
+			Assert.NotNull(first.img);
+
+			m.showAchievements();
+			Host.Run(1.2f);
+			AchievemntRow[] rows = popup<PopupAchievementList>().GetComponentsInChildren<AchievemntRow>();
+			Assert.Equal("Попрыгунчик", rows[0].title.GetComponent<Text>().text);
+			AchievemntRow last = rows.Last();
+			Assert.Equal("Пройден первый уровень", last.description.GetComponent<Text>().text);
+			Assert.True(last.check.gameObject.activeSelf);
+			Assert.False(last.crystalsBtn.interactable);
+			AchievemntRow marathon = rows.Single(r => r.title.GetComponent<Text>().text == "Марафонец");
+			Assert.Equal("Проведите в игре час", marathon.description.GetComponent<Text>().text);
+			Assert.Equal("25/60", marathon.progressCount.text);
+			Assert.Equal(1530f / 3600f, marathon.progress.fillAmount, 4);
+			Assert.False(marathon.crystalsBtn.interactable);
+			Assert.Empty(Host.exceptions);
+		}
+		finally { server.stop(); }
+	}
+
+	// J11: the room's badges show the earned achievements; tapping one opens its popup, but not while another popup is open.
+	[Fact]
+	public void EarnedBadgesShowAndOpenTheirAchievement() {
+		GameServer server = Scenes.server();
+		try {
+			Host.Reset();
+			menu();
+			DB.obj.saveAchievemntStat("sailor", (int)AchievementStat.UnCollected);
+			AchievementsBadgeManager shelf = new GameObject("Badges").AddComponent<AchievementsBadgeManager>();
+			AchievementBadge[] badges = new[] { "sailor", "jumper" }.Select(id => {
+				AchievementBadge b = new GameObject(id).AddComponent<AchievementBadge>();
+				b.ID = id;
+				b.transform.SetParent(shelf.transform);
+				b.gameObject.SetActive(false);
+				return b;
+			}).ToArray();
+			Host.Run(0.1f);
+			Assert.True(badges[0].gameObject.activeSelf);
+			Assert.False(badges[1].gameObject.activeSelf);
+			Assert.Same(badges[0], shelf.getBadgeByID("sailor"));
+
+			Popup.createPopup(PopupType.Message);
+			badges[0].SendMessage("OnMouseDown");
+			Assert.Empty(Object.FindObjectsOfType<PopupAchievement>());
+			popup<PopupMassage>().closeMe();
+			badges[0].SendMessage("OnMouseDown");
+			Host.Frame();
+			Assert.Equal("Мореход", popup<PopupAchievement>().title.GetComponent<Text>().text);
+			Assert.Empty(Host.exceptions);
+		}
+		finally { server.stop(); }
+	}
+
 	// J13: the menu's Facebook button logs in, the profile goes to the server, friends come back with avatars, and the first login pays crystals.
 	[Fact]
 	public void FacebookLoginLoadsFriendsWithAvatarsAndPaysOnce() {
@@ -96,21 +181,56 @@ public class SocialTests {
 			Host.Reset();
 			otherPlayer(server, "2002", "Bob", 900);
 			Menu m = menu();
-			GameObject fb = new GameObject("FB", typeof(RectTransform), typeof(Image), typeof(UnityEngine.UI.Button), typeof(AnimatedButtonScale), typeof(FBbtn));
-			fb.transform.SetParent(m.transform, false);
-			m.menuBtns = new AnimatedButton[] { fb.GetComponent<AnimatedButtonScale>() };
+			GameObject fb = m.menuBtns[0].gameObject;
+			GameObject plus = new GameObject("PlusCrystal", typeof(FBPlusCrystal));
 			SpriteRenderer ava = new GameObject("Ava", typeof(SpriteRenderer), typeof(FBAva)).GetComponent<SpriteRenderer>();
 			Host.Run(0.5f);
-			Assert.True(fb.activeSelf);
+			Assert.True(fb.activeSelf && plus.activeSelf);
 			m.loginFB();
 			Host.Run(2f);
-			Assert.False(fb.activeSelf);
+			Assert.False(fb.activeSelf || plus.activeSelf);
 			Assert.Equal("1001|Ann||0", DB.obj.getFBProfile());
 			SocialUser bob = UberMind.instance.social.socialUsers.Single();
 			Assert.Equal("Bob", bob.name);
 			Assert.Equal(900, bob.score);
 			Assert.NotNull(bob.pic);
 			Assert.Same(bob.pic, ava.sprite);
+			Assert.Equal(GlobalVariables.fbCrystalCount, DB.obj.getPlayerInfo().crystalsCount);
+			Assert.Empty(Host.exceptions);
+		}
+		finally { server.stop(); facebookUser(null); }
+	}
+
+	// J13: a cancelled login pays nothing and loads nobody; on the next run an unchanged profile is not sent again, friends load straight away, and the first-login crystals are not paid twice.
+	[Fact]
+	public void CancelledLoginPaysNothingAndAnUnchangedProfileIsNotSentAgain() {
+		GameServer server = Scenes.server();
+		try {
+			Host.Reset();
+			otherPlayer(server, "2002", "Bob", 900);
+			Menu m = menu();
+			Host.Run(0.5f);
+			m.loginFB();
+			Host.Run(1f);
+			Assert.Contains("User cancelled login", Host.log);
+			Assert.True(m.menuBtns[0].gameObject.activeSelf);
+			Assert.Empty(UberMind.instance.social.socialUsers);
+			Assert.False(DB.obj.isFacebookLogin());
+
+			facebookUser("1001");
+			m.loginFB();
+			Host.Run(1.5f);
+			Assert.Contains("sendFacebookInfo", server.requests);
+			Host.Quit();
+
+			server.requests.Clear();
+			Host.Reset(true);
+			m = menu();
+			Host.Run(0.5f);
+			m.loginFB();
+			Host.Run(1.5f);
+			Assert.Equal(new[] { "getFBFriends" }, server.requests.Where(r => r.Contains("FB") || r.Contains("Facebook")));
+			Assert.Equal("Bob", UberMind.instance.social.socialUsers.Single().name);
 			Assert.Equal(GlobalVariables.fbCrystalCount, DB.obj.getPlayerInfo().crystalsCount);
 			Assert.Empty(Host.exceptions);
 		}
@@ -263,5 +383,51 @@ public class SocialTests {
 			Assert.Empty(Host.exceptions);
 		}
 		finally { server.stop(); }
+	}
+
+	// J16: each event goes through AnalyticsManager to Unity Analytics with its own fields (times floored); a bought crystal pack is a transaction, priced 0 when its price does not parse.
+	[Fact]
+	public void EveryAnalyticsEventReachesTheBackEndWithItsFields() {
+		Host.Reset();
+		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:1");
+		Scenes.canvas();
+		AnalyticsManager a = UberMind.instance.analytics;
+		Host.Frame();
+		Assert.Equal(GlobalVariables.unityProjectID, UnityAnalytics.projectId);
+		a.adsViewed("Unlock");
+		a.levelRestarted(5, 12.7f);
+		a.leaveGameFromLevel(6);
+		a.playerDied(7, 3.9f);
+		a.bonusUsed("Life", 8, 20.2f);
+		a.productBought(new Product { ID = "Life" }, 3);
+		OuterProduct pack = new OuterProduct { ID = "crystals_100" };
+		pack.setPrice("0.99", "USD");
+		a.outerProductBought(pack, 1);
+		pack.setPrice("n/a", "USD");
+		a.outerProductBought(pack, 1);
+		Assert.Equal(new[] { "ADSViewed", "LevelRestarted", "LeaveGameFromLevel", "PlayerDied", "BonusUsed", "InnerProductBought" }, UnityAnalytics.events.Select(e => e.name));
+		Assert.Equal(new object[] { "Unlock", "level_5", 12f, "level_6", "level_7", 3f, "level_8", "Life", 20f, "Life", 3 },
+			UnityAnalytics.events.SelectMany(e => e.data.Values));
+		Assert.Equal(new[] { ("crystals_100", 0.99m, "USD"), ("crystals_100", 0m, "USD") }, UnityAnalytics.transactions);
+		Assert.Empty(Host.exceptions);
+	}
+
+	// J17: only a push with an id and a text is kept; a failed token upload keeps the device's own token.
+	[Fact]
+	public void OnlyARealPushIsKeptAndAFailedTokenUploadKeepsTheOwnToken() {
+		Host.Reset();
+		Scenes.canvas();
+		LocalPUSH local = new GameObject("Push").AddComponent<LocalPUSH>();
+		local.setLastPush(SimpleJSON.JSON.Parse("{\"id\":\"0\",\"text\":\"Hi\"}"));
+		local.setLastPush(SimpleJSON.JSON.Parse("{\"id\":\"4\"}"));
+		local.setLastPush(SimpleJSON.JSON.Parse("{\"success\":\"false\",\"error\":\"no push for this device\"}"));
+		Assert.Equal("", DB.obj.getLastPush());
+		Assert.Equal(0, local.getLastPushID());
+
+		MyPUSH push = new GameObject("Push").AddComponent<MyPUSH>();
+		DB.obj.setDeviceToken("gcm-own");
+		push.tokenCallback(SimpleJSON.JSON.Parse("{\"success\":\"false\",\"error\":\"unknown devID\"}"));
+		push.tokenCallback(SimpleJSON.JSON.Parse("{\"dev_token\":\"srv\"}"));
+		Assert.Equal("gcm-own", DB.obj.getDeviceToken());
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity Cloud Analytics (UnityEngine.Cloud.Analytics.UnityAnalytics): keeps what it is given for a test to read.
+// Stand-in for Unity Cloud Analytics (UnityEngine.Cloud.Analytics.UnityAnalytics): keeps what it is given (each event's data as it was when sent) for a test to read.
 using System.Collections.Generic;
 
 namespace UnityEngine.Cloud.Analytics {
