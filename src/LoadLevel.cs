@@ -22,9 +22,6 @@ public class LoadLevel : MonoBehaviour {
             return;
         }
 		
-		GlobalVariables.quality = DB.getQualityLevel();
-		Debug.Log(GlobalVariables.quality);
-		
 		// Plays the intro video on scene 0 when no level has been completed, and on other scenes
 		// until that video has been watched.
 		if(videoIndex > 0) {
@@ -45,6 +42,8 @@ public class LoadLevel : MonoBehaviour {
 		// Initialised only after the redirects above, so a scene that goes straight to the splash
 		// or video never starts it.
 		UberMind.init();
+		GlobalVariables.quality = DB.getQualityLevel();
+		Debug.Log(GlobalVariables.quality);
 		
 		GameObject obj = prefub;
 		// A bundle name together with a bundle means the level prefab is loaded asynchronously; at

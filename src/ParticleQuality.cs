@@ -24,9 +24,9 @@ public class ParticleQuality : MonoBehaviour {
 	void Start () {
 		// A stored reduction above 1 is applied again, so a reloaded level starts at the lowered
 		// quality.
-		currReduce = UberMind.instance.getParticleQualityForLevel (Application.loadedLevel);
-		if(currReduce > 1.0f) {
-			reduceParticlesQuality(currReduce);
+		float storedReduce = UberMind.instance.getParticleQualityForLevel (Application.loadedLevel);
+		if(storedReduce > 1.0f) {
+			reduceParticlesQuality(storedReduce);
 		}
 	}
 
