@@ -74,7 +74,7 @@ public class GameServer {
 				s.Write(Encoding.ASCII.GetBytes(head));
 				s.Write(reply);
 			}
-			catch(IOException) { }
+			catch(Exception) { }
 		}
 	}
 
