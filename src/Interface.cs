@@ -37,7 +37,7 @@ public class Interface : MonoBehaviour {
     BonusType bonusType;
     List<SnapshotTrigg> snapshotTriggers;
     GameObject noCheckpoint;
-	[SerializeField]public List<CollectedItemInfo> collectedItem;
+	[SerializeField]public List<CollectedItemInfo> collectedItem = new List<CollectedItemInfo>();
 	/// <summary>
 	/// Static fields survive scene reloads, so the previous level and its bonuses are remembered
 	/// across restarts.
@@ -55,6 +55,7 @@ public class Interface : MonoBehaviour {
         // over.
         Time.timeScale = 1f;
         snapshotTriggers = new List<SnapshotTrigg>();
+        collectCollectedItems();
     }
 	
 	void Start () {
