@@ -516,7 +516,7 @@ public class LevelFlowTests {
 		Host.Run(6f);
 		Assert.Equal("1440", win.score.label.text);
 		Assert.Equal("2/2", win.buttons.label.text);
-		Assert.True(win.stars[2].gameObject.activeSelf && win.artefact.gameObject.activeSelf);
+		Assert.True(win.stars[2].gameObject.activeSelf && win.artefact.gameObject.activeSelf && win.artefact.pic.sprite != null);
 		Assert.Equal(7, DB.obj.getPlayerInfo().currentCrystalsCount);
 		Assert.Equal("7", CrystalCounter.obj.label.text);
 		click("PopupWin(Clone)", "Next");
