@@ -132,10 +132,8 @@ public static class LevelScene {
 		return e;
 	}
 
-	// Registers scene n as a level with these objects (and what more adds) and loads it; the game's requests to its
-	// server go to a closed loopback port.
+	// Registers scene n as a level with these objects (and what more adds) and loads it.
 	public static void load(int n, Action more = null) {
-		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:1");
 		Host.scenes[n] = () => {
 			hud();
 			player();

@@ -86,11 +86,10 @@ public class SocialTests {
 			return JsonDocument.Parse(c.PostAsync("http://127.0.0.1:" + s.port + "/gapi", new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result).RootElement;
 	}
 
-	// The stand-in Facebook user; avatars (https) go through the server too, which refuses them, so nothing leaves loopback.
+	// The stand-in Facebook user.
 	static void facebookUser(string id) {
 		Environment.SetEnvironmentVariable("FB_USER_ID", id);
 		Environment.SetEnvironmentVariable("FB_USER_NAME", id == null ? null : "Ann");
-		Environment.SetEnvironmentVariable("HTTPS_PROXY", id == null ? null : Environment.GetEnvironmentVariable("HTTP_PROXY"));
 	}
 
 	// J11: a completed achievement is saved, so the next run neither queues it again nor forgets it; a collected one goes to the end of the list with its check; rows show progress (play time in minutes) and the pre-description until done.
@@ -389,7 +388,6 @@ public class SocialTests {
 	[Fact]
 	public void EveryAnalyticsEventReachesTheBackEndWithItsFields() {
 		Host.Reset();
-		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:1");
 		Scenes.canvas();
 		AnalyticsManager a = UberMind.instance.analytics;
 		Host.Frame();
