@@ -96,7 +96,7 @@ public class RopeController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only resolves a target from the hook joint or the hinge; nothing is sent yet.
+	/// Sends the message to the body the hook holds, or else to the hinge.
 	/// </summary>
 	private void sendMess(string mess)
 	{
@@ -106,6 +106,8 @@ public class RopeController : MonoBehaviour
 			target = hookJoint.connectedBody.transform;
 		if (target == null && rigidHinge != null)
 			target = rigidHinge.transform;
+		if (target != null)
+			target.SendMessage(mess, SendMessageOptions.DontRequireReceiver);
 	}
 
 	private IEnumerator takeUncompletedHook()
