@@ -42,7 +42,7 @@ public class NewTrain : MonoBehaviour {
 		Player playerScript = Player.getPlayer ();
 		playerScript.gameObject.SetActive (true);
 		playerScript.transform.parent = null;
-		Camera2D camScript = Camera.main.GetComponent<Camera2D> ();
+		Camera2D camScript = Camera2D.obj;
 		camScript.target = playerScript.transform;
 
 		// The player collider becomes a trigger so it does not collide with the cart it is

@@ -42,7 +42,7 @@ public class PlayerTrainSwap : MonoBehaviour {
 			stickControll.gameObject.SetActive(true);
 			// Camera and rockzilla follow the suspension child, which holds the NewTrain that
 			// takes the start speed.
-			var cam = Camera.main.GetComponent<Camera2D>();
+			var cam = Camera2D.obj;
 			cam.target = trainSuspension;
 
 			var tr = trainSuspension.GetComponent<NewTrain>();

@@ -127,6 +127,7 @@ public class PlayerMovesTests : System.IDisposable {
 
 	// Nothing a script threw or reported as an error (the level runs offline, so the device registration fails).
 	public void Dispose() {
+		System.IO.File.WriteAllText("/tmp/i15ex.txt", string.Join("\n====\n", Host.exceptions));
 		Assert.Empty(Host.exceptions);
 		Assert.DoesNotContain(Host.log, l => l.StartsWith("Error: ") && !l.Contains("registerDevice"));
 	}
@@ -425,5 +426,214 @@ public class PlayerMovesTests : System.IDisposable {
 		breaker.SendMessage("OnTriggerEnter", p.collider);
 		Assert.False(p.isOnRope());
 		Assert.Equal(1f, chain.transform.Find("PartOfChain1").GetComponent<ConfigurableJoint>().breakForce);
+	}
+
+	// A water volume with the bubbles it makes where the hero dives.
+	static InsideWater water() {
+		InsideWater w = null;
+		Host.Build(() => {
+			w = PlayerLevel.box("Water", "Water", new Vector3(0f, -5f, 0f), new Vector3(1f, 10f, 40f)).gameObject.AddComponent<InsideWater>();
+			w.waterColor = Color.blue;
+			w.bubbles = new GameObject("Bubbles").AddComponent<Bubbles>().gameObject;
+		});
+		return w;
+	}
+
+	static bool ambience(string clip) {
+		return System.Array.Exists(SoundManager.obj.GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == clip && a.isPlaying);
+	}
+
+	// J23: falling into water the hero dives (drag 10, bubbles on him, the underwater ambience, the camera's water fog);
+	// held, the finger pulls him toward it without gravity; let go he sinks upright; leaving the water he jumps out
+	// toward the finger and the camera's fog comes back.
+	[Fact]
+	public void HeroDivesSwimsAndLeavesTheWater() {
+		Player p = PlayerLevel.build();
+		PlayerLevel.go();
+		InsideWater w = water();
+		Color fog = RenderSettings.fogColor;
+		p.transform.position = new Vector3(0f, -2f, 0f);
+		w.SendMessage("OnTriggerEnter", p.collider);
+		w.SendMessage("OnTriggerEnter", PlayerLevel.cam.subCamera.collider);
+		Assert.True(p.isInWater);
+		Assert.Equal(10f, p.rigidbody.drag);
+		Assert.True(ambience("Underwater"));
+		Assert.True(PlayerLevel.cam.underwater);
+		Assert.Equal(Color.blue, RenderSettings.fogColor);
+		Host.Run(0.5f);
+		Bubbles bubbles = Object.FindObjectsOfType<Bubbles>()[1];
+		near(p.transform.position, bubbles.transform.position);
+		Host.SetMouse(new Vector3(1000f, 700f, 0f), true);
+		Host.Run(0.5f);
+		Assert.False(p.rigidbody.useGravity);
+		Assert.True(p.rigidbody.velocity.y > 0.5f && p.rigidbody.velocity.z > 1f);
+		Assert.True(p.GetComponent<Animator>().GetBool("Swim"));
+		Host.SetMouse(new Vector3(1000f, 700f, 0f), false);
+		Host.Run(0.1f);
+		Assert.True(p.rigidbody.useGravity);
+		w.SendMessage("OnTriggerExit", p.collider);
+		w.SendMessage("OnTriggerExit", PlayerLevel.cam.subCamera.collider);
+		Assert.False(p.isInWater);
+		near(new Vector3(0f, 16.8f, 9f), p.rigidbody.velocity);
+		Assert.True(ambience("AmbienceTheme"));
+		Assert.Equal(fog, RenderSettings.fogColor);
+		Host.Run(3f);
+		Assert.Single(Object.FindObjectsOfType<Bubbles>());
+	}
+
+	// J23: under an UnderwaterForceTrig the hero can't leave the water; out of it, leaving within 0.8 s of the dive
+	// gives no jump. A Floater below its water level is lifted, an empty one above it falls.
+	[Fact]
+	public void WaterKeepsTheHeroUnderAStopperAndFloatsCrates() {
+		Player p = PlayerLevel.build();
+		PlayerLevel.go();
+		InsideWater w = water();
+		w.SendMessage("OnTriggerEnter", p.collider);
+		UnderwaterForceTrig stopper = new GameObject("Stopper").AddComponent<UnderwaterForceTrig>();
+		stopper.SendMessage("OnTriggerEnter", p.collider);
+		w.SendMessage("OnTriggerExit", p.collider);
+		Assert.True(p.isInWater);
+		stopper.SendMessage("OnTriggerExit", p.collider);
+		p.rigidbody.velocity = Vector3.zero;
+		w.SendMessage("OnTriggerEnter", p.collider);
+		w.SendMessage("OnTriggerExit", p.collider);
+		Assert.False(p.isInWater);
+		Assert.Equal(Vector3.zero, p.rigidbody.velocity);
+
+		Floater crate = new GameObject("Crate").AddComponent<Floater>();
+		crate.gameObject.AddComponent<Rigidbody>();
+		crate.floatHeight = 1f;
+		crate.bounceDamp = 0.05f;
+		crate.transform.position = new Vector3(0f, -1f, 0f);
+		Host.Run(0.5f);
+		Assert.True(crate.transform.position.y > -0.5f);
+		crate.transform.position = new Vector3(0f, 5f, 0f);
+		crate.rigidbody.velocity = Vector3.zero;
+		Host.Run(0.2f);
+		Assert.True(crate.rigidbody.velocity.y < -1f);
+	}
+
+	// J23: entering a water cave fades the fog start to 18 and the water's bump to 7 over its duration, then hides the
+	// camera's water plane.
+	[Fact]
+	public void WaterCaveClearsTheWaterView() {
+		Player p = PlayerLevel.build();
+		WaterCave cave = new GameObject("Cave").AddComponent<WaterCave>();
+		cave.water = new GameObject("WaterSurface").AddComponent<MeshRenderer>().transform;
+		cave.cameraWaterPlane = PlayerLevel.child(PlayerLevel.cam.subCamera, "WaterPlane", Vector3.zero);
+		cave.cameraWaterPlane.gameObject.AddComponent<MeshRenderer>().material.SetFloat("_BumpAmt", 40f);
+		RenderSettings.fogStartDistance = -3f;
+		cave.SendMessage("OnTriggerEnter", p.collider);
+		Host.Run(1f);
+		Assert.InRange(RenderSettings.fogStartDistance, 6f, 9f);
+		Host.Run(1.1f);
+		Assert.Equal(7f, cave.water.renderer.material.GetFloat("_BumpAmt"), 0);
+		Assert.False(cave.cameraWaterPlane.gameObject.activeSelf);
+	}
+
+	// A rail: a spline tagged Rail with its trigger, through the points.
+	static Spline rail(string name, params Vector3[] at) {
+		Spline spline = PlayerLevel.box(name, "Rail", Vector3.zero, Vector3.one).gameObject.AddComponent<Spline>();
+		foreach(Vector3 v in at) PlayerLevel.child(spline.transform, "Node", v).gameObject.AddComponent<SplineNode>();
+		return spline;
+	}
+
+	// The mine cart as a level holds it: the train (hidden) with its suspension (the cart, tagged Player, with NewTrain),
+	// the lizard model and the crash dummy; the stick (hidden); the swap trigger that puts the hero in the cart.
+	static NewTrain cart(Player p) {
+		NewTrain cart = null;
+		Host.Build(() => {
+			Transform train = new GameObject("Train").transform;
+			Transform stick = new GameObject("Stick").transform;
+			stick.gameObject.AddComponent<StickControll>();
+			stick.gameObject.SetActive(false);
+			cart = PlayerLevel.child(train, "TrainSuspension", Vector3.zero).gameObject.AddComponent<NewTrain>();
+			cart.tag = "Player";
+			cart.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+			cart.gameObject.AddComponent<BoxCollider>();
+			cart.anim = cart.gameObject.AddComponent<Animator>();
+			cart.controll = stick.GetComponent<StickControll>();
+			cart.particlesFB = cart.particlesBB = new ParticleEmitter[0];
+			cart.lizardModel = PlayerLevel.child(cart.transform, "Lizard", Vector3.zero);
+			cart.dummy = PlayerLevel.child(cart.transform, "Dummy", Vector3.zero);
+			cart.dummy.gameObject.AddComponent<DynamicCrashedObj>();
+			PlayerLevel.child(cart.dummy, "Wreck", Vector3.zero).gameObject.AddComponent<Rigidbody>().isKinematic = true;
+			cart.dummy.gameObject.SetActive(false);
+			train.gameObject.SetActive(false);
+			PlayerTrainSwap swap = new GameObject("Swap").AddComponent<PlayerTrainSwap>();
+			swap.player = p.transform;
+			swap.train = train;
+			swap.stickControll = stick;
+			swap.startTrainSpeed = 8f;
+		});
+		Host.Frame();
+		return cart;
+	}
+
+	// J34: the hero steps into the mine cart: he is hidden in it, the stick shows, the camera follows the cart; on a rail
+	// the cart runs along it at its start speed; at the rail's end it goes free; a crash lets the hero out, hides the
+	// train and throws the wreck on with the cart's velocity.
+	[Fact]
+	public void MineCartRunsTheRailAndCrashes() {
+		Player p = PlayerLevel.build();
+		PlayerLevel.go();
+		NewTrain c = cart(p);
+		Spline line = rail("Rail", new Vector3(0f, 0f, -2f), new Vector3(0f, 0f, 8f), new Vector3(0f, 0f, 18f));
+		Object.FindObjectOfType<PlayerTrainSwap>().SendMessage("OnTriggerEnter", p.collider);
+		Assert.False(p.gameObject.activeSelf);
+		Assert.True(c.gameObject.activeInHierarchy && c.controll.gameObject.activeSelf);
+		Assert.Same(c.transform, PlayerLevel.cam.target);
+		c.SendMessage("OnTriggerEnter", line.collider);
+		Assert.True(c.rigidbody.isKinematic);
+		Host.Run(1f);
+		Assert.InRange(c.transform.position.z, 7f, 8.2f);
+		Assert.Equal(0f, c.transform.position.y, 3);
+		Host.Run(1.5f);
+		Assert.False(c.rigidbody.isKinematic);
+		c.rigidbody.velocity = new Vector3(0f, 0f, 8f);
+		c.throwTrain(true);
+		Assert.True(p.gameObject.activeSelf);
+		Assert.Null(p.transform.parent);
+		Assert.Same(p.transform, PlayerLevel.cam.target);
+		Assert.True(p.collider.isTrigger);
+		Assert.False(c.gameObject.activeSelf);
+		Assert.Equal(new Vector3(0f, 0f, 8f), c.dummy.GetComponentInChildren<Rigidbody>().velocity);
+		Assert.False(c.dummy.GetComponentInChildren<Rigidbody>().isKinematic);
+	}
+
+	// J34: a drag on the stick steers the cart: down past half way takes the lower rail at a switch, up the upper one,
+	// level the middle; dragged left it brakes.
+	[Fact]
+	public void StickPicksTheRailAndBrakes() {
+		Player p = PlayerLevel.build();
+		NewTrain c = cart(p);
+		RailSwitch sw = new GameObject("Switch").AddComponent<RailSwitch>();
+		sw.upPath = rail("Up", new Vector3(0f, 5f, -2f), new Vector3(0f, 5f, 20f), new Vector3(0f, 5f, 40f));
+		sw.middlePath = rail("Middle", new Vector3(0f, 0f, -2f), new Vector3(0f, 0f, 20f), new Vector3(0f, 0f, 40f));
+		sw.downPath = rail("Down", new Vector3(0f, -5f, -2f), new Vector3(0f, -5f, 20f), new Vector3(0f, -5f, 40f));
+		Object.FindObjectOfType<PlayerTrainSwap>().SendMessage("OnTriggerEnter", p.collider);
+		c.SendMessage("OnTriggerEnter", sw.middlePath.collider);
+		Host.Run(0.5f);
+		Host.SetMouse(center, true);
+		Host.Frame();
+		Host.SetMouse(center + new Vector3(0f, -200f, 0f), true);
+		Host.Frame();
+		Assert.Equal(new Vector2(0f, -1f), c.getAxis());
+		sw.SendMessage("OnTriggerEnter", c.collider);
+		Host.Run(0.1f);
+		Assert.Equal(-5f, c.transform.position.y, 2);
+		Host.SetMouse(center + new Vector3(0f, 200f, 0f), true);
+		Host.Frame();
+		sw.SendMessage("OnTriggerEnter", c.collider);
+		Host.Run(0.1f);
+		Assert.Equal(5f, c.transform.position.y, 2);
+		float z = c.transform.position.z;
+		Host.SetMouse(center + new Vector3(-200f, 0f, 0f), true);
+		Host.Run(1f);
+		float braking = c.transform.position.z - z;
+		Assert.InRange(braking, 3f, 6.5f);
+		Host.SetMouse(center, false);
+		Host.Frame();
+		Assert.Equal(Vector2.zero, c.getAxis());
 	}
 }
