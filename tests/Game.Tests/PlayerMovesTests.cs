@@ -636,4 +636,166 @@ public class PlayerMovesTests : System.IDisposable {
 		Host.Frame();
 		Assert.Equal(Vector2.zero, c.getAxis());
 	}
+
+	// A moving platform through the points, the platform (with Platform) placed at the first.
+	static MovedPlatform mover(float duration, params Vector3[] at) {
+		MovedPlatform m = null;
+		Host.Build(() => {
+			m = new GameObject("Mover").AddComponent<MovedPlatform>();
+			m.platform = new GameObject("Platform").AddComponent<Platform>().transform;
+			m.points = System.Array.ConvertAll(at, v => PlayerLevel.child(m.transform, "Point", v));
+			m.clipsName = new string[0];
+			m.duration = duration;
+		});
+		Host.Frame();
+		return m;
+	}
+
+	// J35: a switched-on moving platform eases through its points; at the end of its run it throws the hero standing on
+	// it forward and up.
+	[Fact]
+	public void MovingPlatformRunsAndThrowsTheHero() {
+		Player p = PlayerLevel.build();
+		PlayerLevel.go();
+		MovedPlatform m = mover(1f, Vector3.zero, new Vector3(0f, 4f, 2f));
+		m.platform.SendMessage("OnCollisionEnter", new Collision { collider = p.collider });
+		m.SendMessage("turnOn");
+		Host.Run(0.5f);
+		Assert.InRange(m.platform.position.y, 1.5f, 2.5f);
+		Assert.Equal(0f, p.rigidbody.velocity.z);
+		Host.Run(0.55f);
+		near(new Vector3(0f, 4f, 2f), m.platform.position);
+		Assert.Equal(7.5f, p.rigidbody.velocity.z);
+		Assert.InRange(p.rigidbody.velocity.y, 12f, 14f);
+	}
+
+	// J35: a cycling platform, started after its delay, turns back at its last point and goes on; a RelativeMove body
+	// makes the same steps.
+	[Fact]
+	public void CyclingPlatformCarriesARelativeMover() {
+		PlayerLevel.build();
+		PlayerLevel.go();
+		MovedPlatform m = mover(0.5f, Vector3.zero, new Vector3(0f, 4f, 0f));
+		m.isCycle = true;
+		m.delay = 0.5f;
+		RelativeMove crate = new GameObject("Crate").AddComponent<RelativeMove>();
+		crate.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+		crate.obj = m.platform;
+		Host.Frame();
+		m.SendMessage("turnOn");
+		Host.Run(0.45f);
+		Assert.Equal(Vector3.zero, m.platform.position);
+		Host.Run(0.8f);
+		Assert.InRange(m.platform.position.y, 1.5f, 2.5f);
+		Assert.Equal(m.platform.position.y, crate.transform.position.y, 0);
+		Host.Run(0.5f);
+		Assert.InRange(m.platform.position.y, 0.5f, 2f);
+	}
+
+	// J35: JointThisShit hangs the hero on a carrier (kinematic, his scripts off, a cinematic pose) and lets him go; a
+	// RigidbodyMagnet draws a body onto its magnet in its time, keeps it there as the magnet moves, and sends its message
+	// after the delay once it lets go.
+	[Fact]
+	public void CarriersHoldAndReleaseBodies() {
+		Player p = PlayerLevel.build();
+		PlayerLevel.go();
+		JointThisShit hang = new GameObject("Hang").AddComponent<JointThisShit>();
+		hang.shit = p.rigidbody;
+		hang.toObject = new GameObject("Carrier");
+		hang.playerCinematic = 5;
+		hang.SendMessage("TurnOn");
+		Assert.Same(hang.toObject.transform, p.transform.parent);
+		Assert.True(p.rigidbody.isKinematic);
+		Assert.False(p.enabled || p.getSpring().enabled);
+		Assert.Equal(5, p.GetComponent<Animator>().GetInteger("Cinematic"));
+		hang.SendMessage("TurnOff");
+		Assert.Null(p.transform.parent);
+		Assert.True(p.enabled && p.getSpring().enabled && !p.rigidbody.isKinematic);
+
+		RigidbodyMagnet magnet = new GameObject("Magnet").AddComponent<RigidbodyMagnet>();
+		magnet.obj = new GameObject("Block").AddComponent<Rigidbody>();
+		magnet.magnet = PlayerLevel.child(magnet.transform, "Pole", new Vector3(0f, 4f, 0f));
+		Inbox inbox = new GameObject("Door").AddComponent<Inbox>();
+		magnet.messageOnDisconnect = new ObjectMessageInfo { obj = inbox.gameObject, message = "turnOn", delay = 0.5f };
+		magnet.SendMessage("connectRigidbody");
+		Host.Run(0.5f);
+		Assert.InRange(magnet.obj.position.y, 1.5f, 2.5f);
+		Host.Run(0.6f);
+		magnet.magnet.position = new Vector3(0f, 6f, 1f);
+		Host.Run(0.1f);
+		Assert.Equal(new Vector3(0f, 6f, 1f), magnet.obj.position);
+		magnet.SendMessage("disconnectRigidbody");
+		Assert.False(magnet.obj.isKinematic);
+		Host.Run(0.4f);
+		Assert.Empty(inbox.got);
+		Host.Run(0.2f);
+		Assert.Equal(new[] { "turnOn" }, inbox.got);
+	}
+
+	// J35: a teleport shrinks the hero into it, stops him, brings him out at its out point turned back, grows him there
+	// and sets him going again.
+	[Fact]
+	public void TeleportMovesTheHeroToItsOutPoint() {
+		Player p = PlayerLevel.build();
+		PlayerLevel.go();
+		Teleport tp = new GameObject("Teleport").AddComponent<Teleport>();
+		tp.inParticle = tp.gameObject.AddComponent<ParticleSystem>();
+		tp.epicenterIn = PlayerLevel.child(tp.transform, "In", new Vector3(0f, 1f, 2f));
+		TeleportPoint exit = new GameObject("Exit").AddComponent<TeleportPoint>();
+		exit.outPoint = PlayerLevel.child(exit.transform, "Out", new Vector3(0f, 10f, 30f));
+		exit.epiPoint = PlayerLevel.child(exit.transform, "Epi", new Vector3(0f, 11f, 30f));
+		exit.particles = exit.gameObject.AddComponent<ParticleSystem>();
+		tp.outPoints = new TeleportPoint[] { exit };
+		tp.SendMessage("OnTriggerEnter", p.collider);
+		Host.Run(0.2f);
+		Assert.False(p.active || p.enabled);
+		Assert.True(p.transform.localScale.x < 0.5f && tp.inParticle.isPlaying);
+		Host.Run(1.2f);
+		near(exit.outPoint.position, p.transform.position);
+		Assert.True(p.reverce);
+		Host.Run(0.3f);
+		Assert.True(exit.particles.isPlaying);
+		Assert.Equal(Vector3.one, p.transform.localScale);
+		Assert.True(p.active && p.enabled && !p.rigidbody.isKinematic);
+	}
+
+	// J35: a bounce pad hit by the hero starts its animation, whose end launches him; a fan pushes him along its axis
+	// with his spring off and Fun on; a catch-and-jump zone holds his rise at maxLift and pushes him on as he leaves.
+	[Fact]
+	public void PadsFansAndLiftsPushTheHero() {
+		Player p = PlayerLevel.build();
+		PlayerLevel.go();
+		Bounce pad = new GameObject("Pad").AddComponent<Bounce>();
+		Animator padAnim = pad.gameObject.AddComponent<Animator>();
+		pad.SendMessage("OnCollisionEnter", new Collision { collider = p.collider });
+		Assert.True(padAnim.GetBool("Start"));
+		p.rigidbody.velocity = Vector3.zero;
+		pad.SendMessage("bounceEnd");
+		Host.Run(0.02f);
+		Assert.Equal(11.43f, p.rigidbody.velocity.z, 2);
+		Assert.InRange(p.rigidbody.velocity.y, 15f, 22.9f);
+
+		Fun fan = new GameObject("Fan").AddComponent<Fun>();
+		fan.axis = Vector3.up;
+		fan.SendMessage("OnTriggerEnter", p.collider);
+		Assert.Equal(0f, p.rigidbody.velocity.y);
+		for(int i = 0; i < 10; i++) { fan.SendMessage("OnTriggerStay", p.collider); Host.Frame(); }
+		Assert.True(p.GetComponent<Animator>().GetBool("Fun") && !p.getSpring()._activated);
+		Assert.True(p.rigidbody.velocity.y > 2f);
+		fan.SendMessage("OnTriggerExit", p.collider);
+		Assert.False(p.GetComponent<Animator>().GetBool("Fun"));
+		Assert.True(p.getSpring()._activated);
+
+		catchAndJump lift = new GameObject("Lift").AddComponent<catchAndJump>();
+		lift.gameObject.AddComponent<MeshRenderer>();
+		lift.maxVelocity = 9f;
+		Host.Frame();
+		lift.SendMessage("OnTriggerEnter", p.collider);
+		lift.SendMessage("OnTriggerStay", p.collider);
+		Host.Run(0.2f);
+		Assert.Equal(2f, p.rigidbody.velocity.y);
+		lift.SendMessage("OnTriggerExit", p.collider);
+		Host.Frame();
+		Assert.Equal(9f, p.rigidbody.velocity.z);
+	}
 }
