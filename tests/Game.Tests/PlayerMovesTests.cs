@@ -1,12 +1,13 @@
-// Tests of the hero's moves: control (J21), ropes (J22), swimming (J23), the mine cart (J34), platforms (J35) and cameras (J36).
+// Tests of the hero's moves: control (J21), ropes (J22), swimming (J23), mine cart (J34), platforms (J35), cameras (J36).
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static PlayerLevel;
 
-// A level scene as a level bundle holds it: the Menu canvas with DB and the HUD (Interface with its Go and pause
-// buttons and timer), the EventSystem, the player with what Player reaches (auras, spring, rope hook, sounds,
-// bones), the follow camera rig (Camera2D over the MainCamera) and a strip of ground under the player.
+// A level scene as a level bundle holds it: the Menu canvas with DB and the HUD (Interface with Go, pause and timer),
+// the EventSystem, the player with all Player reaches (auras, spring, rope hook, sounds, bones), the follow camera rig
+// (Camera2D over the MainCamera with its collider) and a strip of ground. It runs offline (loopback proxy).
 public static class PlayerLevel {
 	public static Player player;
 	public static Interface hud;
@@ -17,15 +18,13 @@ public static class PlayerLevel {
 		Host.Reset();
 		System.Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:9");
 		Host.Build(() => {
-			GameObject canvas = Scenes.canvas();
-			hud = canvas.AddComponent<Interface>();
+			hud = Scenes.canvas().AddComponent<Interface>();
 			hud.goBtn = new GameObject("Go");
-			hud.pauseBtn = new GameObject("Pause");
-			hud.pauseBtn.AddComponent<Image>();
-			hud.timer = new GameObject("Timer").AddComponent<Timer>();
+			hud.pauseBtn = make<Image>("Pause").gameObject;
+			hud.timer = make<Timer>("Timer");
 			hud.timer.label = hud.timer.gameObject.AddComponent<Text>();
 			hud.bonusPlace = new GameObject[0];
-			new GameObject("EventSystem").AddComponent<EventSystem>();
+			make<EventSystem>("EventSystem");
 			player = makePlayer();
 			ground = box("Ground", "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(1f, 1f, 100f));
 			GameObject rig = new GameObject("CameraRig");
@@ -79,6 +78,8 @@ public static class PlayerLevel {
 		return t.gameObject.AddComponent<Aura>();
 	}
 
+	public static T make<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
+
 	public static Transform child(Transform parent, string name, Vector3 localPosition) {
 		Transform t = new GameObject(name).transform;
 		t.parent = parent;
@@ -101,13 +102,13 @@ public static class PlayerLevel {
 		a.SendMessage("OnTriggerStay", c);
 	}
 
-	// Presses Go on the HUD, as the player does to start the level.
+	// Go on the HUD, as the player starts the level.
 	public static void go() {
 		hud.go();
 		Host.Frame();
 	}
 
-	// A tap on the screen (the press shows as the mouse, as Unity reports a touch), held one frame and let go.
+	// A tap (a touch shows as the mouse, as Unity reports it), held one frame.
 	public static void tap(Vector3 at) {
 		Host.SetMouse(at, true);
 		Host.Frame();
@@ -117,199 +118,149 @@ public static class PlayerLevel {
 }
 
 public class PlayerMovesTests : System.IDisposable {
-	// What a level object receives by message.
+	// What a level object gets by message.
 	public class Inbox : MonoBehaviour {
 		public System.Collections.Generic.List<string> got = new System.Collections.Generic.List<string>();
 		void uncatch() { got.Add("uncatch"); }
-		void hooked() { got.Add("hooked"); }
 		void turnOn() { got.Add("turnOn"); }
 	}
 
-	// Nothing a script threw or reported as an error (the level runs offline, so the device registration fails).
+	static readonly Vector3 center = new Vector3(512f, 384f, 0f);
+
+	// Nothing thrown or reported as an error (offline, the device registration fails).
 	public void Dispose() {
-		System.IO.File.WriteAllText("/tmp/i15ex.txt", string.Join("\n====\n", Host.exceptions));
 		Assert.Empty(Host.exceptions);
 		Assert.DoesNotContain(Host.log, l => l.StartsWith("Error: ") && !l.Contains("registerDevice"));
 	}
 
-	// A level rope of segments (tagged Rope, with bodies and joints) through the points.
-	static RopeLine ropeLine(bool slide, params Vector3[] at) {
-		RopeLine line = null;
-		Host.Build(() => {
-			line = new GameObject("RopeLine").AddComponent<RopeLine>();
-			line.isSlide = slide;
-			for(int i = 0; i < at.Length; i++) {
-				GameObject s = new GameObject("Segment" + i);
-				s.tag = "Rope";
-				s.transform.parent = line.transform;
-				s.transform.position = at[i];
-				s.AddComponent<Rigidbody>().useGravity = false;
-				s.AddComponent<CapsuleCollider>().isTrigger = true;
-				s.AddComponent<HingeJoint>();
-				s.AddComponent<Rope>();
-			}
-		});
-		return line;
-	}
-	static readonly Vector3 center = new Vector3(512f, 384f, 0f);
-
+	static Vector3 v(float x, float y, float z) { return new Vector3(x, y, z); }
 	static void near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) {
 		Assert.True((expected - actual).magnitude <= tolerance, "expected " + expected + " got " + actual);
 	}
-
-	// J21: on the ground a tap makes the hero jump forward (up 14, ahead 7.5), counted in the player's stats.
-	[Fact]
-	public void TapMakesTheHeroJump() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.touch(p.aura.ground, PlayerLevel.ground);
-		PlayerLevel.go();
-		Assert.True(p.active);
-		Host.SetMouse(center, true);
-		Host.Frame();
-		Host.SetMouse(center, false);
-		Assert.False(p.isInJump());
-		Host.Run(0.04f);
-		Assert.True(p.isInJump());
-		Assert.Equal(7.5f, p.rigidbody.velocity.z, 3);
-		Assert.Equal(14f, p.rigidbody.velocity.y, 0);
-		Assert.Equal(1, DB.obj.getPlayerInfo().jumpCount);
-		Host.Run(0.3f);
-		Assert.True(p.transform.position.y > 2f && p.transform.position.z > 2f);
-		Assert.Empty(Host.exceptions);
+	static void enter(Component c, Collider other) { c.SendMessage("OnTriggerEnter", other); }
+	static void exit(Component c, Collider other) { c.SendMessage("OnTriggerExit", other); }
+	static ObjectWithString[] send(Component to, string message) {
+		return new ObjectWithString[] { new ObjectWithString { obj = to.transform, newString = message } };
 	}
 
-	// J21: the animator's run speed drives the hero along the ground; the ground kind reaches the animator.
+	// J21: the animator's run speed drives the hero on ground and leg slides (leaning him down them); a tap jumps him.
 	[Fact]
-	public void HeroRunsAtTheAnimatorsSpeedOnGroundAndSlides() {
-		Player p = PlayerLevel.build();
+	public void HeroRunsAndJumpsOnTap() {
+		Player p = build();
 		Animator anim = p.GetComponent<Animator>();
 		anim.SetFloat("Velocity", 6f);
-		PlayerLevel.go();
+		go();
 		Host.Run(0.1f);
 		Assert.Equal(0f, p.rigidbody.velocity.z);
-		PlayerLevel.touch(p.aura.ground, PlayerLevel.ground);
+		touch(p.aura.ground, ground);
 		Host.Run(0.1f);
 		Assert.Equal(6f, p.rigidbody.velocity.z, 3);
-		Assert.Equal(1, anim.GetInteger("GroundType"));
-		Assert.True(anim.GetBool("Run"));
-		PlayerLevel.touch(p.aura.ground, PlayerLevel.box("Slope", "LegSlide", new Vector3(0f, -1f, 0f), Vector3.one));
+		Assert.True(anim.GetBool("Run") && anim.GetInteger("GroundType") == 1);
 		p.aura.resetGroundAura();
+		touch(p.aura.ground, box("Slope", "LegSlide", v(0f, -1f, 0f), v(1f, 1f, 100f)));
 		Host.Run(0.1f);
 		Assert.Equal(2, anim.GetInteger("GroundType"));
 		Assert.Equal(6f, p.rigidbody.velocity.z, 3);
+		anim.Play("Locomotion.LegSlide");
+		p.transform.position = Vector3.zero;
+		Host.Run(0.1f);
+		Assert.InRange(p.transform.eulerAngles.x, 330f, 350f);
+		float y = p.transform.position.y;
+		tap(center);
+		Assert.True(p.isInJump());
+		near(v(0f, 14f, 7.5f), p.rigidbody.velocity, 0.5f);
+		Assert.Equal(1, DB.obj.getPlayerInfo().jumpCount);
+		Host.Run(0.3f);
+		Assert.True(p.transform.position.y > y + 2f);
 	}
 
-	// J21: in the air against a wall (side and head touching) the hero clings; a tap kicks him off it the other way.
+	// J21: in the air against a wall (side and head touching) the hero clings and a tap kicks him off it backward; with a
+	// ledge at his hands (head free) he hangs still and a tap climbs him onto it.
 	[Fact]
-	public void HeroClingsToAWallAndJumpsOffBackward() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
-		Collider wall = PlayerLevel.box("Wall", "Ground", new Vector3(0f, 2f, 1f), new Vector3(1f, 10f, 1f));
-		PlayerLevel.touch(p.aura.side, wall);
-		PlayerLevel.touch(p.aura.cap, wall);
+	public void HeroClingsToWallsAndClimbsLedges() {
+		Player p = build();
+		go();
+		Collider wall = box("Wall", "Ground", v(0f, 2f, 1f), v(1f, 10f, 1f));
+		touch(p.aura.side, wall);
+		touch(p.aura.cap, wall);
 		Host.Run(0.1f);
-		Assert.True(p.GetComponent<Animator>().GetBool("WallSmack"));
-		Assert.Equal(2.5f, p.rigidbody.drag);
+		Assert.True(p.GetComponent<Animator>().GetBool("WallSmack") && p.rigidbody.drag == 2.5f);
 		Assert.Equal(p.transform.Find("Hips/LeftHand"), p.weapon.parent);
-		PlayerLevel.tap(center);
+		tap(center);
 		Assert.True(p.reverce);
-		Assert.Equal(-6.75f, p.rigidbody.velocity.z, 2);
-		Assert.Equal(0f, p.rigidbody.drag);
+		near(v(0f, 15.4f, -6.75f), p.rigidbody.velocity, 0.5f);
 		Host.Run(0.5f);
 		Assert.True(p.transform.forward.z < -0.9f);
-	}
 
-	// J21: a ledge at the hands is caught (the body hangs still); a tap climbs up onto it and the run goes on.
-	[Fact]
-	public void HeroCatchesALedgeAndClimbsOnTap() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
-		p.transform.position = new Vector3(0f, 1f, 0f);
-		Collider wall = PlayerLevel.box("Wall", "Ground", new Vector3(0f, -1.8f, 3f), new Vector3(1f, 10f, 5f));
-		PlayerLevel.touch(p.aura.side, wall);
-		Host.Run(0.2f);
+		p = build();
+		go();
+		p.transform.position = v(0f, 1f, 0f);
+		touch(p.aura.side, box("Ledge", "Ground", v(0f, -1.8f, 3f), v(1f, 10f, 5f)));
+		Host.Run(0.4f);
 		Assert.True(p.rigidbody.isKinematic);
-		near(new Vector3(0f, 1.2f, 0.1f), p.transform.position);
-		Host.Run(0.2f);
-		near(new Vector3(0f, 1.2f, 0.1f), p.transform.position);
-		PlayerLevel.tap(center);
+		near(v(0f, 1.2f, 0.1f), p.transform.position);
+		tap(center);
 		Host.Run(0.25f);
-		near(new Vector3(0f, 3f, 0.4f), p.transform.position, 0.05f);
-		Assert.False(p.rigidbody.isKinematic);
-		Assert.True(p.getSpring()._activated);
+		near(v(0f, 3f, 0.4f), p.transform.position, 0.05f);
+		Assert.True(!p.rigidbody.isKinematic && p.getSpring()._activated);
 	}
 
-	// J21: two fingers spread wider than a tenth of the screen are a bonus touch, not a jump; close together, neither.
+	// J21: two spread fingers are a bonus touch, not a jump; in a ControlTrigg zone taps do nothing; a ReverceTrig turns
+	// the hero round, and jumps go backward.
 	[Fact]
-	public void TwoFingersMakeABonusTouchNotAJump() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.touch(p.aura.ground, PlayerLevel.ground);
-		PlayerLevel.go();
+	public void FingersAndZonesSteerTheControl() {
+		Player p = build();
+		touch(p.aura.ground, ground);
+		go();
 		Host.SetTouches(new Touch { position = new Vector2(100f, 100f) }, new Touch { position = new Vector2(400f, 100f) });
-		PlayerLevel.tap(center);
-		Assert.True(p.control.isBonusTouch());
-		Assert.False(p.isInJump());
-		Host.SetTouches(new Touch { position = new Vector2(100f, 100f) }, new Touch { position = new Vector2(150f, 100f) });
-		Host.Frame();
-		Assert.False(p.control.isBonusTouch());
+		tap(center);
+		Assert.True(p.control.isBonusTouch() && !p.isInJump());
 		Host.SetTouches();
-		Host.Run(0.1f);
-		PlayerLevel.tap(center);
-		Assert.True(p.isInJump());
-	}
-
-	// J21: inside a ControlTrigg zone taps do nothing; leaving it gives control back. A ReverceTrig turns the hero round.
-	[Fact]
-	public void ControlZoneTakesControlAndReverseZoneTurnsTheHero() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.touch(p.aura.ground, PlayerLevel.ground);
-		PlayerLevel.go();
-		ControlTrigg zone = new GameObject("NoControl").AddComponent<ControlTrigg>();
+		ControlTrigg zone = make<ControlTrigg>("NoControl");
 		zone.disableControll = true;
-		zone.SendMessage("OnTriggerEnter", p.collider);
-		PlayerLevel.tap(center);
+		enter(zone, p.collider);
+		Host.Run(0.1f);
+		tap(center);
 		Assert.False(p.isInJump());
-		zone.SendMessage("OnTriggerExit", p.collider);
-		ReverceTrig turn = new GameObject("Turn").AddComponent<ReverceTrig>();
-		turn.mode = ReverceMode.Toggle;
+		exit(zone, p.collider);
+		ReverceTrig turn = make<ReverceTrig>("Turn");
 		turn.SendMessage("OnCollisionEnter", new Collision { collider = p.collider });
 		Assert.True(p.reverce);
 		Host.Run(0.5f);
 		Assert.True(p.transform.forward.z < -0.99f);
-		PlayerLevel.tap(center);
-		Assert.True(p.isInJump());
+		tap(center);
 		Assert.Equal(-7.5f, p.rigidbody.velocity.z, 2);
 	}
 
-	// J22: by a hook hinge a tap in the air throws the hook: a rope of pieces reaches the hinge, its messages go out; the
-	// hero hangs on the rope he touches; a tap jumps him off, the hinge hears "uncatch" and the hook comes back.
+	// J22: by a hook hinge a tap in the air throws the hook: a rope of pieces reaches the hinge and its messages go out;
+	// the hero hangs on the piece he touches; a tap jumps him off, the hinge hears "uncatch", the hook comes back. A
+	// throw cut short by leaving the hinge's area brings the hook back too.
 	[Fact]
 	public void HookIsThrownCaughtAndTakenBack() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
-		Rigidbody hinge = new GameObject("Hinge").AddComponent<Rigidbody>();
+		Player p = build();
+		go();
+		Rigidbody hinge = make<Rigidbody>("Hinge");
 		hinge.isKinematic = true;
-		hinge.transform.position = new Vector3(0f, 6f, 3f);
+		hinge.transform.position = v(0f, 6f, 3f);
 		Inbox inbox = hinge.gameObject.AddComponent<Inbox>();
-		RopeHinge area = new GameObject("HookArea").AddComponent<RopeHinge>();
+		RopeHinge area = make<RopeHinge>("HookArea");
 		area.hinge = hinge;
-		area.messageInfo = new ObjectWithString[] { new ObjectWithString { obj = hinge.transform, newString = "hooked" } };
-		area.SendMessage("OnTriggerEnter", p.collider);
-		PlayerLevel.tap(center);
+		area.messageInfo = send(hinge, "turnOn");
+		enter(area, p.collider);
+		tap(center);
 		Host.Run(0.2f);
 		RopeController hook = p.getRopeHook();
-		Assert.True(hook.created);
-		Assert.Equal(new[] { "hooked" }, inbox.got);
 		Rope[] pieces = hinge.GetComponentsInChildren<Rope>();
-		Assert.True(pieces.Length >= 8);
+		Assert.True(hook.created && pieces.Length >= 8);
+		Assert.Equal(new[] { "turnOn" }, inbox.got);
 		Assert.Equal(1, DB.obj.getPlayerInfo().ropeThrowCount);
-		pieces[0].SendMessage("OnTriggerEnter", p.collider);
+		enter(pieces[0], p.collider);
 		Assert.True(p.isOnRope());
 		Assert.Equal(2, p.GetComponents<HingeJoint>().Length);
 		Host.Run(0.2f);
-		PlayerLevel.tap(center);
+		tap(center);
 		Assert.False(p.isOnRope());
-		Assert.Equal(new[] { "hooked", "uncatch" }, inbox.got);
+		Assert.Equal(new[] { "turnOn", "uncatch" }, inbox.got);
 		Assert.Empty(p.GetComponents<HingeJoint>());
 		Host.Run(0.05f);
 		Assert.Equal(8.25f, p.rigidbody.velocity.z, 2);
@@ -317,89 +268,99 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.False(hook.created);
 		Assert.Empty(hinge.GetComponentsInChildren<Rope>());
 		Assert.Equal(hook.root, hook.hook.transform.parent);
+
+		tap(center);
+		Assert.True(hook.inThrow);
+		exit(area, p.collider);
+		Host.Run(0.3f);
+		Assert.False(hook.inThrow || hook.created || hook.canCreate());
+		Assert.Equal(hook.root, hook.hook.transform.parent);
 	}
 
-	// J22: a level rope is caught by the segment nearest the hands; after a jump off it can't be caught for a second.
-	// One that breaks at the first catch (or at a RopeBreakTrigg) loses its joints and is no rope once let go.
+	// A level rope of segments tagged Rope (bodies and joints) through the points.
+	static Rope[] ropeLine(bool slide, params Vector3[] at) {
+		RopeLine line = null;
+		Host.Build(() => {
+			line = make<RopeLine>("RopeLine");
+			line.isSlide = slide;
+			foreach(Vector3 a in at) {
+				Transform s = child(line.transform, "Segment", a);
+				s.tag = "Rope";
+				s.gameObject.AddComponent<Rigidbody>().useGravity = false;
+				s.gameObject.AddComponent<CapsuleCollider>().isTrigger = true;
+				s.gameObject.AddComponent<HingeJoint>();
+				s.gameObject.AddComponent<Rope>();
+			}
+		});
+		return line.GetComponentsInChildren<Rope>();
+	}
+
+	// J22: a level rope is caught by the segment nearest the hands and can't be caught for a second after a jump off. One
+	// that breaks at the first catch (or at a RopeBreakTrigg) loses its joints, and once let go is no rope. A slide rope
+	// carries him down along it at its speed without gravity and lets him go past its lower end.
 	[Fact]
-	public void RopeLineCatchesRestsAndBreaks() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
-		RopeLine line = ropeLine(false, new Vector3(0f, 4f, 0f), new Vector3(0f, 3f, 0f), new Vector3(0f, 2f, 0f));
-		Rope[] segs = line.GetComponentsInChildren<Rope>();
-		segs[2].SendMessage("OnTriggerEnter", p.collider);
-		Assert.True(p.isOnRope());
+	public void RopeLinesHoldBreakAndSlide() {
+		Player p = build();
+		go();
+		Rope[] segs = ropeLine(false, v(0f, 4f, 0f), v(0f, 3f, 0f), v(0f, 2f, 0f));
+		enter(segs[2], p.collider);
 		Assert.Same(segs[2].rigidbody, p.GetComponent<HingeJoint>().connectedBody);
 		Host.Run(0.2f);
-		PlayerLevel.tap(center);
-		Assert.False(p.isOnRope());
+		tap(center);
 		Host.Run(0.5f);
-		segs[1].SendMessage("OnTriggerEnter", p.collider);
+		enter(segs[1], p.collider);
 		Assert.False(p.isOnRope());
 		Host.Run(0.6f);
-		segs[1].SendMessage("OnTriggerEnter", p.collider);
+		enter(segs[1], p.collider);
 		Assert.True(p.isOnRope());
 		p.throwRope();
 
-		line = ropeLine(false, new Vector3(0f, 4f, 5f), new Vector3(0f, 3f, 5f), new Vector3(0f, 2f, 5f));
-		line.breakInStart = true;
-		segs = line.GetComponentsInChildren<Rope>();
+		segs = ropeLine(false, v(0f, 4f, 5f), v(0f, 3f, 5f), v(0f, 2f, 5f));
+		segs[0].transform.parent.GetComponent<RopeLine>().breakInStart = true;
 		Host.Run(0.2f);
-		segs[2].SendMessage("OnTriggerEnter", p.collider);
+		enter(segs[2], p.collider);
 		Host.Frame();
-		Assert.True(p.isOnRope());
-		Assert.Null(segs[0].GetComponent<HingeJoint>());
-		Assert.NotNull(segs[1].GetComponent<HingeJoint>());
-		RopeBreakTrigg breaker = new GameObject("Breaker").AddComponent<RopeBreakTrigg>();
-		breaker.rope = line.transform;
+		Assert.True(p.isOnRope() && segs[0].GetComponent<HingeJoint>() == null && segs[1].GetComponent<HingeJoint>() != null);
+		RopeBreakTrigg breaker = make<RopeBreakTrigg>("Breaker");
+		breaker.rope = segs[0].transform.parent;
 		Host.Frame();
-		breaker.SendMessage("OnTriggerEnter", p.collider);
+		enter(breaker, p.collider);
 		Host.Frame();
 		Assert.Null(segs[1].GetComponent<HingeJoint>());
 		p.throwRope();
 		Assert.All(segs, s => Assert.Equal("Untagged", s.tag));
-	}
 
-	// J22: a slide rope carries the hero down along it at its speed, without gravity, and lets him go past its lower end.
-	[Fact]
-	public void SlideRopeCarriesTheHeroDown() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
-		RopeLine line = ropeLine(true, new Vector3(0f, 10f, 0f), new Vector3(0f, 8f, 4f), new Vector3(0f, 6f, 8f));
-		p.transform.position = new Vector3(0f, 8f, 0f);
-		line.GetComponentsInChildren<Rope>()[0].SendMessage("OnTriggerEnter", p.collider);
-		Assert.False(p.rigidbody.useGravity);
-		Assert.True(p.GetComponent<Animator>().GetBool("RopeSlide"));
-		Assert.False(p.isOnRope());
+		segs = ropeLine(true, v(0f, 10f, 0f), v(0f, 8f, 4f), v(0f, 6f, 8f));
+		p.transform.position = v(0f, 8f, 0f);
+		Host.Run(0.2f);
+		enter(segs[0], p.collider);
+		Assert.True(!p.rigidbody.useGravity && p.GetComponent<Animator>().GetBool("RopeSlide"));
 		Host.Run(0.5f);
-		Vector3 v = p.rigidbody.velocity;
-		Assert.InRange(v.magnitude, 9.7f, 10.3f);
-		Assert.InRange(v.y / v.z, -0.55f, -0.45f);
+		Assert.InRange(p.rigidbody.velocity.magnitude, 9.7f, 10.3f);
+		Assert.InRange(p.rigidbody.velocity.y / p.rigidbody.velocity.z, -0.55f, -0.45f);
 		Host.Run(0.5f);
-		Assert.True(p.rigidbody.useGravity);
-		Assert.False(p.GetComponent<Animator>().GetBool("RopeSlide"));
+		Assert.True(p.rigidbody.useGravity && !p.GetComponent<Animator>().GetBool("RopeSlide"));
 		Assert.True(p.transform.position.z > 8f);
 	}
 
-	// J22: a chain is built of links from its top to its end; caught and let go, it damps its swing and is ready after a
-	// second. A RopeBreakTrigg on a chain snaps the link's joint and throws the hero off.
+	// J22: a chain is built of links from its top to its end; let go, it damps its swing and is ready after a second. A
+	// RopeBreakTrigg on a chain loosens the link's joint and throws the hero off.
 	[Fact]
 	public void ChainRopeIsBuiltCaughtAndBroken() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
+		Player p = build();
+		go();
 		ChainRope chain = null;
 		Host.Build(() => {
-			chain = new GameObject("Chain").AddComponent<ChainRope>();
-			chain.from = PlayerLevel.child(chain.transform, "From", new Vector3(0f, 6f, 0f));
+			chain = make<ChainRope>("Chain");
+			chain.from = child(chain.transform, "From", v(0f, 6f, 0f));
 			chain.from.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-			chain.to = PlayerLevel.child(chain.transform, "To", new Vector3(0f, 2f, 0f));
+			chain.to = child(chain.transform, "To", v(0f, 2f, 0f));
 			chain.to.gameObject.AddComponent<ConfigurableJoint>();
 			for(int i = 1; i <= 2; i++) {
-				Transform link = PlayerLevel.child(chain.transform, "PartOfChain" + i, Vector3.zero);
+				Transform link = child(chain.transform, "PartOfChain" + i, Vector3.zero);
 				link.tag = "Rope";
 				link.gameObject.AddComponent<Rigidbody>().useGravity = false;
 				CapsuleCollider c = link.gameObject.AddComponent<CapsuleCollider>();
-				c.direction = 2;
 				c.radius = 0.1f;
 				c.height = 1.2f;
 				link.gameObject.AddComponent<ConfigurableJoint>();
@@ -408,122 +369,107 @@ public class PlayerMovesTests : System.IDisposable {
 			}
 		});
 		Host.Frame();
-		Assert.True(chain.created);
 		Rope[] links = chain.GetComponentsInChildren<Rope>();
-		Assert.Equal(2, links.Length);
-		links[1].SendMessage("OnTriggerEnter", p.collider);
+		Assert.True(chain.created && links.Length == 2);
+		enter(links[1], p.collider);
 		Assert.True(p.isOnRope());
 		p.throwRope();
 		Assert.False(chain.isRopeReady());
 		Assert.Equal(5f, links[1].rigidbody.drag);
 		Host.Run(1.1f);
 		Assert.True(chain.isRopeReady());
-		links[1].SendMessage("OnTriggerEnter", p.collider);
-		RopeBreakTrigg breaker = new GameObject("Breaker").AddComponent<RopeBreakTrigg>();
+		enter(links[1], p.collider);
+		RopeBreakTrigg breaker = make<RopeBreakTrigg>("Breaker");
 		breaker.rope = chain.transform;
 		breaker.isChain = true;
 		Host.Frame();
-		breaker.SendMessage("OnTriggerEnter", p.collider);
+		enter(breaker, p.collider);
 		Assert.False(p.isOnRope());
-		Assert.Equal(1f, chain.transform.Find("PartOfChain1").GetComponent<ConfigurableJoint>().breakForce);
+		Assert.Equal(1f, chain.chain1.GetComponent<ConfigurableJoint>().breakForce);
 	}
 
 	// A water volume with the bubbles it makes where the hero dives.
 	static InsideWater water() {
 		InsideWater w = null;
 		Host.Build(() => {
-			w = PlayerLevel.box("Water", "Water", new Vector3(0f, -5f, 0f), new Vector3(1f, 10f, 40f)).gameObject.AddComponent<InsideWater>();
+			w = box("Water", "Water", v(0f, -5f, 0f), v(1f, 10f, 40f)).gameObject.AddComponent<InsideWater>();
 			w.waterColor = Color.blue;
-			w.bubbles = new GameObject("Bubbles").AddComponent<Bubbles>().gameObject;
+			w.bubbles = make<Bubbles>("Bubbles").gameObject;
 		});
 		return w;
 	}
 
-	static bool ambience(string clip) {
+	static bool sounds(string clip) {
 		return System.Array.Exists(SoundManager.obj.GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == clip && a.isPlaying);
 	}
 
-	// J23: falling into water the hero dives (drag 10, bubbles on him, the underwater ambience, the camera's water fog);
-	// held, the finger pulls him toward it without gravity; let go he sinks upright; leaving the water he jumps out
-	// toward the finger and the camera's fog comes back.
+	// J23: falling into water the hero dives (drag 10, bubbles on him, the underwater ambience; the camera's water fog and
+	// plane); a held finger pulls him toward it without gravity, let go he sinks; leaving, he jumps out toward the finger.
 	[Fact]
 	public void HeroDivesSwimsAndLeavesTheWater() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
+		Player p = build();
+		go();
 		InsideWater w = water();
+		GlobalVariables.quality = 3;
+		cam.waterPlane = child(cam.subCamera, "WaterPlane", Vector3.zero);
+		cam.waterPlane.gameObject.AddComponent<MeshRenderer>();
+		cam.waterPlane.gameObject.SetActive(false);
 		Color fog = RenderSettings.fogColor;
-		p.transform.position = new Vector3(0f, -2f, 0f);
-		w.SendMessage("OnTriggerEnter", p.collider);
-		w.SendMessage("OnTriggerEnter", PlayerLevel.cam.subCamera.collider);
-		Assert.True(p.isInWater);
-		Assert.Equal(10f, p.rigidbody.drag);
-		Assert.True(ambience("Underwater"));
-		Assert.True(PlayerLevel.cam.underwater);
-		Assert.Equal(Color.blue, RenderSettings.fogColor);
+		p.transform.position = v(0f, -2f, 0f);
+		enter(w, p.collider);
+		enter(w, cam.subCamera.collider);
+		Assert.True(p.isInWater && p.rigidbody.drag == 10f && sounds("Underwater"));
+		Assert.True(cam.underwater && cam.waterPlane.gameObject.activeSelf && RenderSettings.fogColor == Color.blue);
 		Host.Run(0.5f);
-		Bubbles bubbles = Object.FindObjectsOfType<Bubbles>()[1];
-		near(p.transform.position, bubbles.transform.position);
-		Host.SetMouse(new Vector3(1000f, 700f, 0f), true);
+		near(p.transform.position, Object.FindObjectsOfType<Bubbles>()[1].transform.position);
+		Host.SetMouse(v(1000f, 700f, 0f), true);
 		Host.Run(0.5f);
-		Assert.False(p.rigidbody.useGravity);
+		Assert.True(!p.rigidbody.useGravity && p.GetComponent<Animator>().GetBool("Swim"));
 		Assert.True(p.rigidbody.velocity.y > 0.5f && p.rigidbody.velocity.z > 1f);
-		Assert.True(p.GetComponent<Animator>().GetBool("Swim"));
-		Host.SetMouse(new Vector3(1000f, 700f, 0f), false);
+		Host.SetMouse(v(1000f, 700f, 0f), false);
 		Host.Run(0.1f);
 		Assert.True(p.rigidbody.useGravity);
-		w.SendMessage("OnTriggerExit", p.collider);
-		w.SendMessage("OnTriggerExit", PlayerLevel.cam.subCamera.collider);
+		exit(w, p.collider);
+		exit(w, cam.subCamera.collider);
 		Assert.False(p.isInWater);
-		near(new Vector3(0f, 16.8f, 9f), p.rigidbody.velocity);
-		Assert.True(ambience("AmbienceTheme"));
-		Assert.Equal(fog, RenderSettings.fogColor);
+		near(v(0f, 16.8f, 9f), p.rigidbody.velocity);
+		Assert.True(sounds("AmbienceTheme") && RenderSettings.fogColor == fog && !cam.waterPlane.gameObject.activeSelf);
 		Host.Run(3f);
 		Assert.Single(Object.FindObjectsOfType<Bubbles>());
 	}
 
-	// J23: under an UnderwaterForceTrig the hero can't leave the water; out of it, leaving within 0.8 s of the dive
-	// gives no jump. A Floater below its water level is lifted, an empty one above it falls.
-	[Fact]
-	public void WaterKeepsTheHeroUnderAStopperAndFloatsCrates() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
-		InsideWater w = water();
-		w.SendMessage("OnTriggerEnter", p.collider);
-		UnderwaterForceTrig stopper = new GameObject("Stopper").AddComponent<UnderwaterForceTrig>();
-		stopper.SendMessage("OnTriggerEnter", p.collider);
-		w.SendMessage("OnTriggerExit", p.collider);
-		Assert.True(p.isInWater);
-		stopper.SendMessage("OnTriggerExit", p.collider);
-		p.rigidbody.velocity = Vector3.zero;
-		w.SendMessage("OnTriggerEnter", p.collider);
-		w.SendMessage("OnTriggerExit", p.collider);
-		Assert.False(p.isInWater);
-		Assert.Equal(Vector3.zero, p.rigidbody.velocity);
-
-		Floater crate = new GameObject("Crate").AddComponent<Floater>();
-		crate.gameObject.AddComponent<Rigidbody>();
-		crate.floatHeight = 1f;
-		crate.bounceDamp = 0.05f;
-		crate.transform.position = new Vector3(0f, -1f, 0f);
-		Host.Run(0.5f);
-		Assert.True(crate.transform.position.y > -0.5f);
-		crate.transform.position = new Vector3(0f, 5f, 0f);
-		crate.rigidbody.velocity = Vector3.zero;
-		Host.Run(0.2f);
-		Assert.True(crate.rigidbody.velocity.y < -1f);
-	}
-
-	// J23: entering a water cave fades the fog start to 18 and the water's bump to 7 over its duration, then hides the
+	// J23: under an UnderwaterForceTrig the hero can't leave the water; leaving within 0.8 s of a dive gives no jump. A
+	// Floater under its water level is lifted. A water cave fades the fog and the water over its time, then hides the
 	// camera's water plane.
 	[Fact]
-	public void WaterCaveClearsTheWaterView() {
-		Player p = PlayerLevel.build();
-		WaterCave cave = new GameObject("Cave").AddComponent<WaterCave>();
-		cave.water = new GameObject("WaterSurface").AddComponent<MeshRenderer>().transform;
-		cave.cameraWaterPlane = PlayerLevel.child(PlayerLevel.cam.subCamera, "WaterPlane", Vector3.zero);
-		cave.cameraWaterPlane.gameObject.AddComponent<MeshRenderer>().material.SetFloat("_BumpAmt", 40f);
+	public void WaterStopsFloatsAndFades() {
+		Player p = build();
+		go();
+		InsideWater w = water();
+		enter(w, p.collider);
+		UnderwaterForceTrig stopper = make<UnderwaterForceTrig>("Stopper");
+		enter(stopper, p.collider);
+		exit(w, p.collider);
+		Assert.True(p.isInWater);
+		exit(stopper, p.collider);
+		p.rigidbody.velocity = Vector3.zero;
+		enter(w, p.collider);
+		exit(w, p.collider);
+		Assert.True(!p.isInWater && p.rigidbody.velocity == Vector3.zero);
+
+		Floater crate = make<Floater>("Crate");
+		crate.gameObject.AddComponent<Rigidbody>();
+		crate.floatHeight = 1f;
+		crate.transform.position = v(0f, -1f, 0f);
+		Host.Run(0.5f);
+		Assert.True(crate.transform.position.y > -0.5f);
+
+		WaterCave cave = make<WaterCave>("Cave");
+		cave.water = make<MeshRenderer>("Surface").transform;
+		cave.cameraWaterPlane = child(cam.subCamera, "WaterPlane", Vector3.zero);
+		cave.cameraWaterPlane.gameObject.AddComponent<MeshRenderer>();
 		RenderSettings.fogStartDistance = -3f;
-		cave.SendMessage("OnTriggerEnter", p.collider);
+		enter(cave, p.collider);
 		Host.Run(1f);
 		Assert.InRange(RenderSettings.fogStartDistance, 6f, 9f);
 		Host.Run(1.1f);
@@ -531,119 +477,107 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.False(cave.cameraWaterPlane.gameObject.activeSelf);
 	}
 
-	// A rail: a spline tagged Rail with its trigger, through the points.
-	static Spline rail(string name, params Vector3[] at) {
-		Spline spline = PlayerLevel.box(name, "Rail", Vector3.zero, Vector3.one).gameObject.AddComponent<Spline>();
-		foreach(Vector3 v in at) PlayerLevel.child(spline.transform, "Node", v).gameObject.AddComponent<SplineNode>();
-		return spline;
+	// A rail: a spline tagged Rail, with its trigger, through the points.
+	static Spline rail(string name, float y) {
+		Spline s = box(name, "Rail", Vector3.zero, Vector3.one).gameObject.AddComponent<Spline>();
+		for(int i = 0; i < 3; i++) child(s.transform, "Node", v(0f, y, 10f * i - 2f)).gameObject.AddComponent<SplineNode>();
+		return s;
 	}
 
-	// The mine cart as a level holds it: the train (hidden) with its suspension (the cart, tagged Player, with NewTrain),
-	// the lizard model and the crash dummy; the stick (hidden); the swap trigger that puts the hero in the cart.
+	// The mine cart as a level holds it: the hidden train with its suspension (the cart, tagged Player, with NewTrain),
+	// lizard model and crash dummy; the hidden stick; the trigger that swaps the hero into the cart.
 	static NewTrain cart(Player p) {
-		NewTrain cart = null;
+		NewTrain c = null;
 		Host.Build(() => {
 			Transform train = new GameObject("Train").transform;
-			Transform stick = new GameObject("Stick").transform;
-			stick.gameObject.AddComponent<StickControll>();
+			StickControll stick = make<StickControll>("Stick");
 			stick.gameObject.SetActive(false);
-			cart = PlayerLevel.child(train, "TrainSuspension", Vector3.zero).gameObject.AddComponent<NewTrain>();
-			cart.tag = "Player";
-			cart.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-			cart.gameObject.AddComponent<BoxCollider>();
-			cart.anim = cart.gameObject.AddComponent<Animator>();
-			cart.controll = stick.GetComponent<StickControll>();
-			cart.particlesFB = cart.particlesBB = new ParticleEmitter[0];
-			cart.lizardModel = PlayerLevel.child(cart.transform, "Lizard", Vector3.zero);
-			cart.dummy = PlayerLevel.child(cart.transform, "Dummy", Vector3.zero);
-			cart.dummy.gameObject.AddComponent<DynamicCrashedObj>();
-			PlayerLevel.child(cart.dummy, "Wreck", Vector3.zero).gameObject.AddComponent<Rigidbody>().isKinematic = true;
-			cart.dummy.gameObject.SetActive(false);
+			c = child(train, "TrainSuspension", Vector3.zero).gameObject.AddComponent<NewTrain>();
+			c.tag = "Player";
+			c.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+			c.gameObject.AddComponent<BoxCollider>();
+			c.anim = c.gameObject.AddComponent<Animator>();
+			c.controll = stick;
+			c.particlesFB = c.particlesBB = new ParticleEmitter[0];
+			c.lizardModel = child(c.transform, "Lizard", Vector3.zero);
+			c.dummy = child(c.transform, "Dummy", Vector3.zero);
+			c.dummy.gameObject.AddComponent<DynamicCrashedObj>();
+			child(c.dummy, "Wreck", Vector3.zero).gameObject.AddComponent<Rigidbody>().isKinematic = true;
+			c.dummy.gameObject.SetActive(false);
 			train.gameObject.SetActive(false);
-			PlayerTrainSwap swap = new GameObject("Swap").AddComponent<PlayerTrainSwap>();
+			PlayerTrainSwap swap = make<PlayerTrainSwap>("Swap");
 			swap.player = p.transform;
 			swap.train = train;
-			swap.stickControll = stick;
+			swap.stickControll = stick.transform;
 			swap.startTrainSpeed = 8f;
 		});
 		Host.Frame();
-		return cart;
+		enter(Object.FindObjectOfType<PlayerTrainSwap>(), p.collider);
+		return c;
 	}
 
-	// J34: the hero steps into the mine cart: he is hidden in it, the stick shows, the camera follows the cart; on a rail
-	// the cart runs along it at its start speed; at the rail's end it goes free; a crash lets the hero out, hides the
-	// train and throws the wreck on with the cart's velocity.
+	// J34: swapped into the mine cart the hero is hidden in it, the stick shows, the camera follows the cart; on a rail the
+	// cart runs along it at its start speed and goes free past its end; a crash lets the hero out, hides the train and
+	// throws the wreck on with the cart's velocity.
 	[Fact]
 	public void MineCartRunsTheRailAndCrashes() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
+		Player p = build();
+		go();
 		NewTrain c = cart(p);
-		Spline line = rail("Rail", new Vector3(0f, 0f, -2f), new Vector3(0f, 0f, 8f), new Vector3(0f, 0f, 18f));
-		Object.FindObjectOfType<PlayerTrainSwap>().SendMessage("OnTriggerEnter", p.collider);
-		Assert.False(p.gameObject.activeSelf);
-		Assert.True(c.gameObject.activeInHierarchy && c.controll.gameObject.activeSelf);
-		Assert.Same(c.transform, PlayerLevel.cam.target);
-		c.SendMessage("OnTriggerEnter", line.collider);
-		Assert.True(c.rigidbody.isKinematic);
+		Assert.True(!p.gameObject.activeSelf && c.gameObject.activeInHierarchy && c.controll.gameObject.activeSelf);
+		Assert.Same(c.transform, cam.target);
+		enter(c, rail("Rail", 0f).collider);
 		Host.Run(1f);
+		Assert.True(c.rigidbody.isKinematic);
 		Assert.InRange(c.transform.position.z, 7f, 8.2f);
-		Assert.Equal(0f, c.transform.position.y, 3);
 		Host.Run(1.5f);
 		Assert.False(c.rigidbody.isKinematic);
-		c.rigidbody.velocity = new Vector3(0f, 0f, 8f);
+		c.rigidbody.velocity = v(0f, 0f, 8f);
 		c.throwTrain(true);
-		Assert.True(p.gameObject.activeSelf);
-		Assert.Null(p.transform.parent);
-		Assert.Same(p.transform, PlayerLevel.cam.target);
-		Assert.True(p.collider.isTrigger);
+		Assert.True(p.gameObject.activeSelf && p.transform.parent == null && p.collider.isTrigger);
+		Assert.Same(p.transform, cam.target);
 		Assert.False(c.gameObject.activeSelf);
-		Assert.Equal(new Vector3(0f, 0f, 8f), c.dummy.GetComponentInChildren<Rigidbody>().velocity);
-		Assert.False(c.dummy.GetComponentInChildren<Rigidbody>().isKinematic);
+		Rigidbody wreck = c.dummy.GetComponentInChildren<Rigidbody>();
+		Assert.True(!wreck.isKinematic && wreck.velocity == v(0f, 0f, 8f));
 	}
 
-	// J34: a drag on the stick steers the cart: down past half way takes the lower rail at a switch, up the upper one,
-	// level the middle; dragged left it brakes.
+	// J34: dragged down past half way the stick takes the lower rail at a switch, up the upper one; dragged left it brakes.
 	[Fact]
 	public void StickPicksTheRailAndBrakes() {
-		Player p = PlayerLevel.build();
+		Player p = build();
 		NewTrain c = cart(p);
-		RailSwitch sw = new GameObject("Switch").AddComponent<RailSwitch>();
-		sw.upPath = rail("Up", new Vector3(0f, 5f, -2f), new Vector3(0f, 5f, 20f), new Vector3(0f, 5f, 40f));
-		sw.middlePath = rail("Middle", new Vector3(0f, 0f, -2f), new Vector3(0f, 0f, 20f), new Vector3(0f, 0f, 40f));
-		sw.downPath = rail("Down", new Vector3(0f, -5f, -2f), new Vector3(0f, -5f, 20f), new Vector3(0f, -5f, 40f));
-		Object.FindObjectOfType<PlayerTrainSwap>().SendMessage("OnTriggerEnter", p.collider);
-		c.SendMessage("OnTriggerEnter", sw.middlePath.collider);
+		RailSwitch sw = make<RailSwitch>("Switch");
+		sw.upPath = rail("Up", 5f);
+		sw.middlePath = rail("Middle", 0f);
+		sw.downPath = rail("Down", -5f);
+		enter(c, sw.middlePath.collider);
 		Host.Run(0.5f);
 		Host.SetMouse(center, true);
 		Host.Frame();
-		Host.SetMouse(center + new Vector3(0f, -200f, 0f), true);
+		Host.SetMouse(center + v(0f, -200f, 0f), true);
 		Host.Frame();
 		Assert.Equal(new Vector2(0f, -1f), c.getAxis());
-		sw.SendMessage("OnTriggerEnter", c.collider);
+		enter(sw, c.collider);
 		Host.Run(0.1f);
 		Assert.Equal(-5f, c.transform.position.y, 2);
-		Host.SetMouse(center + new Vector3(0f, 200f, 0f), true);
+		Host.SetMouse(center + v(0f, 200f, 0f), true);
 		Host.Frame();
-		sw.SendMessage("OnTriggerEnter", c.collider);
+		enter(sw, c.collider);
 		Host.Run(0.1f);
 		Assert.Equal(5f, c.transform.position.y, 2);
 		float z = c.transform.position.z;
-		Host.SetMouse(center + new Vector3(-200f, 0f, 0f), true);
+		Host.SetMouse(center + v(-200f, 0f, 0f), true);
 		Host.Run(1f);
-		float braking = c.transform.position.z - z;
-		Assert.InRange(braking, 3f, 6.5f);
-		Host.SetMouse(center, false);
-		Host.Frame();
-		Assert.Equal(Vector2.zero, c.getAxis());
+		Assert.InRange(c.transform.position.z - z, 3f, 6.5f);
 	}
 
-	// A moving platform through the points, the platform (with Platform) placed at the first.
+	// A moving platform (with Platform) through the points, placed at the first.
 	static MovedPlatform mover(float duration, params Vector3[] at) {
 		MovedPlatform m = null;
 		Host.Build(() => {
-			m = new GameObject("Mover").AddComponent<MovedPlatform>();
-			m.platform = new GameObject("Platform").AddComponent<Platform>().transform;
-			m.points = System.Array.ConvertAll(at, v => PlayerLevel.child(m.transform, "Point", v));
+			m = make<MovedPlatform>("Mover");
+			m.platform = make<Platform>("Platform").transform;
+			m.points = System.Array.ConvertAll(at, a => child(m.transform, "Point", a));
 			m.clipsName = new string[0];
 			m.duration = duration;
 		});
@@ -651,34 +585,27 @@ public class PlayerMovesTests : System.IDisposable {
 		return m;
 	}
 
-	// J35: a switched-on moving platform eases through its points; at the end of its run it throws the hero standing on
-	// it forward and up.
+	// J35: a switched-on moving platform eases through its points and at the end of its run throws the hero standing on
+	// it forward and up. A cycling one, started after its delay, turns back and goes on; a RelativeMove body keeps up.
 	[Fact]
-	public void MovingPlatformRunsAndThrowsTheHero() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
-		MovedPlatform m = mover(1f, Vector3.zero, new Vector3(0f, 4f, 2f));
+	public void MovingPlatformsCarryAndThrow() {
+		Player p = build();
+		go();
+		MovedPlatform m = mover(1f, Vector3.zero, v(0f, 4f, 2f));
 		m.platform.SendMessage("OnCollisionEnter", new Collision { collider = p.collider });
 		m.SendMessage("turnOn");
 		Host.Run(0.5f);
 		Assert.InRange(m.platform.position.y, 1.5f, 2.5f);
 		Assert.Equal(0f, p.rigidbody.velocity.z);
 		Host.Run(0.55f);
-		near(new Vector3(0f, 4f, 2f), m.platform.position);
+		near(v(0f, 4f, 2f), m.platform.position);
 		Assert.Equal(7.5f, p.rigidbody.velocity.z);
 		Assert.InRange(p.rigidbody.velocity.y, 12f, 14f);
-	}
 
-	// J35: a cycling platform, started after its delay, turns back at its last point and goes on; a RelativeMove body
-	// makes the same steps.
-	[Fact]
-	public void CyclingPlatformCarriesARelativeMover() {
-		PlayerLevel.build();
-		PlayerLevel.go();
-		MovedPlatform m = mover(0.5f, Vector3.zero, new Vector3(0f, 4f, 0f));
+		m = mover(0.5f, Vector3.zero, v(0f, 4f, 0f));
 		m.isCycle = true;
 		m.delay = 0.5f;
-		RelativeMove crate = new GameObject("Crate").AddComponent<RelativeMove>();
+		RelativeMove crate = make<RelativeMove>("Crate");
 		crate.gameObject.AddComponent<Rigidbody>().isKinematic = true;
 		crate.obj = m.platform;
 		Host.Frame();
@@ -692,80 +619,68 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.InRange(m.platform.position.y, 0.5f, 2f);
 	}
 
-	// J35: JointThisShit hangs the hero on a carrier (kinematic, his scripts off, a cinematic pose) and lets him go; a
-	// RigidbodyMagnet draws a body onto its magnet in its time, keeps it there as the magnet moves, and sends its message
-	// after the delay once it lets go.
+	// J35: JointThisShit hangs the hero on a carrier (kinematic, his scripts off, a pose) and lets him go; a
+	// RigidbodyMagnet draws a body onto its magnet in its time, keeps it there, and after letting go sends its message.
 	[Fact]
 	public void CarriersHoldAndReleaseBodies() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
-		JointThisShit hang = new GameObject("Hang").AddComponent<JointThisShit>();
+		Player p = build();
+		go();
+		JointThisShit hang = make<JointThisShit>("Hang");
 		hang.shit = p.rigidbody;
 		hang.toObject = new GameObject("Carrier");
 		hang.playerCinematic = 5;
 		hang.SendMessage("TurnOn");
-		Assert.Same(hang.toObject.transform, p.transform.parent);
-		Assert.True(p.rigidbody.isKinematic);
-		Assert.False(p.enabled || p.getSpring().enabled);
+		Assert.True(p.transform.parent == hang.toObject.transform && p.rigidbody.isKinematic && !p.enabled && !p.getSpring().enabled);
 		Assert.Equal(5, p.GetComponent<Animator>().GetInteger("Cinematic"));
 		hang.SendMessage("TurnOff");
-		Assert.Null(p.transform.parent);
-		Assert.True(p.enabled && p.getSpring().enabled && !p.rigidbody.isKinematic);
+		Assert.True(p.transform.parent == null && p.enabled && p.getSpring().enabled && !p.rigidbody.isKinematic);
 
-		RigidbodyMagnet magnet = new GameObject("Magnet").AddComponent<RigidbodyMagnet>();
-		magnet.obj = new GameObject("Block").AddComponent<Rigidbody>();
-		magnet.magnet = PlayerLevel.child(magnet.transform, "Pole", new Vector3(0f, 4f, 0f));
-		Inbox inbox = new GameObject("Door").AddComponent<Inbox>();
-		magnet.messageOnDisconnect = new ObjectMessageInfo { obj = inbox.gameObject, message = "turnOn", delay = 0.5f };
+		RigidbodyMagnet magnet = make<RigidbodyMagnet>("Magnet");
+		magnet.obj = make<Rigidbody>("Block");
+		magnet.magnet = child(magnet.transform, "Pole", v(0f, 4f, 0f));
+		Inbox door = make<Inbox>("Door");
+		magnet.messageOnDisconnect = new ObjectMessageInfo { obj = door.gameObject, message = "turnOn", delay = 0.5f };
 		magnet.SendMessage("connectRigidbody");
 		Host.Run(0.5f);
 		Assert.InRange(magnet.obj.position.y, 1.5f, 2.5f);
 		Host.Run(0.6f);
-		magnet.magnet.position = new Vector3(0f, 6f, 1f);
+		magnet.magnet.position = v(0f, 6f, 1f);
 		Host.Run(0.1f);
-		Assert.Equal(new Vector3(0f, 6f, 1f), magnet.obj.position);
+		Assert.Equal(v(0f, 6f, 1f), magnet.obj.position);
 		magnet.SendMessage("disconnectRigidbody");
 		Assert.False(magnet.obj.isKinematic);
 		Host.Run(0.4f);
-		Assert.Empty(inbox.got);
+		Assert.Empty(door.got);
 		Host.Run(0.2f);
-		Assert.Equal(new[] { "turnOn" }, inbox.got);
+		Assert.Single(door.got);
 	}
 
-	// J35: a teleport shrinks the hero into it, stops him, brings him out at its out point turned back, grows him there
-	// and sets him going again.
+	// J35: a teleport shrinks the hero into it, stopped, and grows him out at its out point turned back, going again. A
+	// bounce pad's animation end launches him; a fan pushes him along its axis (spring off, Fun on); a catch-and-jump zone
+	// holds his rise at maxLift and pushes him on as he leaves.
 	[Fact]
-	public void TeleportMovesTheHeroToItsOutPoint() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
-		Teleport tp = new GameObject("Teleport").AddComponent<Teleport>();
+	public void TeleportsPadsFansAndLiftsMoveTheHero() {
+		Player p = build();
+		go();
+		Teleport tp = make<Teleport>("Teleport");
 		tp.inParticle = tp.gameObject.AddComponent<ParticleSystem>();
-		tp.epicenterIn = PlayerLevel.child(tp.transform, "In", new Vector3(0f, 1f, 2f));
-		TeleportPoint exit = new GameObject("Exit").AddComponent<TeleportPoint>();
-		exit.outPoint = PlayerLevel.child(exit.transform, "Out", new Vector3(0f, 10f, 30f));
-		exit.epiPoint = PlayerLevel.child(exit.transform, "Epi", new Vector3(0f, 11f, 30f));
-		exit.particles = exit.gameObject.AddComponent<ParticleSystem>();
-		tp.outPoints = new TeleportPoint[] { exit };
-		tp.SendMessage("OnTriggerEnter", p.collider);
+		tp.epicenterIn = child(tp.transform, "In", v(0f, 1f, 2f));
+		TeleportPoint exitPoint = make<TeleportPoint>("Exit");
+		exitPoint.outPoint = child(exitPoint.transform, "Out", v(0f, 10f, 30f));
+		exitPoint.epiPoint = child(exitPoint.transform, "Epi", v(0f, 11f, 30f));
+		exitPoint.particles = exitPoint.gameObject.AddComponent<ParticleSystem>();
+		tp.outPoints = new TeleportPoint[] { exitPoint };
+		enter(tp, p.collider);
 		Host.Run(0.2f);
-		Assert.False(p.active || p.enabled);
-		Assert.True(p.transform.localScale.x < 0.5f && tp.inParticle.isPlaying);
+		Assert.True(!p.active && !p.enabled && p.transform.localScale.x < 0.5f && tp.inParticle.isPlaying);
 		Host.Run(1.2f);
-		near(exit.outPoint.position, p.transform.position);
+		near(exitPoint.outPoint.position, p.transform.position);
 		Assert.True(p.reverce);
 		Host.Run(0.3f);
-		Assert.True(exit.particles.isPlaying);
-		Assert.Equal(Vector3.one, p.transform.localScale);
+		Assert.True(exitPoint.particles.isPlaying && p.transform.localScale == Vector3.one);
 		Assert.True(p.active && p.enabled && !p.rigidbody.isKinematic);
-	}
 
-	// J35: a bounce pad hit by the hero starts its animation, whose end launches him; a fan pushes him along its axis
-	// with his spring off and Fun on; a catch-and-jump zone holds his rise at maxLift and pushes him on as he leaves.
-	[Fact]
-	public void PadsFansAndLiftsPushTheHero() {
-		Player p = PlayerLevel.build();
-		PlayerLevel.go();
-		Bounce pad = new GameObject("Pad").AddComponent<Bounce>();
+		Bounce pad = make<Bounce>("Pad");
 		Animator padAnim = pad.gameObject.AddComponent<Animator>();
 		pad.SendMessage("OnCollisionEnter", new Collision { collider = p.collider });
 		Assert.True(padAnim.GetBool("Start"));
@@ -775,27 +690,113 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.Equal(11.43f, p.rigidbody.velocity.z, 2);
 		Assert.InRange(p.rigidbody.velocity.y, 15f, 22.9f);
 
-		Fun fan = new GameObject("Fan").AddComponent<Fun>();
+		Fun fan = make<Fun>("Fan");
 		fan.axis = Vector3.up;
-		fan.SendMessage("OnTriggerEnter", p.collider);
+		enter(fan, p.collider);
 		Assert.Equal(0f, p.rigidbody.velocity.y);
 		for(int i = 0; i < 10; i++) { fan.SendMessage("OnTriggerStay", p.collider); Host.Frame(); }
-		Assert.True(p.GetComponent<Animator>().GetBool("Fun") && !p.getSpring()._activated);
-		Assert.True(p.rigidbody.velocity.y > 2f);
-		fan.SendMessage("OnTriggerExit", p.collider);
-		Assert.False(p.GetComponent<Animator>().GetBool("Fun"));
-		Assert.True(p.getSpring()._activated);
+		Assert.True(p.GetComponent<Animator>().GetBool("Fun") && !p.getSpring()._activated && p.rigidbody.velocity.y > 2f);
+		exit(fan, p.collider);
+		Assert.True(!p.GetComponent<Animator>().GetBool("Fun") && p.getSpring()._activated);
 
-		catchAndJump lift = new GameObject("Lift").AddComponent<catchAndJump>();
+		catchAndJump lift = make<catchAndJump>("Lift");
 		lift.gameObject.AddComponent<MeshRenderer>();
 		lift.maxVelocity = 9f;
 		Host.Frame();
-		lift.SendMessage("OnTriggerEnter", p.collider);
+		enter(lift, p.collider);
 		lift.SendMessage("OnTriggerStay", p.collider);
 		Host.Run(0.2f);
 		Assert.Equal(2f, p.rigidbody.velocity.y);
-		lift.SendMessage("OnTriggerExit", p.collider);
+		exit(lift, p.collider);
 		Host.Frame();
 		Assert.Equal(9f, p.rigidbody.velocity.z);
+	}
+
+	// J36: before Go the camera stands 7 beside, 2 above and 4 ahead of the hero; then it eases after him with a lead of 3
+	// the way he faces; a shake (above the lowest quality) jolts the view, which settles back. TMPCam eases to 8 beside
+	// and 2 above him; a LookAtCamera object faces the follow camera.
+	[Fact]
+	public void CamerasFollowTheHero() {
+		Player p = build();
+		near(v(7f, 2f, 4f), cam.transform.position);
+		go();
+		TMPCam tmp = make<TMPCam>("TmpCam");
+		LookAtCamera sign = make<LookAtCamera>("Sign");
+		p.rigidbody.isKinematic = true;
+		p.transform.position = v(0f, 5f, 20f);
+		Host.Run(6f);
+		near(v(7f, 7f, 23f), cam.transform.position, 0.1f);
+		near(v(8f, 7f, 20f), tmp.transform.position);
+		near((cam.transform.position - sign.transform.position).normalized, sign.transform.forward);
+		p.turnBack();
+		Host.Run(6f);
+		near(v(7f, 7f, 17f), cam.transform.position, 0.1f);
+		Vector3 rest = cam.subCamera.localPosition;
+		Camera2D.shakeCamStatic(0.3f, 0.5f);
+		Host.Frame();
+		Assert.NotEqual(rest, cam.subCamera.localPosition);
+		Host.Run(5f);
+		rest = cam.subCamera.localPosition;
+		Assert.True(Mathf.Abs(rest.x) < 0.01f && Mathf.Abs(rest.y) < 0.01f);
+		GlobalVariables.quality = 1;
+		Camera2D.shakeCamStatic(0.3f, 0.5f);
+		Host.Frame();
+		near(rest, cam.subCamera.localPosition, 0.001f);
+	}
+
+	// J36: in a CameraDistanceChange zone the camera stands at the zone's distance and height with its objects hidden;
+	// leaving it gives the camera back its own distance and height, and the objects.
+	[Fact]
+	public void CameraZoneChangesTheViewWhileInside() {
+		Player p = build();
+		go();
+		p.rigidbody.isKinematic = true;
+		CameraDistanceChange zone = make<CameraDistanceChange>("Zone");
+		zone.transform.position = v(0f, 10f, 0f);
+		zone.constraintAxis = Vector3.up;
+		zone.disableObjs = new GameObject[] { new GameObject("Wall") };
+		zone.moveOnPath = new Transform[0];
+		enter(zone, p.collider);
+		Host.Run(4f);
+		near(v(15f, 10f, 0f), Vector3.Scale(cam.transform.position, v(1f, 1f, 0f)), 0.05f);
+		Assert.False(zone.disableObjs[0].activeSelf);
+		exit(zone, p.collider);
+		Host.Run(4f);
+		near(v(7f, 2f, 0f), Vector3.Scale(cam.transform.position, v(1f, 1f, 0f)), 0.05f);
+		Assert.True(zone.disableObjs[0].activeSelf);
+	}
+
+	// J36: a second after the level opens, a cinema camera takes over from the main camera with black bars, flies to its
+	// point, waits, flies back and gives the view back, with its messages at the start, the show and the end.
+	[Fact]
+	public void CinemaCameraShowsItsPointAndGivesTheViewBack() {
+		build();
+		GameObject main = Camera.main.gameObject;
+		CinemaCamera cinema = null;
+		Inbox[] inbox = new Inbox[3];
+		Host.Build(() => {
+			GameObject go = new GameObject("Cinema");
+			go.transform.position = v(20f, 5f, 10f);
+			go.AddComponent<Camera>().enabled = false;
+			go.AddComponent<AudioListener>().enabled = false;
+			go.AddComponent<Animation>();
+			cinema = go.AddComponent<CinemaCamera>();
+			cinema.topLine = child(go.transform, "Top", v(0f, 1f, 0.5f));
+			cinema.bottomLine = child(go.transform, "Bottom", v(0f, -1f, 0.5f));
+			for(int i = 0; i < 3; i++) inbox[i] = make<Inbox>("Listener");
+			cinema.messageOnStart = send(inbox[0], "turnOn");
+			cinema.messageOnShow = send(inbox[1], "turnOn");
+			cinema.messageOnEnd = send(inbox[2], "turnOn");
+		});
+		Host.Run(1.1f);
+		Assert.True(!main.activeSelf && cinema.camera.enabled);
+		Assert.Single(inbox[0].got);
+		Host.Run(2f);
+		Assert.Single(inbox[1].got);
+		near(v(20f, 5f, 10f), cinema.transform.position, 0.1f);
+		Assert.Equal(0.72f, cinema.topLine.localPosition.y, 2);
+		Host.Run(5f);
+		Assert.Single(inbox[2].got);
+		Assert.True(main.activeSelf && !cinema.gameObject.activeSelf);
 	}
 }

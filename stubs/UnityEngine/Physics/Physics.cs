@@ -34,7 +34,7 @@ namespace UnityEngine {
 			return hits.Length > 0;
 		}
 
-		// Hits nearest first; a ray starting inside a collider hits it at distance 0.
+		// Hits nearest first; as in Unity, a collider around the ray's origin is not hit.
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) {
 			return RaycastAll(new Ray(origin, direction), maxDistance);
 		}
@@ -43,7 +43,7 @@ namespace UnityEngine {
 			foreach(Collider c in colliders()) {
 				Bounds b = c.bounds;
 				float d;
-				if(!b.IntersectRay(ray, out d) || d > maxDistance) continue;
+				if(b.Contains(ray.origin) || !b.IntersectRay(ray, out d) || d > maxDistance) continue;
 				Vector3 p = ray.GetPoint(d);
 				hits.Add(new RaycastHit { collider = c, point = p, distance = d, normal = faceNormal(b, p) });
 			}
