@@ -26,7 +26,7 @@ public static class PlayerLevel {
 			hud.bonusPlace = new GameObject[0];
 			make<EventSystem>("EventSystem");
 			player = makePlayer();
-			ground = box("Ground", "Ground", new Vector3(0f, -0.5f, 0f), new Vector3(1f, 1f, 100f));
+			ground = box("Ground", "Ground", v(0f, -0.5f, 0f), v(1f, 1f, 100f));
 			GameObject rig = new GameObject("CameraRig");
 			GameObject sub = child(rig.transform, "Camera", Vector3.zero).gameObject;
 			sub.tag = "MainCamera";
@@ -57,18 +57,18 @@ public static class PlayerLevel {
 		sound.footsteps = sound.landing = sound.ropeCatch = new SoundPack { soundSets = new SoundSet[0] };
 		go.AddComponent<PlayerClothController>();
 		RopeController hook = go.AddComponent<RopeController>();
-		hook.root = child(go.transform, "HookRoot", new Vector3(0f, 1.5f, 0f));
+		hook.root = child(go.transform, "HookRoot", v(0f, 1.5f, 0f));
 		hook.hook = child(hook.root, "Hook", Vector3.zero).gameObject;
 		Player p = go.AddComponent<Player>();
 		Transform hips = child(go.transform, "Hips", Vector3.up);
 		child(hips, "LeftHand", Vector3.zero);
 		p.weapon = child(hips, "Weapon", Vector3.zero);
-		p.catchPoint = child(go.transform, "CatchPoint", new Vector3(0f, 2f, 0.4f));
-		p.ropePoint = new Transform[] { child(go.transform, "RopePoint", new Vector3(0f, 2f, 0f)), child(go.transform, "RopePoint1", new Vector3(0f, 2.2f, 0f)) };
+		p.catchPoint = child(go.transform, "CatchPoint", v(0f, 2f, 0.4f));
+		p.ropePoint = new Transform[] { child(go.transform, "RopePoint", v(0f, 2f, 0f)), child(go.transform, "RopePoint1", v(0f, 2.2f, 0f)) };
 		p.aura = child(go.transform, "Auras", Vector3.zero).gameObject.AddComponent<AuraManager>();
 		p.aura.ground = aura(p.aura.transform, "GroundAura", Vector3.zero);
-		p.aura.side = aura(p.aura.transform, "SideAura", new Vector3(0f, 1f, 0.5f));
-		p.aura.cap = aura(p.aura.transform, "CapAura", new Vector3(0f, 2.2f, 0f));
+		p.aura.side = aura(p.aura.transform, "SideAura", v(0f, 1f, 0.5f));
+		p.aura.cap = aura(p.aura.transform, "CapAura", v(0f, 2.2f, 0f));
 		return p;
 	}
 
@@ -78,6 +78,7 @@ public static class PlayerLevel {
 		return t.gameObject.AddComponent<Aura>();
 	}
 
+	public static Vector3 v(float x, float y, float z) { return new Vector3(x, y, z); }
 	public static T make<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
 
 	public static Transform child(Transform parent, string name, Vector3 localPosition) {
@@ -125,7 +126,7 @@ public class PlayerMovesTests : System.IDisposable {
 		void turnOn() { got.Add("turnOn"); }
 	}
 
-	static readonly Vector3 center = new Vector3(512f, 384f, 0f);
+	static readonly Vector3 center = v(512f, 384f, 0f);
 
 	// Nothing thrown or reported as an error (offline, the device registration fails).
 	public void Dispose() {
@@ -133,7 +134,6 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.DoesNotContain(Host.log, l => l.StartsWith("Error: ") && !l.Contains("registerDevice"));
 	}
 
-	static Vector3 v(float x, float y, float z) { return new Vector3(x, y, z); }
 	static void near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) {
 		Assert.True((expected - actual).magnitude <= tolerance, "expected " + expected + " got " + actual);
 	}
