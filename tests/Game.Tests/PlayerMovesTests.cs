@@ -16,7 +16,6 @@ public static class PlayerLevel {
 
 	public static Player build() {
 		Host.Reset();
-		System.Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:9");
 		Host.Build(() => {
 			hud = Scenes.canvas().AddComponent<Interface>();
 			hud.goBtn = new GameObject("Go");
