@@ -158,8 +158,8 @@ public class Button : ObjActivator {
 		clicked = false;
 	}
 	
-	public void TurnOn(Collider _other = null, bool fromCheckpoint = false){
-		callBack(transform);
+	public override void TurnOn(Collider _other = null, bool fromCheckpoint = false){
+		clickIfCan(fromCheckpoint);
 	}
 	
 	private void callBack(Transform _obj){

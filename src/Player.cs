@@ -1161,6 +1161,12 @@ public class Player : MonoBehaviour {
 		needToDie = true;
 	}
 	
+	void OnCollisionEnter (Collision coll) {
+		if (needToDie && coll.relativeVelocity.magnitude > 22) {
+			Die.respawnPlayer();
+		}
+	}
+	
 	public bool isInJump () {
 		return inJump;
 	}

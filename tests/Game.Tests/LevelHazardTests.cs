@@ -1,0 +1,349 @@
+// Tests of checkpoints (J28), death (J29), level triggers and switches (J31), traps (J32) and enemies (J33), in a level scene built as the game's levels hold it.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Builds a level scene: the HUD canvas (Interface, tagged Menu, with DB and Die), the player, the checkpoint ghost
+// (tagged Respawn) and the activators holder; a test adds its own objects in `extra`. The builder is registered for
+// the level's index, so a reload builds the level again, as the engine would.
+public static class LevelScene {
+	public const int index = 2;
+	public static Interface hud { get { return Interface.obj; } }
+	public static Player player { get { return Player.obj; } }
+	public static Transform holder { get { return GameObject.FindWithTag("ActivatorsHolder").transform; } }
+
+	// Starts a new run at the level, UberMind already up as the menu leaves it; the tutorials that would hold back the
+	// bonuses of levels 1-3 are done.
+	public static void start(Action extra = null) {
+		Host.Reset();
+		DB.setTutorDoneByType(TutorialType.UseSlowMo);
+		DB.setTutorDoneByType(TutorialType.UseCheckpoint);
+		UberMind.init();
+		Host.scenes[index] = () => build(extra);
+		Host.LoadLevel(index);
+		Host.Frame();
+	}
+
+	static void build(Action extra) {
+		canvas();
+		makePlayer();
+		ghost();
+		GameObject h = new GameObject("Activators");
+		h.tag = "ActivatorsHolder";
+		if(extra != null) extra();
+	}
+
+	// Presses Go once the level has been open 0.2 s.
+	public static void go() {
+		Host.Run(0.25f);
+		hud.go();
+		Host.Frame();
+	}
+
+	// A script as a scene holds it: Unity's serializer leaves no array, list, string or serializable class field null.
+	public static Component add(GameObject go, Type type) {
+		Component c = go.AddComponent(type);
+		foreach(FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+			Type t = f.FieldType;
+			if(f.GetValue(c) != null || typeof(UnityEngine.Object).IsAssignableFrom(t) || !(t.IsArray || t == typeof(string) || t.IsClass && t.IsSerializable)) continue;
+			f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : t == typeof(string) ? "" : Activator.CreateInstance(t));
+		}
+		return c;
+	}
+	public static T add<T>(GameObject go) where T : Component { return (T)add(go, typeof(T)); }
+
+	public static GameObject obj(string name, Transform parent = null, params Type[] types) {
+		GameObject go = new GameObject(name, types);
+		if(parent != null) go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	public static GameObject canvas() {
+		GameObject c = obj("Interface", null, typeof(RectTransform));
+		c.tag = "Menu";
+		c.AddComponent<DB>();
+		c.AddComponent<Die>();
+		Interface i = c.AddComponent<Interface>();
+		i.timer = obj("Timer", c.transform).AddComponent<Timer>();
+		i.timer.label = obj("Label", i.timer.transform).AddComponent<Text>();
+		i.buttonsCounter = obj("Buttons", c.transform).AddComponent<Counter>();
+		i.buttonsCounter.label = obj("Label", i.buttonsCounter.transform).AddComponent<Text>();
+		i.goBtn = obj("Go", c.transform);
+		i.pauseBtn = obj("Pause", c.transform, typeof(Image));
+		i.buttonsIco = obj("ButtonsIco", c.transform);
+		i.bonusPlace = new GameObject[3];
+		for(int s = 0; s < 3; s++) {
+			i.bonusPlace[s] = obj("Bonus" + s, c.transform);
+			obj("Ico", i.bonusPlace[s].transform, typeof(Image));
+			i.bonusPlace[s].SetActive(false);
+		}
+		i.collectedItem = new List<CollectedItemInfo>();
+		return c;
+	}
+
+	// A rig with the rag doll's parts (each with a kinematic "Bone" inside, as burning or electrocution shows it) and its effects.
+	public static RagDoll doll(GameObject go) {
+		RagDoll d = go.AddComponent<RagDoll>();
+		d.model = obj("Model", go.transform).transform;
+		Transform pelvis = obj("pelvis", go.transform).transform;
+		Dictionary<string, Transform> parts = new Dictionary<string, Transform> { { "pelvis", pelvis } };
+		foreach(string[] p in new[] { new[] { "ribcage", "pelvis" }, new[] { "head", "ribcage" }, new[] { "lThigh", "pelvis" }, new[] { "lCalf", "lThigh" }, new[] { "lFoot", "lCalf" }, new[] { "rThigh", "pelvis" }, new[] { "rCalf", "rThigh" }, new[] { "rFoot", "rCalf" }, new[] { "lUpperarm", "ribcage" }, new[] { "lForearm", "lUpperarm" }, new[] { "lPalm", "lForearm" }, new[] { "rUpperarm", "ribcage" }, new[] { "rForearm", "rUpperarm" }, new[] { "rPalm", "rForearm" }, new[] { "cape", "ribcage" } })
+			parts[p[0]] = obj(p[0], parts[p[1]]).transform;
+		foreach(KeyValuePair<string, Transform> p in parts) {
+			p.Value.localPosition = Vector3.up * 0.1f;
+			typeof(RagDoll).GetField(p.Key).SetValue(d, p.Value);
+			GameObject bone = obj("Bone", p.Value, typeof(MeshRenderer), typeof(BoxCollider));
+			bone.AddComponent<Rigidbody>().isKinematic = true;
+			bone.SetActive(false);
+		}
+		d.flame = obj("Flame", go.transform).AddComponent<ParticleSystem>();
+		d.poison = obj("Poison", go.transform).AddComponent<ParticleSystem>();
+		d.electric = obj("Electric", go.transform).AddComponent<ParticleSystem>();
+		return d;
+	}
+
+	// The player, standing still: the physics stand-in has no ground to hold him up, so gravity and his spring are off.
+	public static Player makePlayer() {
+		GameObject p = obj("Player", null, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(AudioSource), typeof(LineRenderer));
+		p.tag = "Player";
+		p.rigidbody.useGravity = false;
+		p.AddComponent<Controll>();
+		p.AddComponent<PlayerSpring>().enabled = false;
+		p.AddComponent<PlayerSoundController>();
+		p.AddComponent<PlayerClothController>();
+		p.AddComponent<RopeController>().hook = obj("Hook", p.transform);
+		AuraManager aura = p.AddComponent<AuraManager>();
+		aura.ground = obj("AuraGround", p.transform, typeof(BoxCollider)).AddComponent<Aura>();
+		aura.side = obj("AuraSide", p.transform, typeof(BoxCollider)).AddComponent<Aura>();
+		aura.cap = obj("AuraCap", p.transform, typeof(BoxCollider)).AddComponent<Aura>();
+		doll(p);
+		Player player = p.AddComponent<Player>();
+		player.aura = aura;
+		player.weapon = obj("Weapon", p.transform).transform;
+		player.shield = obj("Shield", p.transform, typeof(MeshRenderer)).AddComponent<PlayerShield>();
+		return player;
+	}
+
+	// The checkpoint's ghost: a silhouette rag doll the checkpoint poses as the player stood.
+	public static CheckpointInstantController ghost() {
+		GameObject g = obj("CheckpointInstant");
+		g.tag = "Respawn";
+		CheckpointInstantController c = g.AddComponent<CheckpointInstantController>();
+		doll(g);
+		c.rootBone = obj("RootBone", g.transform);
+		c.magicDust = obj("MagicDust", g.transform).AddComponent<ParticleSystem>();
+		c.flare = obj("Flare", g.transform).AddComponent<ParticleSystem>();
+		return c;
+	}
+
+	// What the engine sends when the player's (or who's) collider enters a trigger: a message to each side.
+	public static void enter(GameObject trigger, Component who = null) {
+		GameObject other = (who ?? player).gameObject;
+		trigger.SendMessage("OnTriggerEnter", other.GetComponent<Collider>());
+		if(trigger.GetComponent<Collider>() != null) other.SendMessage("OnTriggerEnter", trigger.GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+	}
+
+	// A pickup of the level's list of collected items (the scene holds Interface.collectedItem): a parent tagged collectedItem with the item inside.
+	public static T item<T>(string name) where T : CollectedItem {
+		GameObject parent = obj(name, null, typeof(Animator));
+		parent.tag = "collectedItem";
+		hud.collectedItem.Add(parent.AddComponent<CollectedItemInfo>());
+		GameObject i = obj("Item", parent.transform, typeof(SphereCollider));
+		T t = i.AddComponent<T>();
+		t.glow = obj("Glow", i.transform, typeof(MeshRenderer)).transform;
+		t.particles = obj("Particles", i.transform).AddComponent<ParticleSystem>();
+		return t;
+	}
+
+	public static void hit(GameObject target, Component who, Vector3 velocity) {
+		target.SendMessage("OnCollisionEnter", new Collision { collider = who.GetComponent<Collider>(), relativeVelocity = velocity, contacts = new[] { new ContactPoint { point = who.transform.position } } });
+	}
+}
+
+public class LevelHazardTests {
+	// J29: a fire trap burns the player: the burn and death counters rise, the bones fly, and 3 s later the level reloads with a new player.
+	[Fact]
+	public void FireTrapBurnsThePlayerAndTheLevelReloads() {
+		GameObject trap = null;
+		LevelScene.start(() => {
+			trap = LevelScene.obj("Fire", null, typeof(BoxCollider));
+			trap.AddComponent<DieTrigger>();
+			trap.AddComponent<BonesThrow>();
+		});
+		LevelScene.go();
+		Player first = LevelScene.player;
+		first.rigidbody.velocity = new Vector3(0f, 0f, 8f);
+		LevelScene.enter(trap);
+		Host.Frame();
+		Assert.True(first.isDie);
+		Assert.False(first.gameObject.activeSelf);
+		Assert.Equal(1, DB.obj.getPlayerInfo().burnDieCount);
+		Assert.Equal(1, DB.obj.getPlayerInfo().dieCount);
+		Host.Run(3.1f);
+		Assert.True(first == null);
+		Assert.False(LevelScene.player.isDie);
+		Assert.Equal(1, DB.obj.getPlayerInfo().dieCount);
+		Assert.Empty(Host.exceptions);
+	}
+	// J28: a checkpoint placed with the bonus brings the player back there after a death, with the buttons, time, artefact,
+	// collected items and the floor button he had pressed (replayed: its door opens again).
+	[Fact]
+	public void CheckpointBringsTheLevelBackAfterDeath() {
+		GameObject trap = null, floor = null, door = null;
+		ButtonCollect coin = null;
+		Artefact scarab = null;
+		LevelScene.start(() => {
+			trap = LevelScene.obj("Spikes", null, typeof(BoxCollider));
+			trap.AddComponent<DieTrigger>();
+			coin = LevelScene.item<ButtonCollect>("Coin");
+			scarab = LevelScene.item<Artefact>("Scarab");
+			floor = LevelScene.obj("FloorButton", LevelScene.holder, typeof(BoxCollider));
+			Button b = floor.AddComponent<FloorButton>();
+			b.from = LevelScene.obj("Up").transform;
+			b.to = LevelScene.obj("Down").transform;
+			door = LevelScene.obj("Door");
+			door.SetActive(false);
+			ActivateObj open = LevelScene.obj("Opener").AddComponent<ActivateObj>();
+			open.button = b;
+			open.obj = new[] { door };
+			open.deactivateObj = new GameObject[0];
+		});
+		DB.obj.getBonusInfo().Checkpoint = 2;
+		LevelScene.hud.assignBonuses(1, BonusType.Checkpoint);
+		LevelScene.go();
+		LevelScene.enter(coin.gameObject);
+		LevelScene.enter(scarab.gameObject);
+		LevelScene.enter(floor);
+		Host.Run(2f);
+		Assert.True(door.activeSelf);
+		Assert.False(coin.gameObject.activeSelf);
+		LevelScene.player.transform.position = new Vector3(0f, 1f, 12f);
+		LevelScene.hud.tapBonusBtn();
+		Host.Frame();
+		CheckpointInstantController ghost = CheckpointInstantController.obj;
+		Assert.True(ghost.active);
+		Assert.Equal(1, DB.obj.getBonusInfo().Checkpoint);
+		Assert.Equal(1, DB.obj.getPlayerInfo().checkpointUsed);
+		float time = LevelScene.hud.getLevelTime();
+		Player first = LevelScene.player;
+		Host.Run(1f);
+		LevelScene.enter(trap);
+		Host.Run(4.2f);
+		Player player = LevelScene.player;
+		Assert.True(first == null);
+		Assert.Equal(new Vector3(0f, 1f, 12f), player.transform.position);
+		Assert.True(player.rigidbody.isKinematic);
+		Assert.Equal(1, LevelScene.hud.getButtonsCount());
+		Assert.Equal(time, LevelScene.hud.getLevelTime(), 1);
+		Assert.True(LevelScene.hud.isArtefactCollected());
+		Assert.Null(GameObject.Find("Coin"));
+		Assert.True(door.activeSelf);
+		Assert.Same(ghost, CheckpointInstantController.obj);
+		Assert.Single(GameObject.FindGameObjectsWithTag("Respawn"));
+		Assert.Empty(Host.exceptions);
+	}
+	static GameObject trap(string name, params Type[] types) {
+		GameObject t = LevelScene.obj(name, null, typeof(BoxCollider));
+		t.AddComponent<DieTrigger>();
+		foreach(Type type in types) LevelScene.add(t, type);
+		return t;
+	}
+
+	// J29: each death scenario beside a DieTrigger counts the player's death under its kind, and the death counts once.
+	[Fact]
+	public void EachDeathScenarioCountsItsKind() {
+		foreach(string[] kind in new[] { new[] { "ElectricDie", "electricDieCount" }, new[] { "PoisonDie", "poisonDieCount" }, new[] { "PierceMeat", "pierceDieCount" }, new[] { "ExplosionDie", "bombDieCount" }, new[] { "ScarabeyBath", "eatedDieCount" }, new[] { "FallDie", "fallDieCount" } }) {
+			GameObject t = null;
+			LevelScene.start(() => {
+				t = trap("Trap", Type.GetType(kind[0] + ", Game"));
+				ScarabeyBath eaters = t.GetComponent<ScarabeyBath>();
+				if(eaters != null) eaters.dieParticles = LevelScene.obj("Eaters").AddComponent<ParticleSystem>();
+			});
+			LevelScene.go();
+			LevelScene.enter(t);
+			LevelScene.enter(t);
+			Host.Run(1.5f);
+			PlayerInfo info = DB.obj.getPlayerInfo();
+			Assert.Equal(1, (int)typeof(PlayerInfo).GetField(kind[1]).GetValue(info));
+			Assert.Equal(1, info.dieCount);
+			Assert.True(LevelScene.player.isDie);
+			Assert.Empty(Host.exceptions);
+		}
+	}
+	// J29 with J25: a Life in the slot takes the trap's blow: the soul flies 2 units up, the player comes back there alive
+	// and immortal for 2 s, and the level does not reload; a blow after that kills him.
+	[Fact]
+	public void LifeTakesTheBlowAndBringsThePlayerBack() {
+		GameObject t = null;
+		LevelScene.start(() => t = trap("Saw"));
+		DB.obj.getBonusInfo().Life = 1;
+		LevelScene.hud.assignBonuses(1, BonusType.Life);
+		LevelScene.go();
+		Player player = LevelScene.player;
+		player.transform.position = new Vector3(0f, 1f, 5f);
+		LevelScene.enter(t);
+		Host.Frame();
+		Assert.True(player.isDie);
+		Assert.Equal(0, DB.obj.getBonusInfo().Life);
+		Host.Run(1.6f);
+		Assert.False(player.isDie);
+		Assert.True(player.immortal);
+		Assert.Equal(new Vector3(0f, 3f, 5f), player.transform.position);
+		LevelScene.enter(t);
+		Host.Run(2f);
+		Assert.False(player.isDie);
+		Assert.Equal(0, DB.obj.getPlayerInfo().dieCount);
+		LevelScene.enter(t);
+		Host.Run(3.1f);
+		Assert.True(player == null);
+		Assert.Equal(1, DB.obj.getPlayerInfo().dieCount);
+		Assert.Empty(Host.exceptions);
+	}
+
+	static Muk mummy(string name) {
+		GameObject m = LevelScene.obj(name, null, typeof(Rigidbody), typeof(CapsuleCollider));
+		m.tag = "Enemy";
+		LevelScene.doll(m);
+		return LevelScene.add<Muk>(m);
+	}
+
+	// J29: the eternal-life cheat spares the player; an enemy's own weapon (isEnemy) spares enemies, a trap kills them;
+	// a pit (FallDieTrigg) arms the fall, and only the hard landing after it kills.
+	[Fact]
+	public void DeathRules() {
+		GameObject t = null, weapon = null, pit = null;
+		Muk m = null;
+		LevelScene.start(() => {
+			t = trap("Fire");
+			weapon = trap("Spear");
+			weapon.GetComponent<DieTrigger>().isEnemy = true;
+			m = mummy("Mummy");
+			pit = LevelScene.obj("Pit", null, typeof(BoxCollider));
+			pit.AddComponent<FallDieTrigg>();
+		});
+		LevelScene.go();
+		Player player = LevelScene.player;
+		GlobalVariables.eternalLife = true;
+		LevelScene.enter(t);
+		Assert.False(player.isDie);
+		GlobalVariables.eternalLife = false;
+		LevelScene.enter(weapon, m);
+		Assert.False(m.isDie);
+		LevelScene.enter(t, m);
+		Assert.True(m.isDie);
+		Assert.True(m.collider.enabled == false && m.rigidbody.isKinematic);
+		LevelScene.hit(player.gameObject, LevelScene.obj("Ground", null, typeof(BoxCollider)).transform, new Vector3(0f, 30f, 0f));
+		LevelScene.enter(pit);
+		LevelScene.hit(player.gameObject, GameObject.Find("Ground").transform, new Vector3(0f, 10f, 0f));
+		Host.Frame();
+		Assert.False(player.isDie);
+		LevelScene.hit(player.gameObject, GameObject.Find("Ground").transform, new Vector3(0f, 30f, 0f));
+		Host.Frame();
+		Assert.True(player.isDie);
+		Assert.Equal(1, DB.obj.getPlayerInfo().dieCount);
+		Assert.Empty(Host.exceptions);
+	}
+}
