@@ -4,8 +4,7 @@ public class EnemyActivator : MonoBehaviour {
 
 	void OnTriggerEnter(Collider other){
 		if(other.tag == "Player"){
-			// Sent without an argument, so the receiver must accept no Collider parameter.
-			transform.parent.gameObject.SendMessage("ActivateEnemy");
+			transform.parent.gameObject.SendMessage("ActivateEnemy", other);
 			// Disabled after the first player contact so activation happens once.
 			gameObject.SetActive(false);
 		}

@@ -46,12 +46,17 @@ public static class LevelScene {
 	// A script as a scene holds it: Unity's serializer leaves no array, list, string or serializable class field null.
 	public static Component add(GameObject go, Type type) {
 		Component c = go.AddComponent(type);
-		foreach(FieldInfo f in type.GetFields(BindingFlags.Public | BindingFlags.Instance)) {
-			Type t = f.FieldType;
-			if(f.GetValue(c) != null || typeof(UnityEngine.Object).IsAssignableFrom(t) || !(t.IsArray || t == typeof(string) || t.IsClass && t.IsSerializable)) continue;
-			f.SetValue(c, t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : t == typeof(string) ? "" : Activator.CreateInstance(t));
-		}
+		fill(c);
 		return c;
+	}
+	static void fill(object o) {
+		foreach(FieldInfo f in o.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+			Type t = f.FieldType;
+			if(f.GetValue(o) != null || typeof(UnityEngine.Object).IsAssignableFrom(t) || !(t.IsArray || t == typeof(string) || t.IsClass && t.IsSerializable)) continue;
+			object v = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : t == typeof(string) ? "" : Activator.CreateInstance(t);
+			f.SetValue(o, v);
+			if(!t.IsArray && t != typeof(string)) fill(v);
+		}
 	}
 	public static T add<T>(GameObject go) where T : Component { return (T)add(go, typeof(T)); }
 
@@ -112,7 +117,7 @@ public static class LevelScene {
 		p.rigidbody.useGravity = false;
 		p.AddComponent<Controll>();
 		p.AddComponent<PlayerSpring>().enabled = false;
-		p.AddComponent<PlayerSoundController>();
+		add<PlayerSoundController>(p);
 		p.AddComponent<PlayerClothController>();
 		p.AddComponent<RopeController>().hook = obj("Hook", p.transform);
 		AuraManager aura = p.AddComponent<AuraManager>();
@@ -137,6 +142,24 @@ public static class LevelScene {
 		c.magicDust = obj("MagicDust", g.transform).AddComponent<ParticleSystem>();
 		c.flare = obj("Flare", g.transform).AddComponent<ParticleSystem>();
 		return c;
+	}
+
+	// An enemy of the level: a rag doll with a look-at head, a ground aura, a weapon whose blade kills (DieTrigger) and
+	// the trigger that wakes him (EnemyActivator).
+	public static Enemy enemy(string name, Vector3 position) {
+		GameObject e = obj(name, null, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(AudioSource));
+		e.tag = "Enemy";
+		e.transform.position = position;
+		e.AddComponent<PlayerSpring>();
+		add<PlayerSoundController>(e);
+		obj("AuraGround", e.transform, typeof(BoxCollider)).AddComponent<Aura>();
+		e.AddComponent<RootMotion.FinalIK.LookAtIK>().solver.head.transform = doll(e).head;
+		Enemy enemy = add<Enemy>(e);
+		enemy.weapon = obj("Weapon", e.transform, typeof(BoxCollider)).transform;
+		add<Weapon>(enemy.weapon.gameObject);
+		obj("Blade", enemy.weapon, typeof(BoxCollider)).AddComponent<DieTrigger>();
+		obj("Activator", e.transform, typeof(BoxCollider)).AddComponent<EnemyActivator>();
+		return enemy;
 	}
 
 	// What the engine sends when the player's (or who's) collider enters a trigger: a message to each side.
@@ -344,6 +367,98 @@ public class LevelHazardTests {
 		Host.Frame();
 		Assert.True(player.isDie);
 		Assert.Equal(1, DB.obj.getPlayerInfo().dieCount);
+		Assert.Empty(Host.exceptions);
+	}
+	// J33: the player steps into the enemy's activator: the enemy wakes (no checkpoint can be placed while he is on), runs
+	// after the player while he is far and attacks him near; a trap kills the enemy: he throws his weapon and falls as a rag doll.
+	[Fact]
+	public void EnemyWakesChasesAttacksAndDies() {
+		Enemy e = null;
+		GameObject t = null;
+		LevelScene.start(() => {
+			e = LevelScene.enemy("Mummy", new Vector3(0f, 0f, 10f));
+			t = trap("Fire");
+		});
+		LevelScene.go();
+		Player player = LevelScene.player;
+		Animator anim = e.GetComponent<Animator>();
+		Collider blade = e.weapon.GetChild(0).collider;
+		Assert.False(blade.enabled);
+		LevelScene.enter(e.transform.Find("Activator").gameObject);
+		Host.Run(0.05f);
+		Assert.False(player.isCanPutCheckpoint());
+		Assert.True(anim.GetBool("Activated") && blade.enabled && blade.GetComponent<DieTrigger>().isEnemy);
+		Assert.Equal(2, anim.GetInteger("Speed"));
+		Assert.Equal(0, anim.GetInteger("AttakIndex"));
+		player.transform.position = new Vector3(0f, 0f, 8f);
+		Host.Frame();
+		Assert.Equal(1, anim.GetInteger("AttakIndex"));
+		LevelScene.enter(t, e);
+		Host.Frame();
+		Assert.True(player.isCanPutCheckpoint());
+		Assert.Null(e.weapon.parent);
+		Assert.NotNull(e.weapon.rigidbody);
+		Assert.Equal("RagDoll", e.tag);
+		Assert.False(e.enabled);
+		Assert.Empty(Host.exceptions);
+	}
+	// J33: AZ runs to the waypoint the player passed (which he then drops), then at the player, and strikes with the spear
+	// beside him; killed by a trap he falls as a rag doll, puts away his sub components and sends his last message once.
+	[Fact]
+	public void AZChasesStrikesAndDies() {
+		AZ az = null;
+		Waypoint wp = null;
+		GameObject t = null, door = null;
+		LevelScene.start(() => {
+			GameObject a = LevelScene.obj("AZ", null, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(AudioSource));
+			a.tag = "Enemy";
+			a.transform.position = new Vector3(0f, 0f, -10f);
+			LevelScene.doll(a);
+			LevelScene.add<PlayerSoundController>(a);
+			az = LevelScene.add<AZ>(a);
+			az.auraGround = LevelScene.obj("Aura", a.transform, typeof(BoxCollider)).AddComponent<Aura>();
+			az.turboFly = LevelScene.obj("Turbo", a.transform).AddComponent<ParticleSystem>();
+			az.subComponents = new[] { LevelScene.obj("Shield", a.transform) };
+			door = LevelScene.obj("Door");
+			door.SetActive(false);
+			ActivateObj open = LevelScene.add<ActivateObj>(LevelScene.obj("Gate"));
+			open.obj = new[] { door };
+			az.messageAfterDie.obj = open.gameObject;
+			az.messageAfterDie.message = "turnOn";
+			wp = LevelScene.add<Waypoint>(LevelScene.obj("Waypoint", null, typeof(BoxCollider)));
+			wp.TagActivator = "Player";
+			wp.target = a;
+			wp.transform.position = new Vector3(0f, 0f, -5f);
+			t = trap("Fire");
+		});
+		LevelScene.go();
+		Animator anim = az.GetComponent<Animator>();
+		GameObject ground = LevelScene.obj("Ground", null, typeof(BoxCollider));
+		ground.tag = "Ground";
+		az.auraGround.SendMessage("OnTriggerStay", ground.collider);
+		Assert.False(az.subComponents[0].activeSelf);
+		LevelScene.enter(wp.gameObject);
+		az.transform.position = new Vector3(0f, 0f, -4.5f);
+		Host.Frame();
+		Assert.Equal(0, anim.GetInteger("State"));
+		LevelScene.enter(wp.gameObject, az);
+		Host.Frame();
+		Assert.True(wp == null);
+		Assert.Equal(1, anim.GetInteger("State"));
+		GameObject spear = LevelScene.obj("Spear");
+		az.spearParticles = spear.AddComponent<ParticleSystem>();
+		LevelScene.add<ExplosionDie>(spear);
+		az.transform.position = new Vector3(0f, 0f, -0.5f);
+		Host.Frame();
+		Assert.True(az.spearParticles.isPlaying);
+		az.SendMessage("rise");
+		Assert.True(az.subComponents[0].activeSelf);
+		LevelScene.enter(t, az);
+		Host.Run(0.1f);
+		Assert.True(az.isDie);
+		Assert.False(az.subComponents[0].activeSelf);
+		Assert.True(door.activeSelf);
+		Assert.Equal("RagDoll", az.tag);
 		Assert.Empty(Host.exceptions);
 	}
 }
