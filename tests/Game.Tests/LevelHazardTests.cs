@@ -162,6 +162,15 @@ public static class LevelScene {
 		return enemy;
 	}
 
+	// The level's follow camera (tagged MainCamera) with its sub camera.
+	public static Camera2D camera() {
+		GameObject c = obj("Camera", null, typeof(Camera));
+		c.tag = "MainCamera";
+		Camera2D cam = add<Camera2D>(c);
+		cam.subCamera = obj("SubCam", c.transform, typeof(Camera), typeof(BoxCollider)).transform;
+		return cam;
+	}
+
 	// What the engine sends when the player's (or who's) collider enters a trigger: a message to each side.
 	public static void enter(GameObject trigger, Component who = null) {
 		GameObject other = (who ?? player).gameObject;
@@ -459,6 +468,173 @@ public class LevelHazardTests {
 		Assert.False(az.subComponents[0].activeSelf);
 		Assert.True(door.activeSelf);
 		Assert.Equal("RagDoll", az.tag);
+		Assert.Empty(Host.exceptions);
+	}
+	// J33: a trigger wakes the robot (turnOn): he leaves his stand and runs at the far player, stops and strikes beside
+	// him, and stands still once the player is dead.
+	[Fact]
+	public void RobotWakesRunsAndStrikes() {
+		RoboEnemy robo = null;
+		TagSendMessage wake = null;
+		GameObject t = null;
+		LevelScene.start(() => {
+			GameObject r = LevelScene.obj("Robot", LevelScene.obj("Stand").transform, typeof(Rigidbody), typeof(BoxCollider), typeof(Animator));
+			r.transform.position = new Vector3(0f, 0f, 10f);
+			r.AddComponent<RootMotion.FinalIK.LookAtIK>().solver.head.transform = LevelScene.obj("Head", r.transform).transform;
+			robo = LevelScene.add<RoboEnemy>(r);
+			robo.moveParticles = LevelScene.obj("Jet", r.transform).AddComponent<ParticleSystem>();
+			robo.moveParticles.transform.localPosition = Vector3.down;
+			robo.auraGround = LevelScene.obj("AuraGround", r.transform, typeof(BoxCollider)).AddComponent<Aura>();
+			robo.auraSide = LevelScene.obj("AuraSide", r.transform, typeof(BoxCollider)).AddComponent<Aura>();
+			wake = LevelScene.add<TagSendMessage>(LevelScene.obj("Wake", null, typeof(BoxCollider)));
+			wake.tag = "Player";
+			wake.message = "turnOn";
+			wake.obj = r;
+			t = trap("Fire");
+		});
+		LevelScene.go();
+		Animator anim = robo.GetComponent<Animator>();
+		LevelScene.enter(wake.gameObject);
+		Host.Run(0.05f);
+		Assert.Null(robo.transform.parent);
+		Assert.True(anim.GetBool("Activated") && robo.moveParticles.isPlaying && !robo.rigidbody.isKinematic);
+		Assert.True(anim.GetBool("Run"));
+		Assert.Equal(0, anim.GetInteger("AttakIndex"));
+		LevelScene.player.transform.position = new Vector3(0f, 0f, 8f);
+		Host.Run(0.05f);
+		Assert.False(anim.GetBool("Run"));
+		Assert.InRange(anim.GetInteger("AttakIndex"), 1, 3);
+		LevelScene.player.transform.position = new Vector3(0f, 0f, 0f);
+		LevelScene.enter(t);
+		Host.Run(0.05f);
+		Assert.False(anim.GetBool("Run"));
+		Assert.Empty(Host.exceptions);
+	}
+
+	// J33: the tripod patrols; the player in its sight (EnemyAura sends killHim) makes it turn to him and fire the death
+	// ray, whose collider is on for half a second: the ray kills by electricity.
+	[Fact]
+	public void TripodSeesThePlayerAndFiresItsRay() {
+		Tripod tri = null;
+		GameObject sight = null;
+		LevelScene.start(() => {
+			tri = LevelScene.add<Tripod>(LevelScene.obj("Tripod"));
+			tri.transform.position = new Vector3(0f, 5f, 10f);
+			tri.head = LevelScene.obj("Head", tri.transform, typeof(Rigidbody)).transform;
+			tri.idlePoint = LevelScene.obj("Idle", tri.transform).transform;
+			tri.searchPoints = new[] { LevelScene.obj("Look1").transform, LevelScene.obj("Look2").transform };
+			tri.lightBeam = LevelScene.obj("Beam", tri.head).AddComponent<MeshRenderer>();
+			tri.lightGlass = LevelScene.obj("Glass", tri.head).AddComponent<MeshRenderer>();
+			tri.light = LevelScene.obj("Light", tri.head).AddComponent<Light>();
+			GameObject ray = trap("Ray", typeof(ElectricDie));
+			ray.transform.SetParent(tri.head, false);
+			ray.collider.enabled = false;
+			tri.deathRay = ray.AddComponent<ParticleSystem>();
+			tri.deathRaySound = LevelScene.add<SoundObject>(LevelScene.obj("RaySound", tri.head));
+			sight = LevelScene.obj("Sight", tri.transform, typeof(BoxCollider));
+			EnemyAura aura = LevelScene.add<EnemyAura>(sight);
+			aura.tag = new List<string> { "Player" };
+			aura.message = "killHim";
+			aura.obj = tri.transform;
+		});
+		LevelScene.go();
+		Host.Run(1f);
+		Assert.NotEqual(Quaternion.identity, tri.head.rotation);
+		sight.SendMessage("OnTriggerStay", LevelScene.player.collider);
+		Assert.False(sight.activeSelf);
+		Host.Run(0.3f);
+		Assert.True(tri.deathRay.isPlaying);
+		Assert.False(tri.deathRay.collider.enabled);
+		Host.Run(0.4f);
+		Assert.True(tri.deathRay.collider.enabled);
+		LevelScene.enter(tri.deathRay.gameObject);
+		Assert.Equal(1, DB.obj.getPlayerInfo().electricDieCount);
+		Host.Run(0.5f);
+		Assert.False(tri.deathRay.collider.enabled);
+		Assert.Empty(Host.exceptions);
+	}
+	// J33: Rockzilla wakes when his walk starts (his jaws then kill), runs faster the farther the player is, bites within
+	// 5 units, and stands once the player is dead.
+	[Fact]
+	public void RockzillaWakesRunsAndBites() {
+		Rockzilla rz = null;
+		DieTrigger jaws = null;
+		LevelScene.start(() => {
+			LevelScene.camera();
+			GameObject r = LevelScene.obj("Rockzilla", null, typeof(Rigidbody), typeof(BoxCollider), typeof(Animator), typeof(PlayerSpring));
+			r.transform.position = new Vector3(0f, 0f, -12f);
+			r.rigidbody.useGravity = false;
+			r.GetComponent<PlayerSpring>()._activated = false;
+			LevelScene.obj("Aura", r.transform, typeof(BoxCollider)).AddComponent<Aura>();
+			rz = LevelScene.add<Rockzilla>(r);
+			rz.leftArm = LevelScene.obj("LeftArm", r.transform).transform;
+			rz.rightArm = LevelScene.obj("RightArm", r.transform).transform;
+			rz.refractAir = LevelScene.obj("Air").transform;
+			jaws = trap("Jaws").GetComponent<DieTrigger>();
+			jaws.killPlayer = jaws.killEnemy = false;
+			rz.dieTrig = new[] { jaws };
+		});
+		LevelScene.go();
+		Animator anim = rz.GetComponent<Animator>();
+		anim.Play("Base Layer.RockzillaWalk", 0);
+		anim.SetFloat("Velocity", 1f);
+		Host.Run(0.1f);
+		Assert.True(jaws.killPlayer && rz.GetComponent<PlayerSpring>()._activated);
+		Assert.InRange(rz.rigidbody.velocity.z, 12f, 13f);
+		Assert.InRange(anim.speed, 1.2f, 1.3f);
+		Assert.Equal(0, anim.GetInteger("FightType"));
+		rz.transform.position = new Vector3(0f, 0f, -4f);
+		Host.Frame();
+		Assert.Equal(3, anim.GetInteger("FightType"));
+		Assert.Equal(1f, anim.GetLayerWeight(1));
+		LevelScene.enter(jaws.gameObject);
+		Host.Run(0.1f);
+		Assert.True(anim.GetBool("PlayerDie"));
+		Assert.Equal(Vector3.zero, rz.rigidbody.velocity);
+		Assert.Empty(Host.exceptions);
+	}
+
+	// J33: a shooting weapon fires its canon's bullets until none is left; a thrown one leaves the hand as a body flying
+	// at its target; a ledge sends the enemy its jump; a throw in slow motion eases time down and back.
+	[Fact]
+	public void WeaponsJumpsAndSlowMotion() {
+		LevelScene.start();
+		Weapon gun = LevelScene.add<Weapon>(LevelScene.obj("Gun", LevelScene.obj("Hand").transform, typeof(BoxCollider)));
+		gun.flyMode = Weapon.FlyMode.Shot;
+		Canon canon = LevelScene.add<Canon>(gun.gameObject);
+		Bullet bullet = LevelScene.add<Bullet>(LevelScene.obj("Bullet", gun.transform, typeof(Rigidbody), typeof(SphereCollider)));
+		bullet.bulletSpeed = new Vector3(0f, 0f, -20f);
+		canon.bullets = new[] { bullet };
+		Assert.True(gun.canShoot());
+		gun.shoot();
+		Assert.False(gun.canShoot());
+		Assert.Null(bullet.transform.parent);
+		Assert.Equal(-20f, bullet.rigidbody.velocity.z);
+		gun.flyMode = Weapon.FlyMode.LookAtTarget;
+		gun.throwWeapon(new Vector3(0f, 5f, -5f), LevelScene.player.transform);
+		Assert.Null(gun.transform.parent);
+		Assert.False(gun.collider.isTrigger);
+		Assert.Equal(new Vector3(0f, 5f, -5f), gun.rigidbody.velocity);
+		Assert.Equal(RigidbodyConstraints.FreezePositionX, gun.rigidbody.constraints);
+
+		Enemy e = null;
+		Host.Build(() => e = LevelScene.enemy("Mummy", new Vector3(0f, 0f, 10f)));
+		EnemySendMessage ledge = LevelScene.add<EnemySendMessage>(LevelScene.obj("Ledge", null, typeof(BoxCollider)));
+		ledge.activity = EnemyActivity.Jump;
+		ledge.floatData = new[] { 1f, 1f, 0f };
+		Host.Frame();
+		ledge.SendMessage("OnTriggerEnter", e.collider);
+		Assert.True(e.GetComponent<Animator>().GetBool("Jump"));
+
+		SlowMoTrigg slow = e.gameObject.AddComponent<SlowMoTrigg>();
+		slow.runSlowMo(0.3f, 0.5f);
+		Host.Run(0.2f);
+		Assert.InRange(Time.timeScale, 0.31f, 0.99f);
+		Host.Run(0.3f);
+		Assert.Equal(0.3f, Time.timeScale);
+		Host.Run(0.7f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Null(e.GetComponent<SlowMoTrigg>());
 		Assert.Empty(Host.exceptions);
 	}
 }
