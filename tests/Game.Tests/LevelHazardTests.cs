@@ -5,6 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static LevelScene;
 
 // Builds a level scene: the HUD canvas (Interface, tagged Menu, with DB and Die), the player, the checkpoint ghost
 // (tagged Respawn) and the activators holder; a test adds its own objects in `extra`. The builder is registered for
@@ -67,6 +68,7 @@ public static class LevelScene {
 	}
 
 	public static GameObject canvas() {
+		obj("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
 		GameObject c = obj("Interface", null, typeof(RectTransform));
 		c.tag = "Menu";
 		c.AddComponent<DB>();
@@ -635,6 +637,168 @@ public class LevelHazardTests {
 		Host.Run(0.7f);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Null(e.GetComponent<SlowMoTrigg>());
+		Assert.Empty(Host.exceptions);
+	}
+	// J31: the player lands on a floor button: he stops and the camera looks at the show point; the button slides down
+	// for a second and then turns on its switch, which lights the fire at once and opens the door 0.5 s later, when the
+	// player runs on. Raised again (autoUnclick), the button turns the switch off.
+	[Fact]
+	public void FloorButtonWorksItsSwitch() {
+		Button b = null;
+		GameObject door = null;
+		Fire fire = null;
+		Camera2D cam = null;
+		start(() => {
+			cam = camera();
+			b = add<FloorButton>(obj("FloorButton", null, typeof(BoxCollider)));
+			b.from = obj("Up").transform;
+			b.to = obj("Down", null).transform;
+			b.showPoint = obj("Show").transform;
+			b.playerStopTime = 1f;
+			b.playerStopTimeCamera = 0.5f;
+			b.autoUnclick = 4f;
+			door = obj("Door");
+			door.SetActive(false);
+			fire = add<Fire>(obj("Fire", null, typeof(BoxCollider)));
+			ActivateDeactivateObj sw = add<ActivateDeactivateObj>(obj("Switch"));
+			sw.button = b;
+			sw.objectsActivate = new[] { new ObjectWithBool { obj = door, activate = true, delay = 0.5f } };
+			sw.objectsMessage = new[] { new ObjectWithStringDelay { obj = fire.gameObject, messageActive = "turnOn", messageUnactive = "turnOff" } };
+		});
+		go();
+		b.to.position = new Vector3(0f, -0.2f, 0f);
+		hit(b.gameObject, player, Vector3.down);
+		Host.Run(0.2f);
+		Assert.False(player.active);
+		Assert.Same(b.showPoint, cam.target);
+		Host.Run(0.9f);
+		Assert.Equal(-0.2f, b.transform.position.y, 2);
+		Assert.True(fire.collider.enabled);
+		Assert.False(door.activeSelf);
+		Host.Run(0.5f);
+		Assert.True(door.activeSelf);
+		Assert.True(player.active);
+		Assert.Same(player.transform, cam.target);
+		Host.Run(4f);
+		Assert.False(door.activeSelf);
+		Assert.False(fire.collider.enabled);
+		Assert.Empty(Host.exceptions);
+	}
+	static T trigger<T>(string name) where T : Component { return add<T>(obj(name, null, typeof(BoxCollider))); }
+
+	// J31: trigger scripts fire for their tag only: a message once (then no more), a list of messages each after its
+	// delay, retagging, switching colliders and rigidbodies off and on, delayed scripts; a ground trap waits while the
+	// player's shield holds and fires once the shield is gone.
+	[Fact]
+	public void TriggersFireForTheirTag() {
+		start();
+		GameObject rock = obj("Rock", null, typeof(Rigidbody), typeof(BoxCollider));
+		rock.tag = "Dynamic";
+		Fire fire = trigger<Fire>("Fire"), lamp = trigger<Fire>("Lamp");
+		TagSendMessage send = trigger<TagSendMessage>("Send");
+		send.tag = "Player"; send.message = "turnOn"; send.obj = fire.gameObject;
+		TagSendMultipleMessage multi = trigger<TagSendMultipleMessage>("Multi");
+		multi.tag = "Player";
+		multi.objsInfo = new[] { new ObjectMessageInfo { obj = fire.gameObject, message = "turnOff" }, new ObjectMessageInfo { obj = lamp.gameObject, message = "turnOn", delay = 1f } };
+		ChangeTag retag = trigger<ChangeTag>("Retag");
+		retag.objects = new[] { new ObjectWithString { obj = rock.transform, newString = "Trap" } };
+		SwitchComponentActivity free = trigger<SwitchComponentActivity>("Free");
+		free.objects = new[] { new ObjectWithComponents { obj = rock, compType = ComponentType.RigidbodyComp, activity = Activity.enable } };
+		colliderOff off = trigger<colliderOff>("Off");
+		off.colObjs = new[] { rock };
+		off.makeStatic = true;
+		DelayedScriptActivation later = trigger<DelayedScriptActivation>("Later");
+		later.scriptInfo = new[] { new DelayedScriptInfo { obj = fire.transform, delay = 1f } };
+		ActivateObj groundTrap = trigger<ActivateObj>("GroundTrap");
+		groundTrap.isGroundTrap = true;
+		groundTrap.obj = new[] { rock };
+		Host.Frame();
+		enter(send.gameObject, rock.transform);
+		Assert.False(fire.collider.enabled);
+		enter(send.gameObject);
+		Assert.True(fire.collider.enabled);
+		enter(multi.gameObject);
+		Host.Run(0.5f);
+		Assert.False(fire.collider.enabled || lamp.collider.enabled);
+		enter(send.gameObject);
+		Host.Run(0.6f);
+		Assert.False(fire.collider.enabled);
+		Assert.True(lamp.collider.enabled);
+		enter(retag.gameObject);
+		Assert.Equal("Trap", rock.tag);
+		rock.rigidbody.isKinematic = true;
+		enter(free.gameObject);
+		Assert.False(rock.rigidbody.isKinematic);
+		hit(off.gameObject, player, Vector3.zero);
+		Assert.True(rock.rigidbody.isKinematic && !rock.collider.enabled);
+		enter(later.gameObject);
+		Host.Run(0.9f);
+		Assert.False(fire.collider.enabled);
+		Host.Run(0.2f);
+		Assert.True(fire.collider.enabled);
+		rock.SetActive(false);
+		player.shield.enableShield(ShieldType.GroundTraps);
+		enter(groundTrap.gameObject);
+		groundTrap.SendMessage("OnTriggerStay", player.collider);
+		Assert.False(rock.activeSelf);
+		player.shield.disableShield();
+		groundTrap.SendMessage("OnTriggerStay", player.collider);
+		Assert.True(rock.activeSelf);
+		Assert.Empty(Host.exceptions);
+	}
+	// J31 with J32: a TimeSpan turns a laser on for 1 s and off for 0.5 s, twice, then leaves it off; the beam ends on
+	// the wall. Random scripts pick from their lists; a cycle shows each object for its delay and keeps the last; a
+	// switch trigger reveals its object, hides itself, and drops the object after disableAfter.
+	[Fact]
+	public void CyclesRandomsAndSwitches() {
+		start();
+		Laser laser = add<Laser>(obj("Laser", null, typeof(BoxCollider), typeof(MeshRenderer)));
+		laser.transform.position = new Vector3(0f, 3f, 0f);
+		laser.collider.isTrigger = true;
+		obj("Wall", null, typeof(BoxCollider)).transform.position = new Vector3(0f, 3f, 5f);
+		global::TimeSpan span = add<global::TimeSpan>(obj("Span"));
+		span.obj = laser.transform;
+		span.cycleCount = 2;
+		span.restSpan = 0.5f;
+		span.isOn = true;
+		GameObject crate = obj("Crate");
+		RandomCreator creator = add<RandomCreator>(obj("Creator"));
+		creator.objs = new[] { crate };
+		creator.createOnStart = true;
+		Fire fire = trigger<Fire>("Fire");
+		RandomTurnOn pick = add<RandomTurnOn>(obj("Pick"));
+		pick.objs = new[] { fire.gameObject };
+		pick.turnThisOn = true;
+		RandomTrigger maybe = trigger<RandomTrigger>("Maybe");
+		maybe.collider.enabled = false;
+		SwitchObjCycle cycle = add<SwitchObjCycle>(obj("Cycle"));
+		cycle.objInCycle = new[] { new ObjectsInCycle { obj = obj("A"), delay = 0.5f }, new ObjectsInCycle { obj = obj("B"), delay = 0.5f } };
+		cycle.activateLast = true;
+		cycle.objInCycle[1].obj.SetActive(false);
+		SwitchObjects reveal = add<SwitchObjects>(obj("Reveal", null, typeof(BoxCollider), typeof(MeshRenderer)));
+		reveal.obj = obj("Bridge");
+		reveal.disableAfter = 1f;
+		Collider plank = obj("Plank", reveal.obj.transform, typeof(BoxCollider)).collider;
+		reveal.obj.SetActive(false);
+		Host.Frame();
+		Assert.True(laser.collider.enabled);
+		Assert.Equal(4.5f, ((BoxCollider)laser.collider).size.z, 2);
+		Assert.NotNull(GameObject.Find("Crate(Clone)"));
+		Assert.True(fire.collider.enabled && maybe.collider.enabled);
+		cycle.SendMessage("turnOn");
+		enter(reveal.gameObject);
+		Assert.True(reveal.obj.activeSelf && !reveal.renderer.enabled);
+		Host.Run(0.3f);
+		Assert.False(plank.enabled);
+		Assert.True(cycle.objInCycle[0].obj.activeSelf && !cycle.objInCycle[1].obj.activeSelf);
+		Host.Run(0.8f);
+		Assert.False(laser.collider.enabled);
+		Assert.True(!cycle.objInCycle[0].obj.activeSelf && cycle.objInCycle[1].obj.activeSelf);
+		foreach(bool on in new[] { true, false, false }) {
+			Host.Run(on ? 0.6f : 1f);
+			Assert.Equal(on, laser.collider.enabled);
+		}
+		Assert.True(reveal.obj == null && !reveal.gameObject.activeSelf);
 		Assert.Empty(Host.exceptions);
 	}
 }
