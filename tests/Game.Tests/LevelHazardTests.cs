@@ -801,4 +801,186 @@ public class LevelHazardTests {
 		Assert.True(reveal.obj == null && !reveal.gameObject.activeSelf);
 		Assert.Empty(Host.exceptions);
 	}
+	// J32: the player walks into the rocket launcher's sight: its laser, beams and red light come on, and 0.7 s later it
+	// fires its missile and stops searching; the missile blows up where it hits (blast and wave stay) and is gone. It
+	// fires each missile once.
+	[Fact]
+	public void RocketLauncherFiresAtThePlayer() {
+		RocketLauncher rl = null;
+		RocketMissle m = null;
+		start(() => {
+			rl = trigger<RocketLauncher>("Launcher");
+			rl.transform.position = new Vector3(0f, 0f, 20f);
+			rl.foot = obj("Foot", rl.transform).transform;
+			rl.body = obj("Body", rl.foot).transform;
+			rl.laser = obj("Laser", rl.body).transform;
+			rl.lightBeam = new[] { obj("Beam", rl.body).transform };
+			rl.light = trigger<Fire>("Light").transform;
+			rl.light.gameObject.AddComponent<MeshRenderer>();
+			rl.lightMaterial = new Material();
+			rl.laser.gameObject.SetActive(false);
+			rl.lightBeam[0].gameObject.SetActive(false);
+			m = add<RocketMissle>(obj("Missile", rl.body, typeof(BoxCollider)));
+			m.particles = obj("Smoke", m.transform).AddComponent<ParticleSystem>();
+			m.boomParticles = obj("Blast", m.transform).AddComponent<ParticleSystem>();
+			m.wave = obj("Wave", m.transform);
+			m.wave.SetActive(false);
+			m.boomSoundObj = add<SoundObject>(obj("Boom", m.transform)).gameObject;
+			rl.missles = new[] { m };
+		});
+		go();
+		enter(rl.gameObject);
+		Host.Frame();
+		Assert.True(rl.laser.gameObject.activeSelf && rl.lightBeam[0].gameObject.activeSelf && rl.light.collider.enabled);
+		Assert.Same(rl.lightMaterial, rl.light.renderer.sharedMaterial);
+		Host.Run(0.8f);
+		Assert.False(rl.laser.gameObject.activeSelf || rl.light.collider.enabled);
+		Assert.Null(m.transform.parent);
+		Assert.True(m.rigidbody.velocity.magnitude > 10f && m.particles.isPlaying);
+		GameObject wall = obj("Wall", null, typeof(BoxCollider));
+		wall.transform.position = new Vector3(0f, 0f, 2f);
+		hit(m.gameObject, wall.transform, Vector3.zero);
+		Host.Frame();
+		Assert.True(m == null);
+		Assert.True(m.wave.activeSelf && m.boomParticles.isPlaying);
+		Assert.True(Vector3.Distance(wall.transform.position, m.boomParticles.transform.position) < 0.001f);
+		Assert.Null(rl.missles[0]);
+		Assert.Empty(Host.exceptions);
+	}
+	// J32: a pressed button makes the canon shoot its two bullets 0.1 s apart (its collider off meanwhile); a bullet that
+	// hits is gone. The player at the TNT stops; a tap sets the detonator off: the bomb throws the Dynamic pieces around
+	// it and the level end's cinematic is done. A charge (Explosion) throws its pieces and is gone.
+	[Fact]
+	public void CanonTntAndCharges() {
+		Button b = null;
+		Canon canon = null;
+		TNTBoom tnt = null;
+		Explosion charge = null;
+		GameObject piece = null, stone = null;
+		start(() => {
+			b = trigger<Button>("Button");
+			b.from = b.to = b.transform;
+			b.btnSpeed = 0f;
+			canon = add<Canon>(obj("Canon"));
+			canon.button = b;
+			canon.enableCollider = obj("Hatch", null, typeof(BoxCollider)).collider;
+			canon.bullets = new Bullet[2];
+			for(int i = 0; i < 2; i++) {
+				canon.bullets[i] = add<Bullet>(obj("Bullet" + i, canon.transform, typeof(Rigidbody), typeof(SphereCollider)));
+				canon.bullets[i].bulletSpeed = Vector3.back * 20f;
+				canon.bullets[i].destroyAtCollision = true;
+			}
+			tnt = trigger<TNTBoom>("TNT");
+			tnt.levelEnd = add<LevelEnd>(obj("End"));
+			tnt.detonator = add<Detonator>(obj("Handle"));
+			tnt.detonator.point = obj("Down").transform;
+			tnt.detonator.point.position = Vector3.down;
+			ExplosionDie bomb = add<ExplosionDie>(obj("Bomb", null, typeof(SphereCollider)));
+			bomb.transform.position = new Vector3(0f, 0f, 30f);
+			bomb.radius = 3f;
+			bomb.power = 1f;
+			bomb.pieceMass = 1f;
+			tnt.detonator.bomb = bomb.gameObject;
+			piece = obj("Piece", bomb.transform, typeof(BoxCollider));
+			piece.tag = "Dynamic";
+			charge = add<Explosion>(obj("Charge"));
+			charge.epicenter = charge.transform;
+			charge.force = 100f;
+			stone = obj("Stone", charge.transform, typeof(BoxCollider), typeof(Rigidbody));
+			stone.rigidbody.isKinematic = true;
+		});
+		go();
+		enter(b.gameObject);
+		Assert.NotNull(canon.bullets[1]);
+		Assert.False(canon.enableCollider.enabled);
+		Host.Run(0.15f);
+		Assert.False(canon.hasAmmo());
+		Bullet shot = GameObject.Find("Bullet1").GetComponent<Bullet>();
+		Assert.Equal(-20f, shot.rigidbody.velocity.z);
+		Host.Run(0.3f);
+		Assert.True(canon.enableCollider.enabled);
+		hit(shot.gameObject, canon.enableCollider, Vector3.zero);
+		Assert.False(shot.gameObject.activeSelf);
+
+		enter(tnt.gameObject);
+		Assert.False(player.active);
+		Host.SetMouse(Vector3.zero, true);
+		Host.Run(0.1f);
+		Host.SetMouse(Vector3.zero, false);
+		Host.Run(0.6f);
+		Assert.Equal(Vector3.down, tnt.detonator.transform.position);
+		Assert.Null(piece.transform.parent);
+		Assert.True(piece.rigidbody.velocity.magnitude > 0f);
+		Host.Run(1.5f);
+		Assert.True((bool)typeof(LevelEnd).GetField("cinCompleted", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tnt.levelEnd));
+
+		charge.turnOn();
+		Host.Frame();
+		Assert.True(charge == null);
+		Assert.True(stone.transform.parent == null && !stone.rigidbody.isKinematic && stone.rigidbody.velocity.magnitude > 0f);
+		Assert.Empty(Host.exceptions);
+	}
+	// J32: a fire wall burns at one of its points and its fire goes out by itself; a brittle object breaks into its pieces
+	// under a hard blow only; spikes strike one of each pair; oil slows what falls in and splashes; a platform drops
+	// when the player steps on; a joint trigger frees its body, pushes it and removes what hangs on it.
+	[Fact]
+	public void FireBreakingSpikesOilAndDrops() {
+		FireWall wall = null;
+		BrittleObj pot = null;
+		RandomSpikes spikes = null;
+		OIL oil = null;
+		GameObject shard = null, platform = null, drop = null, chain = null, hangs = null;
+		start(() => {
+			wall = add<FireWall>(obj("FireWall"));
+			wall.points = new[] { obj("Point").transform };
+			wall.points[0].position = new Vector3(0f, 0f, 7f);
+			wall.fire = trigger<Fire>("Fire");
+			wall.fire.autoTurnOff = 1f;
+			pot = add<BrittleObj>(obj("Pot", null, typeof(Rigidbody), typeof(BoxCollider)));
+			pot.rigidbody.isKinematic = true;
+			shard = obj("Shard", pot.transform, typeof(BoxCollider));
+			spikes = trigger<RandomSpikes>("Spikes");
+			spikes.spikesPair = new[] { new TransformPair { objTop = trigger<Fire>("Top").transform, objBottom = trigger<Fire>("Bottom").transform } };
+			oil = trigger<OIL>("Oil");
+			oil.gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { Vector3.zero }, colors = new[] { Color.red } };
+			oil.splash = obj("Splash").AddComponent<ParticleSystem>();
+			platform = obj("Platform", null, typeof(Rigidbody));
+			platform.rigidbody.isKinematic = true;
+			drop = obj("Drop", platform.transform, typeof(BoxCollider));
+			drop.AddComponent<FallDown>();
+			chain = obj("Chain", null, typeof(Rigidbody), typeof(HingeJoint), typeof(BoxCollider));
+			chain.rigidbody.useGravity = false;
+			DestroyJointTrigger cut = add<DestroyJointTrigger>(chain);
+			cut.force = Vector3.up;
+			hangs = obj("Hangs");
+			cut.subDestroy = new[] { hangs.transform };
+		});
+		go();
+		wall.turnOn();
+		Assert.Equal(new Vector3(0f, 0f, 7f), wall.fire.transform.position);
+		Assert.True(wall.fire.collider.enabled);
+		Host.Run(1.1f);
+		Assert.False(wall.fire.collider.enabled);
+		GameObject rock = obj("Rock", null, typeof(Rigidbody), typeof(BoxCollider));
+		rock.rigidbody.mass = pot.rigidbody.mass = 10f;
+		hit(pot.gameObject, rock.transform, Vector3.back * 10f);
+		Assert.Same(pot.transform, shard.transform.parent);
+		hit(pot.gameObject, rock.transform, Vector3.back * 30f);
+		Host.Frame();
+		Assert.True(pot == null && shard.transform.parent == null);
+		Assert.Equal(-30f, shard.rigidbody.velocity.z, 0);
+		enter(spikes.gameObject);
+		Host.Run(0.2f);
+		Assert.NotEqual(spikes.spikesPair[0].objTop.collider.enabled, spikes.spikesPair[0].objBottom.collider.enabled);
+		enter(oil.gameObject);
+		Assert.Equal(30f, player.rigidbody.drag);
+		Assert.NotNull(GameObject.Find("Splash(Clone)"));
+		enter(drop);
+		Assert.False(platform.rigidbody.isKinematic);
+		enter(chain);
+		Host.Run(0.05f);
+		Assert.Null(chain.GetComponent<HingeJoint>());
+		Assert.True(hangs == null && chain.rigidbody.velocity.y > 0f);
+		Assert.Empty(Host.exceptions);
+	}
 }
