@@ -983,4 +983,50 @@ public class LevelHazardTests {
 		Assert.True(hangs == null && chain.rigidbody.velocity.y > 0f);
 		Assert.Empty(Host.exceptions);
 	}
+	// J28: no checkpoint while an enemy holds the player: the bonus stays in its slot, unspent. A button away from the
+	// activators holder is replayed through its trigger there (ButtonCallback). An erased checkpoint lets the reload start
+	// the level afresh.
+	[Fact]
+	public void CheckpointRules() {
+		Button gate = null;
+		GameObject door = null, t = null;
+		start(() => {
+			gate = trigger<Button>("Gate");
+			gate.from = gate.to = gate.transform;
+			gate.triggerForCheckpoint = add<ButtonCallback>(obj("GateCallback", holder));
+			gate.triggerForCheckpoint.button = gate;
+			door = obj("Door");
+			door.SetActive(false);
+			ActivateObj open = add<ActivateObj>(obj("Opener"));
+			open.button = gate;
+			open.obj = new[] { door };
+			t = trap("Spikes");
+		});
+		DB.obj.getBonusInfo().Checkpoint = 2;
+		hud.assignBonuses(1, BonusType.Checkpoint);
+		go();
+		Host.Run(2f);
+		player.incrementEnemyCount();
+		hud.tapBonusBtn();
+		Host.Frame();
+		Assert.False(CheckpointInstantController.obj.active);
+		Assert.Equal(2, DB.obj.getBonusInfo().Checkpoint);
+		Assert.NotNull(hud.bonusPlace[1].GetComponent<Checkpoint>());
+		player.decrementEnemyCount();
+		enter(gate.gameObject);
+		hud.tapBonusBtn();
+		Host.Run(1.1f);
+		Assert.True(CheckpointInstantController.obj.active && door.activeSelf);
+		enter(t);
+		Host.Run(4.2f);
+		Assert.True(door.activeSelf);
+		LevelLoader.eraseCheckpoint(false);
+		player.transform.position = Vector3.forward;
+		enter(t);
+		Host.Run(3.1f);
+		Assert.Equal(Vector3.zero, player.transform.position);
+		Assert.False(door.activeSelf);
+		Assert.False(CheckpointInstantController.obj.active);
+		Assert.Empty(Host.exceptions);
+	}
 }
