@@ -5,11 +5,11 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using static LevelScene;
+using static HazardLevel;
 
 // A level scene as the game's levels hold it: the HUD canvas (Interface, tagged Menu, with DB and Die), the player, the
 // checkpoint ghost (tagged Respawn), the activators holder and a test's objects; a reload builds it again.
-public static class LevelScene {
+public static class HazardLevel {
 	public const int index = 2;
 	public static Interface hud => Interface.obj;
 	public static Player player => Player.obj;
