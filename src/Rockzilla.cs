@@ -32,7 +32,7 @@ public class Rockzilla : MonoBehaviour {
 		fightState = Animator.StringToHash ("Fight.FightIdle");
 		aura =  transform.FindChild ("Aura").GetComponent<Aura>();
 		playerScript = Player.getPlayer();
-		cam = Camera.main.GetComponent<Camera2D>();
+		cam = Camera2D.obj;
 
 		player = playerScript.transform;
 	}

@@ -156,9 +156,9 @@ public static class HazardLevel {
 
 	// The level's follow camera (tagged MainCamera) with its sub camera.
 	public static Camera2D camera() {
-		Camera2D cam = on<Camera2D>("Camera", null, typeof(Camera));
-		cam.tag = "MainCamera";
-		cam.subCamera = obj("SubCam", cam.transform, typeof(Camera), typeof(BoxCollider)).transform;
+		Camera2D cam = on<Camera2D>("CameraRig");
+		cam.subCamera = obj("Camera", cam.transform, typeof(Camera), typeof(BoxCollider)).transform;
+		cam.subCamera.tag = "MainCamera";
 		return cam;
 	}
 
