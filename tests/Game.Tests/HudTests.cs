@@ -368,7 +368,6 @@ public class HudTests {
 		ActivateObj trap = LevelScene.add<ActivateObj>(null, "Trap");
 		trap.isGroundTrap = true;
 		trap.obj = new GameObject[] { door };
-		trap.deactivateObj = new GameObject[0];
 		door.SetActive(false);
 		trap.SendMessage("OnTriggerEnter", p.collider);
 		trap.SendMessage("OnTriggerStay", p.collider);

@@ -39,21 +39,7 @@ public static class HazardLevel {
 		Host.Frame();
 	}
 
-	// A script as a scene holds it: Unity's serializer leaves no array, list, string or serializable class field null.
-	public static Component add(GameObject go, Type type) {
-		Component c = go.AddComponent(type);
-		fill(c);
-		return c;
-	}
-	static void fill(object o) {
-		foreach(FieldInfo f in o.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
-			Type t = f.FieldType;
-			if(f.GetValue(o) != null || typeof(UnityEngine.Object).IsAssignableFrom(t) || !(t.IsArray || t == typeof(string) || t.IsClass && t.IsSerializable)) continue;
-			object v = t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : t == typeof(string) ? "" : Activator.CreateInstance(t);
-			f.SetValue(o, v);
-			if(!t.IsArray && t != typeof(string)) fill(v);
-		}
-	}
+	public static Component add(GameObject go, Type type) => go.AddComponent(type);
 	public static T add<T>(GameObject go) where T : Component => (T)add(go, typeof(T));
 	public static T on<T>(string name, Transform parent = null, params Type[] types) where T : Component => add<T>(obj(name, parent, types));
 	public static T trigger<T>(string name) where T : Component => on<T>(name, null, typeof(BoxCollider));
@@ -87,7 +73,6 @@ public static class HazardLevel {
 		i.buttonsIco = obj("ButtonsIco", c.transform);
 		i.bonusPlace = new GameObject[3];
 		for(int s = 0; s < 3; s++) obj("Ico", (i.bonusPlace[s] = off(obj("Bonus" + s, c.transform))).transform, typeof(Image));
-		i.collectedItem = new List<CollectedItemInfo>();
 	}
 
 	// A rig with the rag doll's parts, each with a kinematic "Bone" that burning or electrocution shows, and its effects.

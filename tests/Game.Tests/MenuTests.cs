@@ -42,8 +42,6 @@ public class MenuTests {
 			StoreBox box = ui("StoreBox", canvas).AddComponent<StoreBox>();
 			box.gameObject.AddComponent<Animator>();
 			box.gameObject.AddComponent<AnimatedButtonScale>();
-			box.btns = new UnityEngine.UI.Button[0];
-			box.subBtns = new AnimatedButton[0];
 			box.tooltip = icon("Tooltip", canvas);
 			box.tooltip.gameObject.AddComponent<Text>();
 			box.tooltip.gameObject.AddComponent<LanguageString>();

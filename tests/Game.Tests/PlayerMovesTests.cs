@@ -22,7 +22,6 @@ public static class PlayerLevel {
 			hud.pauseBtn = make<Image>("Pause").gameObject;
 			hud.timer = make<Timer>("Timer");
 			hud.timer.label = hud.timer.gameObject.AddComponent<Text>();
-			hud.bonusPlace = new GameObject[0];
 			make<EventSystem>("EventSystem");
 			player = makePlayer();
 			ground = box("Ground", "Ground", v(0f, -0.5f, 0f), v(1f, 1f, 100f));
@@ -51,9 +50,7 @@ public static class PlayerLevel {
 		go.AddComponent<LineRenderer>();
 		go.AddComponent<Controll>();
 		go.AddComponent<PlayerSpring>();
-		PlayerSoundController sound = go.AddComponent<PlayerSoundController>();
-		sound.jump = new SoundSet { clips = new AudioClip[0] };
-		sound.footsteps = sound.landing = sound.ropeCatch = new SoundPack { soundSets = new SoundSet[0] };
+		go.AddComponent<PlayerSoundController>();
 		go.AddComponent<PlayerClothController>();
 		RopeController hook = go.AddComponent<RopeController>();
 		hook.root = child(go.transform, "HookRoot", v(0f, 1.5f, 0f));
@@ -497,7 +494,6 @@ public class PlayerMovesTests : System.IDisposable {
 			c.gameObject.AddComponent<BoxCollider>();
 			c.anim = c.gameObject.AddComponent<Animator>();
 			c.controll = stick;
-			c.particlesFB = c.particlesBB = new ParticleEmitter[0];
 			c.lizardModel = child(c.transform, "Lizard", Vector3.zero);
 			c.dummy = child(c.transform, "Dummy", Vector3.zero);
 			c.dummy.gameObject.AddComponent<DynamicCrashedObj>();
@@ -577,7 +573,6 @@ public class PlayerMovesTests : System.IDisposable {
 			m = make<MovedPlatform>("Mover");
 			m.platform = make<Platform>("Platform").transform;
 			m.points = System.Array.ConvertAll(at, a => child(m.transform, "Point", a));
-			m.clipsName = new string[0];
 			m.duration = duration;
 		});
 		Host.Frame();
@@ -754,7 +749,6 @@ public class PlayerMovesTests : System.IDisposable {
 		zone.transform.position = v(0f, 10f, 0f);
 		zone.constraintAxis = Vector3.up;
 		zone.disableObjs = new GameObject[] { new GameObject("Wall") };
-		zone.moveOnPath = new Transform[0];
 		enter(zone, p.collider);
 		Host.Run(4f);
 		near(v(15f, 10f, 0f), Vector3.Scale(cam.transform.position, v(1f, 1f, 0f)), 0.05f);

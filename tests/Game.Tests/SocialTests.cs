@@ -314,7 +314,6 @@ public class SocialTests {
 			hud.buttonsCounter.label = hud.buttonsCounter.GetComponent<Text>();
 			hud.pauseBtn = new GameObject("Pause");
 			hud.buttonsIco = new GameObject("ButtonsIco");
-			hud.bonusPlace = new GameObject[0];
 			GameObject p = new GameObject("Player", typeof(CapsuleCollider), typeof(Animator), typeof(RopeController));
 			p.tag = "Player";
 			p.GetComponent<RopeController>().enabled = false;

@@ -15,10 +15,7 @@ public class StoreTests {
 			GameObject cam = new GameObject("Camera", typeof(Camera));
 			cam.tag = "MainCamera";
 			cam.transform.SetParent(new GameObject("Rig", typeof(MenuCamera)).transform);
-			cam.transform.parent.GetComponent<MenuCamera>().viewPoints = new CameraPointWithName[0];
 			m = c.gameObject.AddComponent<Menu>();
-			m.menuBtns = new AnimatedButton[0];
-			m.locations = new LocationSprites[0];
 			m.box = ui<AnimatedButtonScale>("Box", c);
 			m.GCBtn = ui<AnimatedButtonScale>("GC", c);
 			m.backBtn = ui<Image>("Back", c).gameObject;

@@ -64,6 +64,22 @@ namespace UnityEngine {
 			}
 		}
 
+		// Unity's serializer leaves no serialized field of a script null: strings are empty, arrays and lists
+		// empty, serializable classes made (to its depth limit of 7).
+		internal static void fillNulls(object o, int depth = 0) {
+			for(Type t = o.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+				foreach(FieldInfo f in t.GetFields(fields)) {
+					Type ft = f.FieldType;
+					if((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || f.IsLiteral || f.GetValue(o) != null) continue;
+					if(!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || !serializable(ft) || typeof(Object).IsAssignableFrom(ft)) continue;
+					bool plain = !ft.IsArray && !(ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) && ft != typeof(string);
+					if(plain && depth >= 7) continue;
+					object v = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft, true);
+					f.SetValue(o, v);
+					if(plain) fillNulls(v, depth + 1);
+				}
+		}
+
 		static bool serializable(Type t) {
 			if(t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType) return true;
 			if(typeof(Object).IsAssignableFrom(t)) return true;

@@ -55,6 +55,7 @@ namespace UnityEngine {
 			foreach(RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if(GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			Component c = (Component)Activator.CreateInstance(type, true);
+			if(c is MonoBehaviour) Cloner.fillNulls(c);
 			attach(c);
 			Scene.awake(c);
 			return c;
