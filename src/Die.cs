@@ -38,9 +38,19 @@ public class Die : MonoBehaviour {
 		Player player = Player.getPlayer ();
 		player.prepareToDie ();
 
+		// Past the deaths allowed without one, an ad may bring the player back, once a level.
+		if (DB.obj.getPlayerInfo().dieCount > GlobalVariables.dieCountBeforeADS && !DB.obj.isAdsWatchedForLevel(Application.loadedLevel))
+			UberMind.instance.adsManager.getAdsBtn(resurrect, null);
+
 		// The death plays out for three seconds before the level reloads.
 		yield return new WaitForSeconds(3);
 
 		LevelLoader.obj.reload ();
+	}
+
+	void resurrect() {
+		DB.obj.adsWatchedForLevel(Application.loadedLevel);
+		Destroy(FindObjectOfType<ADSBtn>().gameObject);
+		Interface.obj.runADSresurect();
 	}
 }

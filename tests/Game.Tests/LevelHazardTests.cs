@@ -326,6 +326,31 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
+	// J15, J29: past the deaths allowed without an ad, a watched ad brings the player back, once a level.
+	[Fact]
+	public void AnAdBringsThePlayerBackOnceALevel() {
+		GameObject t = null, t2 = null;
+		start(() => { t = trap("Saw"); t2 = trap("Spikes"); });
+		DB.obj.getPlayerInfo().dieCount = GlobalVariables.dieCountBeforeADS;
+		go();
+		Player p = player;
+		enter(t);
+		Host.Run(0.5f);
+		ADSBtn ad = UnityEngine.Object.FindObjectOfType<ADSBtn>();
+		ad.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Host.Run(2.7f);
+		Assert.True(!p.isDie && p.immortal);
+		Assert.True(ad == null);
+		Assert.True(DB.obj.isAdsWatchedForLevel(2));
+		Host.Run(2f);
+		enter(t2);
+		Host.Run(0.5f);
+		Assert.Null(UnityEngine.Object.FindObjectOfType<ADSBtn>());
+		Host.Run(2.6f);
+		Assert.True(p == null);
+		Assert.Empty(Host.exceptions);
+	}
+
 	// J29: eternal life spares the player, an enemy's weapon spares enemies; a pit arms the fall, a hard landing then kills.
 	[Fact]
 	public void DeathRules() {
