@@ -1,3 +1,4 @@
+// Stand-in for UnityEngine.Bounds: real math, as the scripts compute with it.
 using System;
 
 namespace UnityEngine

@@ -1,3 +1,4 @@
+// Stand-in for UnityEngine.Color: real math, as the scripts compute with it.
 using System.Globalization;
 
 namespace UnityEngine

@@ -1,3 +1,4 @@
+// Stand-in for UnityEngine.Mathf: real math, as the scripts compute with it.
 using System;
 
 namespace UnityEngine

@@ -1,3 +1,4 @@
+// Stand-in for UnityEngine.Plane: real math, as the scripts compute with it.
 namespace UnityEngine
 {
 	public struct Plane

@@ -1,3 +1,4 @@
+// Stand-in for UnityEngine.Quaternion: real math, as the scripts compute with it.
 using System;
 using System.Globalization;
 

@@ -1,3 +1,4 @@
+// Stand-in for UnityEngine.Random: real math, as the scripts compute with it.
 using System;
 
 namespace UnityEngine

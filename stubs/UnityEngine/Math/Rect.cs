@@ -1,3 +1,4 @@
+// Stand-in for UnityEngine.Rect: real math, as the scripts compute with it.
 using System.Globalization;
 
 namespace UnityEngine
