@@ -42,15 +42,6 @@ namespace UnityEngine {
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { rebase(); shotLeft = Math.Max(shotLeft, clip.length); }
 
 		// A temporary object "One shot audio" plays the clip there and is destroyed when it is over.
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) {
-			GameObject go = new GameObject("One shot audio");
-			go.transform.position = position;
-			AudioSource s = go.AddComponent<AudioSource>();
-			s.clip = clip; s.volume = volume;
-			s.Play();
-			Destroy(go, clip.length);
-		}
-
 		void OnEnable() { if(playOnAwake) Play(); }
 		void OnDisable() { Stop(); }
 	}

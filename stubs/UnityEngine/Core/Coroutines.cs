@@ -103,9 +103,6 @@ namespace UnityEngine {
 		internal static void cancel(MonoBehaviour owner, string method) {
 			foreach(Call c in calls) if(c.owner == (object)owner && (method == null || c.method == method)) c.done = true;
 		}
-		internal static bool isInvoking(MonoBehaviour owner, string method) {
-			return calls.Exists(c => !c.done && c.owner == (object)owner && c.method == method);
-		}
 		internal static void run() {
 			foreach(Call c in calls.ToArray()) {
 				if(c.done || c.owner.destroyed) { c.done = true; continue; }

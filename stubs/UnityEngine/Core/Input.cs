@@ -5,9 +5,7 @@ namespace UnityEngine {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch {
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
 
@@ -24,7 +22,6 @@ namespace UnityEngine {
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseHeld && mouseWas; }
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
-		public static bool GetButton(string name) { return held.Contains(name); }
 		public static bool GetButtonDown(string name) { return held.Contains(name) && !was.Contains(name); }
 		public static bool GetButtonUp(string name) { return !held.Contains(name) && was.Contains(name); }
 		public static Vector3 acceleration { get { return tilt; } }

@@ -17,12 +17,10 @@ namespace UnityEngine {
 		}
 		public void StopCoroutine(string methodName) { Coroutines.stop(this, methodName); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.stop(this, routine); }
-		public void StopAllCoroutines() { Coroutines.stop(this, (string)null); }
 
 		public void Invoke(string methodName, float time) { Invokes.add(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.add(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Invokes.cancel(this, null); }
 		public void CancelInvoke(string methodName) { Invokes.cancel(this, methodName); }
-		public bool IsInvoking(string methodName) { return Invokes.isInvoking(this, methodName); }
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine {
 
 		public virtual string name { get { return _name; } set { _name = value; } }
 
-		public int GetInstanceID() { return id; }
 		public override int GetHashCode() { return id; }
 		public override bool Equals(object o) { return o is Object && this == (Object)o; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }

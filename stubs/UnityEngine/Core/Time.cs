@@ -8,7 +8,6 @@ namespace UnityEngine {
 		public static float deltaTime { get { return inFixedStep ? fixedStep : delta; } }
 		public static float unscaledTime { get { return unscaled; } }
 		public static float unscaledDeltaTime { get { return unscaledDelta; } }
-		public static float realtimeSinceStartup { get { return unscaled; } }
 		public static float timeSinceLevelLoad { get { return scaledTime - levelLoadTime; } }
 		public static float fixedDeltaTime { get { return fixedStep; } set { fixedStep = value; } }
 		public static float timeScale { get { return scale; } set { scale = value < 0f ? 0f : value; } }

@@ -43,7 +43,6 @@ namespace UnityEngine {
 		}
 		static float div(float a, float b) { return b == 0f ? 0f : a / b; }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Translate(Vector3 v) { Translate(v, Space.Self); }
 		public void Translate(Vector3 v, Space space) { position += space == Space.Self ? TransformDirection(v) : v; }
@@ -58,11 +57,6 @@ namespace UnityEngine {
 		public void Rotate(Vector3 axis, float angle, Space space) {
 			if(space == Space.Self) _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
@@ -91,17 +85,6 @@ namespace UnityEngine {
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public int GetSiblingIndex() { return parent_ == null ? 0 : parent_.children.IndexOf(this); }
-		public void SetSiblingIndex(int index) {
-			if(parent_ == null) return;
-			parent_.children.Remove(this);
-			parent_.children.Insert(Math.Min(index, parent_.children.Count), this);
-		}
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public bool IsChildOf(Transform p) {
-			for(Transform t = this; t != null; t = t.parent_) if(t == (object)p) return true;
-			return false;
-		}
 		public Transform Find(string path) {
 			Transform t = this;
 			foreach(string part in path.Split('/')) {
@@ -120,9 +103,5 @@ namespace UnityEngine {
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
 		public Vector2 sizeDelta = new Vector2(100f, 100f);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-		public Vector2 pivot = new Vector2(0.5f, 0.5f);
-		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 	}
 }

@@ -38,12 +38,6 @@ namespace UnityEngine
 		}
 
 		// Touching boxes intersect.
-		public bool Intersects(Bounds bounds)
-		{
-			Vector3 a0 = min, a1 = max, b0 = bounds.min, b1 = bounds.max;
-			return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
-		}
-
 		// distance: along the ray (in units of its unit direction) to where it enters the box,
 		// 0 if the origin is inside; 0 and false if the ray misses.
 		public bool IntersectRay(Ray ray, out float distance)

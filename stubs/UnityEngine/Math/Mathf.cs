@@ -48,12 +48,6 @@ namespace UnityEngine
 
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
-		public static float InverseLerp(float a, float b, float value)
-		{
-			if (a == b) return 0f;
-			return Clamp01((value - a) / (b - a));
-		}
-
 		public static bool Approximately(float a, float b)
 		{
 			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);

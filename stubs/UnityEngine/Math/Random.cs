@@ -8,8 +8,6 @@ namespace UnityEngine
 		static System.Random rng = new System.Random();
 
 		// Lets the host make runs repeatable.
-		internal static void reseed(int seed) { rng = new System.Random(seed); }
-
 		// In [0, 1], both ends included.
 		public static float value { get { return rng.Next(0, 0x1000001) / (float)0x1000000; } }
 
@@ -36,16 +34,5 @@ namespace UnityEngine
 			}
 		}
 
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				while (true)
-				{
-					Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f) return v;
-				}
-			}
-		}
 	}
 }
