@@ -26,6 +26,7 @@ public class Die : MonoBehaviour {
 	
 	public void respScript(){
 		DB.obj.getPlayerInfo().dieCount ++;
+		UberMind.instance.analytics.playerDied(Application.loadedLevel, Interface.obj.getLevelTime());
 
 		StartCoroutine("dieScene");
 

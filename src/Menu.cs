@@ -385,6 +385,13 @@ public class Menu : MonoBehaviour {
 		}
 	}
 	
+	public void showLeaderBoard(){
+		// Opens the leaderboard only when no other popup is open.
+		if(GlobalVariables.popupCreated == 0){
+			Popup.createPopup(PopupType.LeaderBoard, gameObject, "popupCallback");
+		}
+	}
+	
 	public void popupCallback(){
 	}
 	

@@ -200,9 +200,9 @@ public class SocialController : MonoBehaviour {
 	public void getSocialUsersCallback(JSONNode node) {
 		Debug.Log(node);
 		
-		// Users are appended without clearing the list, so every call adds to the entries already
-		// there.
+		// The list is replaced by the users of this answer, so a repeated call adds nobody twice.
 		if (node["socialUsers"]!=null) {
+			socialUsers.Clear();
 			JSONArray socArr = node["socialUsers"].AsArray;
 			
 			for (int i=0; i<socArr.Count; i++) {

@@ -32,13 +32,15 @@ public class LevelFlowTests {
 	// The splash and intro video scenes, after the levels.
 	const int Splash = 44, Video = 45;
 
-	// A scene as the game has them: the canvas with DB, Die and the HUD (kept still) that buttons go under,
+	// A scene as the game has them: the canvas with DB, Die and the HUD (kept still, with its timer) that buttons go under,
 	// and the level loader; its level is a blank placeholder, or the named prefab of a bundle.
 	static void scene(int index, int videoIndex = 0, BundleName bundle = BundleName.None, bool withPlayer = false) {
 		Host.scenes[index] = () => {
 			GameObject c = Scenes.canvas();
 			c.AddComponent<Die>();
-			c.AddComponent<Interface>().enabled = false;
+			Interface hud = c.AddComponent<Interface>();
+			hud.enabled = false;
+			hud.timer = new GameObject("Timer").AddComponent<Timer>();
 			LoadLevel l = new GameObject("LoadLevel").AddComponent<LoadLevel>();
 			l.splashIndex = Splash;
 			l.videoIndex = videoIndex;

@@ -1,6 +1,7 @@
 // Tests of checkpoints (J28), death (J29), level triggers and switches (J31), traps (J32) and enemies (J33) in a level scene.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -257,12 +258,13 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J29: a fire trap burns the player, the counters rise, and 3 s later the level reloads.
+	// J29, J16: a fire trap burns the player, the counters rise, the death reaches analytics with the level and time, and 3 s later the level reloads.
 	[Fact]
 	public void FireTrapBurnsThePlayerAndTheLevelReloads() {
 		GameObject t = null;
 		start(() => t = trap("Fire", typeof(BonesThrow)));
 		go();
+		Host.Run(1.2f);
 		Player first = player;
 		first.rigidbody.velocity = z(8f);
 		enter(t);
@@ -270,6 +272,8 @@ public class LevelHazardTests {
 		Assert.True(first.isDie && !first.gameObject.activeSelf);
 		Assert.Equal(1, DB.obj.getPlayerInfo().burnDieCount);
 		Assert.Equal(1, DB.obj.getPlayerInfo().dieCount);
+		(string name, IDictionary<string, object> data) died = UnityEngine.Cloud.Analytics.UnityAnalytics.events.Single(e => e.name == "PlayerDied");
+		Assert.Equal(new Dictionary<string, object> { { "level_id", "level_2" }, { "time", 1f } }, died.data);
 		Host.Run(3.1f);
 		Assert.True(first == null);
 		Assert.False(player.isDie);

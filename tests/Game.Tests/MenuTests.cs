@@ -9,7 +9,7 @@ public class MenuTests {
 	// The menu scene as the game holds it: the Menu-tagged canvas with DB and Menu, the camera rig with a point
 	// for each screen, the buttons, the store box with the tutorial arrows, the desert (1) and pyramid (2)
 	// locations, a level page of five buttons, the options panel and the crystal counter.
-	static Menu menu() {
+	internal static Menu menu() {
 		Menu m = null;
 		Host.Build(() => {
 			GameObject canvas = Scenes.canvas();

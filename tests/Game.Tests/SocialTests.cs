@@ -277,7 +277,7 @@ public class SocialTests {
 		finally { server.stop(); facebookUser(null); }
 	}
 
-	// J14: the leaderboard has a row per Facebook friend the server knows, with name, score and avatar.
+	// J14: the menu's leaderboard has a row per Facebook friend the server knows, with name, score and avatar, once each after coming back from a level.
 	[Fact]
 	public void LeaderBoardListsFriendsWithScoresAndAvatars() {
 		GameServer server = Scenes.server();
@@ -286,12 +286,13 @@ public class SocialTests {
 			Host.Reset();
 			otherPlayer(server, "2002", "Bob", 900);
 			otherPlayer(server, "3003", "Eve", 1500);
-			Scenes.canvas();
-			UberMind.init();
-			Host.Run(0.5f);
-			UberMind.instance.social.login();
+			MenuTests.menu().loginFB();
+			Host.Run(2f);
+			Host.scenes[4] = () => { };
+			Host.LoadLevel(4);
+			Menu m = MenuTests.menu();
 			Host.Run(1f);
-			Popup.createPopup(PopupType.LeaderBoard);
+			m.showLeaderBoard();
 			Host.Frame();
 			PlayerRow[] rows = popup<PopupLeaderBoard>().innerContent.GetComponentsInChildren<PlayerRow>();
 			Assert.Equal(new[] { "Bob", "Eve" }, rows.Select(r => r.name.text));
