@@ -43,8 +43,10 @@ public class Die : MonoBehaviour {
 		if (DB.obj.getPlayerInfo().dieCount > GlobalVariables.dieCountBeforeADS && !DB.obj.isAdsWatchedForLevel(Application.loadedLevel))
 			UberMind.instance.adsManager.getAdsBtn(resurrect, null);
 
-		// The death plays out for three seconds before the level reloads.
+		// The death plays out for three seconds, and an ad that plays to its end, before the level reloads.
 		yield return new WaitForSeconds(3);
+		while (ADSManager.inADS)
+			yield return null;
 
 		LevelLoader.obj.reload ();
 	}

@@ -144,6 +144,7 @@ public class PopupStore : Popup {
 		}
 
 		clothPart = null;
+		buyCount = 1;
 
 		prod = _prod;
 		title.text = prod.Title;

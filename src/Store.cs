@@ -208,11 +208,16 @@ public class Store : MonoBehaviour {
 
 	// Only skins with a price are sold; the free one is worn in the dressing room.
 	public void showSkins() {
+		openSubmenu(getSkins(true));
+	}
+
+	// The catalogue's skins, whose parts are the only cloth.
+	static Product[] getSkins(bool paidOnly) {
 		List<Product> skins = new List<Product>();
 		foreach (InnerNonConsumableProduct p in getInnerNonConsumableProducts())
-			if (p.Subtype == "skin" && !p.isFree())
+			if (p.Subtype == "skin" && !(paidOnly && p.isFree()))
 				skins.Add(p);
-		openSubmenu(skins.ToArray());
+		return skins.ToArray();
 	}
 
 	public void showDressed() {
@@ -220,7 +225,7 @@ public class Store : MonoBehaviour {
 		inSubmenu = true;
 		box.close(false);
 		dressed = Popup.createPopup(PopupType.Dressed) as PopupDressed;
-		dressed.setProducts(getInnerNonConsumableProducts());
+		dressed.setProducts(getSkins(false));
 		Menu.getMenu().getDressedScreen();
 	}
 
@@ -300,5 +305,6 @@ public class Store : MonoBehaviour {
 			dressed.closeMe();
 		dressed = null;
 		box.open(false);
+		Menu.getMenu().showBackBtn();
 	}
 }

@@ -330,7 +330,8 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J15, J29: past the deaths allowed without an ad, a watched ad brings the player back, once a level.
+	// J15, J29: past the deaths allowed without an ad, an ignored offer reloads the level; an ad tapped late holds the reload until it
+	// ends and, watched, brings the player back, once a level.
 	[Fact]
 	public void AnAdBringsThePlayerBackOnceALevel() {
 		GameObject t = null, t2 = null;
@@ -339,7 +340,12 @@ public class LevelHazardTests {
 		go();
 		Player p = player;
 		enter(t);
-		Host.Run(0.5f);
+		Host.Run(3.1f);
+		Assert.True(p == null);
+		go();
+		p = player;
+		enter(t);
+		Host.Run(2.3f);
 		ADSBtn ad = UnityEngine.Object.FindObjectOfType<ADSBtn>();
 		ad.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 		Host.Run(2.7f);

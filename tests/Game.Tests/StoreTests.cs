@@ -71,12 +71,12 @@ public class StoreTests {
 	}
 
 	// J9: in the store's bonuses the counter sets how many, the price follows, a confirmed purchase pays crystals and stocks the bonus,
-	// and with too few crystals left the player is told so.
+	// the next page buys what it shows, and with too few crystals left the player is told so.
 	[Fact]
 	public void BonusesAreBoughtForCrystals() {
 		GameServer server = Scenes.server();
 		try {
-			Menu m = menu(12);
+			Menu m = menu(15);
 			m.store();
 			Host.Run(0.5f);
 			Assert.True(m.storePanel.box.opened);
@@ -90,8 +90,15 @@ public class StoreTests {
 			click(find<PopupYesNo>(), "Yes");
 			Host.Run(1.5f);
 			Assert.Equal(2, DB.obj.getBonusInfoIntegerValue("Life"));
-			Assert.Equal(2, DB.obj.getPlayerInfo().currentCrystalsCount);
+			Assert.Equal(5, DB.obj.getPlayerInfo().currentCrystalsCount);
 			Assert.Equal("2", text(m, "BonusIco/Count"));
+			m.nextPage();
+			Assert.Equal("3", text(pop, "PriceBG/InnerPrice"));
+			click(pop, "Buy");
+			click(find<PopupYesNo>(), "Yes");
+			Host.Run(1.5f);
+			Assert.Equal(1, DB.obj.getBonusInfoIntegerValue("SlowMo"));
+			Assert.Equal(2, DB.obj.getPlayerInfo().currentCrystalsCount);
 			click(pop, "Buy");
 			Assert.Equal("Не хватает кристаллов", text(find<PopupMassage>(), "Title"));
 			Assert.Empty(Host.exceptions);
@@ -159,7 +166,7 @@ public class StoreTests {
 	}
 
 	// J10: in the dressing room the arrows cycle each slot through the parts of the free and the bought skins on the room character;
-	// leaving asks to keep the new outfit, which is saved and worn again on the next run.
+	// leaving asks to keep the new outfit, which is saved and worn again on the next run; Back steps out of the next submenu, then out of the store.
 	[Fact]
 	public void TheDressingRoomDressesAndKeepsTheOutfit() {
 		GameServer server = Scenes.server();
@@ -173,6 +180,9 @@ public class StoreTests {
 			Host.Frame();
 			Assert.False(Tutorial.inSkinTutor);
 			PopupDressed pop = find<PopupDressed>();
+			click(pop, "Hair/Next");
+			click(pop, "Hair/Next");
+			Assert.NotNull(worn("Head/CoolHair"));
 			click(pop, "Body/Next");
 			click(pop, "Eyes/Next");
 			Assert.Null(worn("StreetJacket"));
@@ -183,6 +193,13 @@ public class StoreTests {
 			Assert.Equal("Надеть эту одежду?", text(ask, "Title"));
 			click(ask, "Yes");
 			Assert.Equal("DefaultHead,CoolHair,Goggles,,StreetLegs,ExplorerJacket,StreetShoes", PlayerPrefs.GetString("clothParts"));
+			Host.Run(1f);
+			m.storePanel.showBonuses();
+			Host.Frame();
+			m.stepBack();
+			Host.Run(1f);
+			m.stepBack();
+			Assert.False(m.storePanel.visible);
 			PlayerPrefs.Save();
 			menu(0, null, true);
 			Assert.NotNull(worn("ExplorerJacket"));
@@ -253,9 +270,12 @@ public class StoreTests {
 		return n;
 	}
 
-	// The menu room's chest (here the locked medium prize) with the DailyBonuses that shows it.
+	// The menu room's chest as the menu scene holds it, a medium prize locked behind its chain, with the DailyBonuses that shows it.
 	static GameObject roomChest() {
 		GameObject chest = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prizes/MediumPrize"));
+		Prize prize = chest.GetComponentInChildren<Prize>();
+		prize.locked = true;
+		(prize.chain = new GameObject("Chain")).transform.SetParent(prize.transform);
 		new GameObject("DailyBonuses").AddComponent<DailyBonuses>().prize = chest;
 		return chest;
 	}
@@ -313,7 +333,7 @@ public class StoreTests {
 	}
 
 	// J12: a level's prize: the first time through level 1 the slow-mo prize lies at a spawn point; collected, the level end opens it,
-	// which grants it and marks the level's prize collected. Later levels spawn a random chest until theirs is collected.
+	// which grants it and marks the level's prize collected. Later levels spawn their chest, a medium one opened as well, until theirs is collected.
 	[Fact]
 	public void LevelsSpawnPrizesThatTheLevelEndGrants() {
 		Host.Reset();
@@ -339,10 +359,16 @@ public class StoreTests {
 		Assert.Equal(1, stock("SlowMo"));
 		Assert.True(DB.obj.isPrizeCollectedForLevel(1));
 		Assert.True(pop.transform.Find("Close").gameObject.activeSelf);
+		DB.obj.setPrizeForLevel(2, "MediumPrize");
 		Host.LoadLevel(2);
 		Host.Frame();
-		Assert.True(GameObject.Find("SimplePrize(Clone)") != null || GameObject.Find("MediumPrize(Clone)") != null);
-		DB.obj.setPrizeCollectedForLevel(2);
+		spawn.prizeCallback();
+		pop = Popup.createPopup(PopupType.Prize, null, string.Empty, null) as PopupPrize;
+		pop.setPrize(spawn.getPrize());
+		Host.Frame();
+		click(pop, "Icon");
+		Host.Run(1f);
+		Assert.True(DB.obj.isPrizeCollectedForLevel(2));
 		Host.LoadLevel(2);
 		Host.Frame();
 		Assert.Null(GameObject.Find("SimplePrize(Clone)") ?? GameObject.Find("MediumPrize(Clone)"));
