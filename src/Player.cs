@@ -48,6 +48,7 @@ public class Player : MonoBehaviour {
 	public Controll control;
 	[HideInInspector]
 	public Train train;
+	NewTrain newTrain;
 	[HideInInspector]
 	public bool isDie = false;
 	[HideInInspector]
@@ -1296,5 +1297,19 @@ public class Player : MonoBehaviour {
 		}
 		
 		return iAm;
+	}
+
+	public void setTrain(NewTrain _train) {
+		newTrain = _train;
+	}
+
+	/// <summary>
+	/// Hands the throw to the mine cart the hero rides, then forgets the cart.
+	/// </summary>
+	public void throwTrain(bool isTrainDestroy = false, Vector3 _force = new Vector3()) {
+		if (newTrain != null) {
+			newTrain.throwTrain(isTrainDestroy, _force);
+			newTrain = null;
+		}
 	}
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// On player contact, either switches control from the hero to the train or, with reverceSwitch
-/// set, only hides the stick control.
+/// set, hides the stick control and gives the hero back.
 /// </summary>
 public class PlayerTrainSwap : MonoBehaviour {
 
@@ -47,6 +47,7 @@ public class PlayerTrainSwap : MonoBehaviour {
 
 			var tr = trainSuspension.GetComponent<NewTrain>();
 			var pl = Player.getPlayer();
+			pl.setTrain(tr);
 			tr.setSpeed(startTrainSpeed);
 			if (rockzilla != null) {
 				rockzilla.setNewTarget(trainSuspension);
@@ -54,6 +55,7 @@ public class PlayerTrainSwap : MonoBehaviour {
 		} else {
 			stickControll.gameObject.SetActive(false);
 			var pl = Player.getPlayer();
+			pl.throwTrain(false, playerForce);
 		}
 	}
 }

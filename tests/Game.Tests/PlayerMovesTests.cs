@@ -512,8 +512,8 @@ public class PlayerMovesTests : System.IDisposable {
 	}
 
 	// J34: swapped into the mine cart the hero is hidden in it, the stick shows, the camera follows the cart; on a rail the
-	// cart runs along it at its start speed and goes free past its end; a crash lets the hero out, hides the train and
-	// throws the wreck on with the cart's velocity.
+	// cart runs along it at its start speed and goes free past its end; the reverse switch hides the stick and lets the hero
+	// out, followed by the camera; a crash hides the train and throws the wreck on with the cart's velocity.
 	[Fact]
 	public void MineCartRunsTheRailAndCrashes() {
 		Player p = build();
@@ -527,10 +527,17 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.InRange(c.transform.position.z, 7f, 8.2f);
 		Host.Run(1.5f);
 		Assert.False(c.rigidbody.isKinematic);
+		PlayerTrainSwap back = make<PlayerTrainSwap>("ReverseSwap");
+		back.reverceSwitch = true;
+		back.train = c.transform.parent;
+		back.stickControll = c.controll.transform;
+		Host.Frame();
+		enter(back, c.collider);
+		Assert.True(p.gameObject.activeSelf && p.transform.parent == null && p.collider.isTrigger);
+		Assert.True(!c.controll.gameObject.activeSelf && !c.lizardModel.gameObject.activeSelf && c.gameObject.activeSelf);
+		Assert.Same(p.transform, cam.target);
 		c.rigidbody.velocity = v(0f, 0f, 8f);
 		c.throwTrain(true);
-		Assert.True(p.gameObject.activeSelf && p.transform.parent == null && p.collider.isTrigger);
-		Assert.Same(p.transform, cam.target);
 		Assert.False(c.gameObject.activeSelf);
 		Rigidbody wreck = c.dummy.GetComponentInChildren<Rigidbody>();
 		Assert.True(!wreck.isKinematic && wreck.velocity == v(0f, 0f, 8f));

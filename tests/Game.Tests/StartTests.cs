@@ -4,7 +4,8 @@ using UnityEngine;
 using Xunit;
 
 public class StartTests {
-	// J1: scene 0 goes to the splash and back; the second time the quality is read and UberMind starts its services.
+	// J1: scene 0 goes to the splash (after the levels) and back; the second time the quality is read and UberMind starts its
+	// services; resuming a new game from the menu loads level 1.
 	[Fact]
 	public void StartGoesThroughTheSplashAndStartsUberMind() {
 		GameServer server = Scenes.server();
@@ -13,7 +14,8 @@ public class StartTests {
 			PlayerPrefs.SetInt("QualityLevel", 3);
 			Host.LoadLevel(0);
 			Host.Frame();
-			Assert.Equal(1, Application.loadedLevel);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<SplashScene>());
+			Assert.Equal(GlobalVariables.totalLevelCount + 1, Application.loadedLevel);
 			Host.Run(1f);
 			Assert.Equal(0, Application.loadedLevel);
 			Assert.Contains("3", Host.log);
@@ -21,6 +23,12 @@ public class StartTests {
 			Assert.NotNull(GameObject.Find("Level(Clone)"));
 			foreach(Type service in new[] { typeof(FPSDisplay), typeof(LocalPUSH), typeof(ADSManager), typeof(DiscountManager), typeof(AchievementsManager), typeof(AnalyticsManager), typeof(AssetBundleManager), typeof(WebController) })
 				Assert.NotNull(mind.GetComponent(service));
+			Host.scenes[1] = () => new GameObject("Level 1");
+			Menu menu = new GameObject("Menu").AddComponent<Menu>();
+			menu.enabled = false;
+			menu.resumeGame();
+			Host.Frame();
+			Assert.NotNull(GameObject.Find("Level 1"));
 			Assert.Empty(Host.exceptions);
 		}
 		finally { server.stop(); }
