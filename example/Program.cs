@@ -1,7 +1,7 @@
 // The start: plays the engine's part. Registers scene 0 (the level loader, and the canvas tagged Menu
 // that carries the scene's DB, which the scripts look up by that tag) and the splash scene on the index
-// after the last level (level n is scene n), loads
-// scene 0, runs a few seconds of frames, then quits so PlayerPrefs are written.
+// after the last level (level n is scene n), loads scene 0, runs a few seconds of frames, then quits so
+// PlayerPrefs are written.
 using UnityEngine;
 
 public static class Program {

@@ -347,27 +347,27 @@ public class StoreTests {
 				point.position = new Vector3(4f, 2f, 0f);
 				spawn.spawnPoints = new[] { point };
 			};
+		// The level's prize collected, the level end opens it.
+		PopupPrize open() {
+			spawn.prizeCallback();
+			PopupPrize p = Popup.createPopup(PopupType.Prize, null, string.Empty, null) as PopupPrize;
+			p.setPrize(spawn.getPrize());
+			Host.Frame();
+			click(p, "Icon");
+			Host.Run(1f);
+			return p;
+		}
 		Host.LoadLevel(1);
 		Host.Frame();
 		Assert.Equal(point.position, GameObject.Find("SlowMoPrize(Clone)").transform.position);
-		spawn.prizeCallback();
-		PopupPrize pop = Popup.createPopup(PopupType.Prize, null, string.Empty, null) as PopupPrize;
-		pop.setPrize(spawn.getPrize());
-		Host.Frame();
-		click(pop, "Icon");
-		Host.Run(1f);
+		PopupPrize pop = open();
 		Assert.Equal(1, stock("SlowMo"));
 		Assert.True(DB.obj.isPrizeCollectedForLevel(1));
 		Assert.True(pop.transform.Find("Close").gameObject.activeSelf);
 		DB.obj.setPrizeForLevel(2, "MediumPrize");
 		Host.LoadLevel(2);
 		Host.Frame();
-		spawn.prizeCallback();
-		pop = Popup.createPopup(PopupType.Prize, null, string.Empty, null) as PopupPrize;
-		pop.setPrize(spawn.getPrize());
-		Host.Frame();
-		click(pop, "Icon");
-		Host.Run(1f);
+		open();
 		Assert.True(DB.obj.isPrizeCollectedForLevel(2));
 		Host.LoadLevel(2);
 		Host.Frame();
