@@ -48,6 +48,7 @@ public class NewTrain : MonoBehaviour {
 		// The player collider becomes a trigger so it does not collide with the cart it is
 		// leaving.
 		playerScript.collider.isTrigger = true;
+		playerScript.rigidbody.AddForce(_force, ForceMode.VelocityChange);
 
 		Debug.Log ("LLLL");
 		lizardModel.gameObject.SetActive (false);

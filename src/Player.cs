@@ -1304,12 +1304,19 @@ public class Player : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Hands the throw to the mine cart the hero rides, then forgets the cart.
+	/// Hands the throw to the mine cart the hero rides, then forgets the cart; the collider the
+	/// cart left as a trigger turns solid again 0.3 s later.
 	/// </summary>
 	public void throwTrain(bool isTrainDestroy = false, Vector3 _force = new Vector3()) {
 		if (newTrain != null) {
 			newTrain.throwTrain(isTrainDestroy, _force);
 			newTrain = null;
+			StartCoroutine("returnPlayerCollider");
 		}
+	}
+
+	private IEnumerator returnPlayerCollider() {
+		yield return new WaitForSeconds(0.3f);
+		collider.isTrigger = false;
 	}
 }

@@ -513,7 +513,8 @@ public class PlayerMovesTests : System.IDisposable {
 
 	// J34: swapped into the mine cart the hero is hidden in it, the stick shows, the camera follows the cart; on a rail the
 	// cart runs along it at its start speed and goes free past its end; the reverse switch hides the stick and lets the hero
-	// out, followed by the camera; a crash hides the train and throws the wreck on with the cart's velocity.
+	// out with its throw, followed by the camera, a trigger for 0.3 s; a crash hides the train and throws the wreck on with
+	// the cart's velocity.
 	[Fact]
 	public void MineCartRunsTheRailAndCrashes() {
 		Player p = build();
@@ -531,11 +532,20 @@ public class PlayerMovesTests : System.IDisposable {
 		back.reverceSwitch = true;
 		back.train = c.transform.parent;
 		back.stickControll = c.controll.transform;
+		back.playerForce = v(0f, 4f, 2f);
 		Host.Frame();
+		Vector3 before = p.rigidbody.velocity;
 		enter(back, c.collider);
 		Assert.True(p.gameObject.activeSelf && p.transform.parent == null && p.collider.isTrigger);
+		Host.Frame();
+		Assert.Equal(2f, p.rigidbody.velocity.z - before.z, 3);
+		Assert.InRange(p.rigidbody.velocity.y - before.y, 3f, 4f);
 		Assert.True(!c.controll.gameObject.activeSelf && !c.lizardModel.gameObject.activeSelf && c.gameObject.activeSelf);
 		Assert.Same(p.transform, cam.target);
+		Host.Run(0.15f);
+		Assert.True(p.collider.isTrigger);
+		Host.Run(0.15f);
+		Assert.False(p.collider.isTrigger);
 		c.rigidbody.velocity = v(0f, 0f, 8f);
 		c.throwTrain(true);
 		Assert.False(c.gameObject.activeSelf);
