@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine.Animation (legacy): Play keeps the name of the clip last played; nothing moves.
+// Stand-in for UnityEngine.Animation (legacy): Play starts nothing; nothing moves.
 namespace UnityEngine {
 	public class Animation : Behaviour {
-		internal string playing;
-		public bool Play(string animation) { playing = animation; return true; }
+		public bool Play(string animation) { return true; }
 	}
 }

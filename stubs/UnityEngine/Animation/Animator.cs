@@ -12,7 +12,7 @@ namespace UnityEngine {
 	}
 
 	public class Animator : Behaviour {
-		// The controller's layers; a prefab may list them with entry states: "layers":[{"name":"Base Layer","state":"Locomotion.Idle"},{"name":"UpperBody","weight":1}].
+		// The controller's layers with their current states and weights.
 		[Serializable] internal class Layer { public string name, state; public float weight; }
 
 		public float speed = 1f;
@@ -51,10 +51,10 @@ namespace UnityEngine {
 			string s = layer < layers.Count ? layers[layer].state : null;
 			return new AnimatorStateInfo { hash = s == null ? 0 : StringToHash(s) };
 		}
-		// "State" is taken as "Layer.State" of the given layer; a dotted path is kept as given, on the layer its prefix names (else the base layer) when layer is -1.
+		// "State" is taken as "Layer.State" of the given layer; a dotted path is kept as given; layer -1 is the base layer.
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) {
 			int dot = stateName.IndexOf('.');
-			if(layer < 0) layer = dot < 0 ? 0 : Math.Max(0, layers.FindIndex(l => l.name == stateName.Substring(0, dot)));
+			if(layer < 0) layer = 0;
 			Layer y = at(layer);
 			y.state = dot < 0 ? y.name + "." + stateName : stateName;
 		}

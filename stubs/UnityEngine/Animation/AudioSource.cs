@@ -10,9 +10,9 @@ namespace UnityEngine {
 		float _pitch = 1f;
 		// Seconds of the clip played and the longest one-shot's seconds left, both as of the real time mark.
 		[NonSerialized] float played, shotLeft, mark;
-		[NonSerialized] bool playing, paused;
+		[NonSerialized] bool playing;
 
-		float run { get { return paused ? 0f : (Time.unscaledTime - mark) * Math.Abs(_pitch); } }
+		float run { get { return (Time.unscaledTime - mark) * Math.Abs(_pitch); } }
 		void rebase() { float e = run; if(playing) played += e; shotLeft -= e; mark = Time.unscaledTime; }
 		float position { get { return played + (playing ? run : 0f); } }
 
@@ -22,26 +22,17 @@ namespace UnityEngine {
 			get { return _loop; }
 			set { if(_loop && !value && playing && clip != null) { rebase(); played %= clip.length; } _loop = value; }
 		}
-		public float time {
-			get { return clip == null ? 0f : _loop ? position % clip.length : Math.Min(Math.Max(position, 0f), clip.length); }
-			set { rebase(); played = value; }
-		}
-		public bool isPlaying { get { return shotLeft > run || playing && !paused && clip != null && (_loop || position < clip.length); } }
+		public bool isPlaying { get { return shotLeft > run || playing && clip != null && (_loop || position < clip.length); } }
 
-		// After Pause, Play goes on from where the clip was.
 		public void Play() {
 			if(clip == null) return;
 			rebase();
-			if(!paused) played = 0f;
-			playing = true; paused = false;
+			played = 0f;
+			playing = true;
 		}
-		// The delay is in samples at 44.1 kHz.
-		public void Play(ulong delay) { Play(); played = -(delay / 44100f); }
-		public void Stop() { rebase(); playing = paused = false; played = shotLeft = 0f; }
-		public void Pause() { rebase(); paused = true; }
+		public void Stop() { rebase(); playing = false; played = shotLeft = 0f; }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { rebase(); shotLeft = Math.Max(shotLeft, clip.length); }
 
-		// A temporary object "One shot audio" plays the clip there and is destroyed when it is over.
 		void OnEnable() { if(playOnAwake) Play(); }
 		void OnDisable() { Stop(); }
 	}

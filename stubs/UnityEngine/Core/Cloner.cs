@@ -28,7 +28,7 @@ namespace UnityEngine {
 			GameObject go = new GameObject(src.gameObject.name, src.GetType());
 			GameObject s = src.gameObject;
 			map[s] = go;
-			go.tag = s.tag; go.layer = s.layer; go.isStatic = s.isStatic;
+			go.tag = s.tag; go.isStatic = s.isStatic;
 			if(!s.activeSelf) go.SetActive(false);
 			Transform t = go.transform;
 			map[src] = t;

@@ -9,7 +9,6 @@ namespace UnityEngine {
 		public Transform transform { get { return _gameObject._transform; } }
 		public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
 		public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
-		public bool CompareTag(string t) { return _gameObject.tag == t; }
 
 		// Unity 4 shortcuts
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -18,10 +17,8 @@ namespace UnityEngine {
 		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return _gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return _gameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -30,7 +27,6 @@ namespace UnityEngine {
 		public void SendMessage(string method) { _gameObject.SendMessage(method); }
 		public void SendMessage(string method, object value) { _gameObject.SendMessage(method, value); }
 		public void SendMessage(string method, SendMessageOptions options) { _gameObject.SendMessage(method, options); }
-		public void SendMessage(string method, object value, SendMessageOptions options) { _gameObject.SendMessage(method, value, options); }
 		public void BroadcastMessage(string method) { _gameObject.BroadcastMessage(method); }
 		public void BroadcastMessage(string method, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _gameObject.BroadcastMessage(method, value, options); }
 	}

@@ -45,9 +45,6 @@ namespace UnityEngine {
 		internal static void stop(MonoBehaviour owner, string method) {
 			foreach(Coroutine c in running) if(c.owner == (object)owner && (method == null || c.method == method)) c.done = true;
 		}
-		internal static void stop(MonoBehaviour owner, IEnumerator routine) {
-			foreach(Coroutine c in running) if(c.owner == (object)owner && c.routine == routine) c.done = true;
-		}
 		internal static void stopAll(GameObject go) {
 			foreach(Coroutine c in running) if(c.owner.gameObject == (object)go) c.done = true;
 		}

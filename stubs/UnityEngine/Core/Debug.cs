@@ -13,7 +13,6 @@ namespace UnityEngine {
 			Console.WriteLine(kind + s);
 		}
 		public static void Log(object message) { write("", message); }
-		public static void LogWarning(object message) { write("Warning: ", message); }
 		public static void LogWarning(object message, Object context) { write("Warning: ", message); }
 		public static void LogError(object message) { write("Error: ", message); }
 		public static void LogException(Exception e) { exceptions.Add(e); write("Exception: ", e); }

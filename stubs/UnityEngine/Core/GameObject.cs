@@ -12,7 +12,6 @@ namespace UnityEngine {
 		[NonSerialized] internal bool keep;
 		[NonSerialized] bool _active = true;
 		public string tag = "Untagged";
-		public int layer;
 		public bool isStatic;
 
 		public GameObject() : this("New Game Object") { }
@@ -26,13 +25,11 @@ namespace UnityEngine {
 			foreach(Type t in types) if(!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return _transform; } }
 		public bool activeSelf { get { return _active; } }
 		public bool activeInHierarchy {
 			get { return _active && (_transform == null || _transform.parent == null || _transform.parent.gameObject.activeInHierarchy); }
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public void SetActive(bool value) {
 			if(_active == value) return;
@@ -43,7 +40,6 @@ namespace UnityEngine {
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(string className) {
@@ -70,21 +66,14 @@ namespace UnityEngine {
 			foreach(Component c in components) if(!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type) {
-			foreach(Component c in components) if(!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component[] GetComponents(Type type) { return collect(type, false, false).ToArray(); }
 		public T[] GetComponents<T>() { return cast<T>(collect(typeof(T), false, false)); }
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
 		public Component GetComponentInChildren(Type type) {
 			List<Component> l = collect(type, true, false);
 			return l.Count > 0 ? l[0] : null;
 		}
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return cast<T>(collect(typeof(T), true, includeInactive)); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return collect(type, true, includeInactive).ToArray(); }
 		public T GetComponentInParent<T>() {
 			for(Transform t = _transform; t != null; t = t.parent) {
 				if(!t.gameObject.activeInHierarchy) continue;

@@ -16,7 +16,6 @@ namespace UnityEngine {
 			return Coroutines.start(this, (IEnumerator)m.Invoke(this, args), methodName);
 		}
 		public void StopCoroutine(string methodName) { Coroutines.stop(this, methodName); }
-		public void StopCoroutine(IEnumerator routine) { Coroutines.stop(this, routine); }
 
 		public void Invoke(string methodName, float time) { Invokes.add(this, methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.add(this, methodName, time, repeatRate); }

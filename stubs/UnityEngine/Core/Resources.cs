@@ -26,8 +26,6 @@ namespace UnityEngine {
 			string dir = Path.Combine(folder, path);
 			List<string> files = new List<string>();
 			if(Directory.Exists(dir)) files.AddRange(Directory.GetFiles(dir));
-			string parent = Path.GetDirectoryName(dir);
-			if(Directory.Exists(parent)) files.AddRange(Directory.GetFiles(parent, Path.GetFileName(dir) + ".*"));
 			files.Sort(StringComparer.Ordinal);
 			foreach(string f in files) { T o = loadFile(f, typeof(T)) as T; if(o != null) found.Add(o); }
 			return found.ToArray();

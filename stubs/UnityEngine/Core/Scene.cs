@@ -137,7 +137,7 @@ namespace UnityEngine {
 				if(b.enabled && c.gameObject.activeInHierarchy) Messages.call(b, "OnDisable");
 				Messages.call(b, "OnDestroy");
 			}
-			if(c is MonoBehaviour) { Coroutines.stop((MonoBehaviour)c, (string)null); Invokes.cancel((MonoBehaviour)c, null); }
+			if(c is MonoBehaviour) { Coroutines.stop((MonoBehaviour)c, null); Invokes.cancel((MonoBehaviour)c, null); }
 			c.destroyed = true;
 			toStart.Remove(c as MonoBehaviour);
 		}

@@ -13,8 +13,6 @@ namespace UnityEngine
 			m_Distance = -Vector3.Dot(m_Normal, inPoint);
 		}
 
-		public Vector3 normal { get { return m_Normal; } }
-		public float distance { get { return m_Distance; } }
 
 		// enter: distance along the ray to the plane (negative if behind the origin, 0 if parallel);
 		// true only if the plane is hit in front of the origin.

@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 
-		// Lets the host make runs repeatable.
 		// In [0, 1], both ends included.
 		public static float value { get { return rng.Next(0, 0x1000001) / (float)0x1000000; } }
 

@@ -31,8 +31,6 @@ namespace UnityEngine {
 			return b;
 		}
 
-		public bool Contains(string name) { return files.ContainsKey(name); }
-
 		public Object Load(string name) { return Load(name, typeof(Object)); }
 		public Object Load(string name, Type type) {
 			if(destroyed) { Debug.LogError("The asset bundle has been unloaded: can't load " + name); return null; }
@@ -60,8 +58,6 @@ namespace UnityEngine {
 	// Stand-in for UnityEngine.AssetBundleRequest: the asset is loaded at once, so the request is always done.
 	public class AssetBundleRequest : YieldInstruction, IWait {
 		public Object asset { get; internal set; }
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		bool IWait.ready() { return true; }
 	}
 }

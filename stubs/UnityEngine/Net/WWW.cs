@@ -6,7 +6,7 @@ using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine {
-	public class WWW : IDisposable, IWait {
+	public class WWW : IWait {
 		string url;
 		Task task;
 		byte[] body;
@@ -49,9 +49,6 @@ namespace UnityEngine {
 		public byte[] bytes { get { return isDone && body != null ? body : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
-		public Texture2D texture {
-			get { Texture2D t = new Texture2D(1, 1); LoadImageIntoTexture(t); return t; }
-		}
 		// Takes the size from a PNG header; the pixels are not kept.
 		public void LoadImageIntoTexture(Texture2D tex) {
 			byte[] b = bytes;
@@ -72,7 +69,5 @@ namespace UnityEngine {
 			string file = Caching.file(url, version);
 			return File.Exists(file) ? new WWW(url, File.ReadAllBytes(file)) : new WWW(url, null, file);
 		}
-
-		public void Dispose() { }
 	}
 }

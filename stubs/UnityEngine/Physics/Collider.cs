@@ -16,7 +16,7 @@ namespace UnityEngine {
 		}
 
 		// The world box around a local box of the given center and size, rotated and scaled by the transform.
-		internal Bounds around(Vector3 center, Vector3 size) {
+		internal static Bounds around(Transform transform, Vector3 center, Vector3 size) {
 			Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
 			for(int i = 0; i < 8; i++)
 				b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1f : 1f, (i & 2) == 0 ? -1f : 1f, (i & 4) == 0 ? -1f : 1f))));

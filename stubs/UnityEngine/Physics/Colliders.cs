@@ -3,7 +3,7 @@ namespace UnityEngine {
 	public class BoxCollider : Collider {
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
-		public override Bounds bounds { get { return around(center, size); } }
+		public override Bounds bounds { get { return around(transform, center, size); } }
 	}
 
 	public class SphereCollider : Collider {

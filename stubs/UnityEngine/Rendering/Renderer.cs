@@ -22,18 +22,7 @@ namespace UnityEngine {
 			return mats[i];
 		}
 
-		public Bounds bounds {
-			get {
-				Bounds local = localBounds();
-				Transform t = transform;
-				Bounds b = new Bounds(t.TransformPoint(local.center), Vector3.zero);
-				for(int i = 0; i < 8; i++) {
-					Vector3 e = local.extents;
-					b.Encapsulate(t.TransformPoint(local.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
-				}
-				return b;
-			}
-		}
+		public Bounds bounds { get { Bounds l = localBounds(); return Collider.around(transform, l.center, l.size); } }
 		internal virtual Bounds localBounds() {
 			MeshFilter mf = GetComponent<MeshFilter>();
 			return mf != null && mf.sharedMesh != null && mf.sharedMesh.vertexCount > 0 ? mf.sharedMesh.localBounds() : new Bounds(Vector3.zero, Vector3.one);

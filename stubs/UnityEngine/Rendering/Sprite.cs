@@ -11,7 +11,6 @@ namespace UnityEngine {
 		internal static Sprite blank() { return Create(new Texture2D(100, 100), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f)); }
 
 		public Texture2D texture { get { return _texture; } }
-		public Rect rect { get { return _rect; } }
 		public Bounds bounds {
 			get {
 				Vector3 size = new Vector3(_rect.width / 100f, _rect.height / 100f, 0f);

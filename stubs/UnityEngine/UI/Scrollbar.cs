@@ -4,19 +4,5 @@ using UnityEngine.Events;
 
 namespace UnityEngine.UI {
 	public class Scrollbar : Selectable {
-		[Serializable] public class ScrollEvent : UnityEvent<float> { }
-
-		public ScrollEvent onValueChanged = new ScrollEvent();
-		float _value, _size = 0.2f;
-		public float size { get { return _size; } set { _size = Mathf.Clamp01(value); } }
-		public float value {
-			get { return _value; }
-			set {
-				float v = Mathf.Clamp01(value);
-				if(v == _value) return;
-				_value = v;
-				onValueChanged.Invoke(v);
-			}
-		}
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine.UI {
 		bool _wholeNumbers;
 
 		// In a view, set minValue, maxValue and wholeNumbers before value: these keep the value in range without sending the event.
-		public float minValue { get { return _minValue; } set { _minValue = value; _value = clamp(_value); } }
 		public float maxValue { get { return _maxValue; } set { _maxValue = value; _value = clamp(_value); } }
 		public bool wholeNumbers { get { return _wholeNumbers; } set { _wholeNumbers = value; _value = clamp(_value); } }
 		public float value {

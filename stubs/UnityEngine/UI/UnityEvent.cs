@@ -45,8 +45,6 @@ namespace UnityEngine.Events {
 		[NonSerialized] List<UnityAction> calls = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke() {
 			invokePersistent(null, false);
 			foreach(UnityAction a in calls.ToArray()) a();
@@ -58,8 +56,6 @@ namespace UnityEngine.Events {
 		[NonSerialized] List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke(T0 arg0) {
 			invokePersistent(arg0, true);
 			foreach(UnityAction<T0> a in calls.ToArray()) a(arg0);
