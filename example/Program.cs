@@ -8,7 +8,7 @@ public static class Program {
 	public static void Main(string[] args) {
 		registerScenes();
 		Host.LoadLevel(0);
-		Host.Run(args.Length > 0 ? float.Parse(args[0]) : 5f);
+		Host.Run(5f);
 		Host.Quit();
 	}
 

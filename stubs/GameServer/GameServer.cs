@@ -11,8 +11,7 @@ using System.Text.Json;
 using System.Threading;
 
 public class GameServer {
-	class Player { public int id; public string devID, devType, devLang, token, fbID = ""; public int progress, score, lastPushID; }
-	class Profile { public string fbID, name, email, friends; public int score, progress; }
+	class Player { public int id; public string devID, token, fbID = ""; public int progress, score, lastPushID; }
 	public class Push { public int id; public string text, subinfo = ""; public int time, status; }
 
 	public int bundleVersion = 1;
@@ -23,7 +22,7 @@ public class GameServer {
 	public readonly List<string> requests = new List<string>();
 
 	readonly Dictionary<int, Player> players = new Dictionary<int, Player>();
-	readonly Dictionary<string, Profile> profiles = new Dictionary<string, Profile>();
+	readonly Dictionary<string, string> names = new Dictionary<string, string>();
 	readonly Dictionary<string, Push> pushes = new Dictionary<string, Push>();
 	TcpListener listener;
 	int lastId, lastPush;
@@ -100,30 +99,13 @@ public class GameServer {
 		return status == 200 ? File.ReadAllBytes(path) : new byte[0];
 	}
 
-	static string error(string why) { return JsonSerializer.Serialize(new Dictionary<string, string> { { "success", "false" }, { "error", why } }); }
+	static Dictionary<string, object> error(string why) { return new Dictionary<string, object> { { "success", "false" }, { "error", why } }; }
 
 	string api(Dictionary<string, string> f) {
 		lock(gate) {
 			string type;
 			f.TryGetValue("reqtype", out type);
 			requests.Add(type);
-			string[] need;
-			switch(type) {
-				case "registerDevice": need = new[] { "devID", "devType", "devLang" }; break;
-				case "savePlayerInfo": need = new[] { "playerID", "progress", "score", "lastPushID" }; break;
-				case "sendDeviceToken": need = new[] { "devID", "devToken" }; break;
-				case "reportLastActivity": need = new[] { "devID" }; break;
-				case "sendFacebookInfo": need = new[] { "fbID", "fbName", "fbEmail", "fbFriends", "score", "progress" }; break;
-				case "getFBFriends": need = new[] { "fbID", "limit" }; break;
-				case "getDiscount": need = new string[0]; break;
-				default: return error("unknown reqtype " + type);
-			}
-			string missing = need.FirstOrDefault(k => !f.ContainsKey(k));
-			if(missing != null) return error("missing " + missing);
-			int n;
-			string[] numbers = { "playerID", "progress", "score", "lastPushID", "limit" };
-			string bad = numbers.FirstOrDefault(k => f.ContainsKey(k) && !int.TryParse(f[k], out n));
-			if(bad != null) return error("not a number: " + bad);
 			return JsonSerializer.Serialize(answer(type, f));
 		}
 	}
@@ -132,7 +114,7 @@ public class GameServer {
 		Dictionary<string, object> r = new Dictionary<string, object> { { "success", "true" } };
 		switch(type) {
 			case "registerDevice":
-				Player p = new Player { id = ++lastId, devID = f["devID"] + "-" + lastId, devType = f["devType"], devLang = f["devLang"] };
+				Player p = new Player { id = ++lastId, devID = f["devID"] + "-" + lastId };
 				players[p.id] = p;
 				r["user_id"] = p.id.ToString();
 				r["dev_id"] = p.devID;
@@ -148,25 +130,25 @@ public class GameServer {
 				break;
 			case "sendDeviceToken":
 				Player d = players.Values.FirstOrDefault(x => x.devID == f["devID"]);
-				if(d == null) return new Dictionary<string, object> { { "success", "false" }, { "error", "unknown devID" } };
+				if(d == null) return error("unknown devID");
 				d.token = f["devToken"];
 				r["dev_token"] = d.token;
 				break;
 			case "reportLastActivity":
 				Push push;
-				if(!pushes.TryGetValue(f["devID"], out push)) return new Dictionary<string, object> { { "success", "false" }, { "error", "no push for this device" } };
+				if(!pushes.TryGetValue(f["devID"], out push)) return error("no push for this device");
 				r["id"] = push.id.ToString(); r["text"] = push.text; r["subinfo"] = push.subinfo;
 				r["time"] = push.time.ToString(); r["status"] = push.status.ToString();
 				break;
 			case "sendFacebookInfo":
-				profiles[f["fbID"]] = new Profile { fbID = f["fbID"], name = f["fbName"], email = f["fbEmail"], friends = f["fbFriends"], score = int.Parse(f["score"]), progress = int.Parse(f["progress"]) };
+				names[f["fbID"]] = f["fbName"];
 				break;
 			case "getFBFriends":
 				List<Dictionary<string, string>> users = new List<Dictionary<string, string>>();
 				foreach(Player o in players.Values.Where(x => x.fbID.Length > 0 && x.fbID != f["fbID"])) {
-					Profile pr;
-					profiles.TryGetValue(o.fbID, out pr);
-					users.Add(new Dictionary<string, string> { { "fb_id", o.fbID }, { "name", pr == null ? "" : pr.name }, { "score", o.score.ToString() }, { "progress", o.progress.ToString() } });
+					string name;
+					names.TryGetValue(o.fbID, out name);
+					users.Add(new Dictionary<string, string> { { "fb_id", o.fbID }, { "name", name ?? "" }, { "score", o.score.ToString() }, { "progress", o.progress.ToString() } });
 				}
 				int limit = int.Parse(f["limit"]);
 				r["socialUsers"] = limit > 0 ? users.Take(limit).ToList() : users;
@@ -175,6 +157,8 @@ public class GameServer {
 				r["tier"] = discountTier.ToString();
 				r["timeLeft"] = Math.Max(0, (int)(discountExpires - DateTime.UtcNow).TotalSeconds).ToString();
 				break;
+			default:
+				return error("unknown reqtype " + type);
 		}
 		return r;
 	}

@@ -5,7 +5,7 @@ using UnityEngine;
 
 internal class PluginCalls : MonoBehaviour {
 	class Call { public Action act; public int frame; public float at; }
-	internal static PluginCalls current;
+	static PluginCalls current;
 	List<Call> calls = new List<Call>();
 
 	// Runs the action in a following frame, once that many seconds of unscaled time have passed.

@@ -5,16 +5,15 @@ using UnityEngine;
 
 namespace Facebook {
 	public static class FB {
-		static PluginCalls session;
+		static bool initialized;
 		static string user, userName;
 
-		public static bool IsInitialized { get { return session != null; } }
+		public static bool IsInitialized { get { return initialized; } }
 		public static bool IsLoggedIn { get { return IsInitialized && user != null; } }
 		public static string UserId { get { return IsLoggedIn ? user : ""; } }
 
 		public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity) {
-			user = null;
-			PluginCalls.later(() => { session = PluginCalls.current; onInitComplete(); });
+			PluginCalls.later(() => { initialized = true; onInitComplete(); });
 		}
 		public static void ActivateApp() { }
 

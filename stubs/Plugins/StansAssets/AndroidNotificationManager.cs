@@ -4,8 +4,7 @@ using System.Collections.Generic;
 public class AndroidNotificationManager : SA_Singleton<AndroidNotificationManager> {
 	public List<(string title, string message, int delaySeconds)> scheduled = new List<(string, string, int)>();
 
-	public int ScheduleLocalNotification(string title, string message, int delaySeconds) {
+	public void ScheduleLocalNotification(string title, string message, int delaySeconds) {
 		scheduled.Add((title, message, delaySeconds));
-		return scheduled.Count;
 	}
 }
