@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 public class Die : MonoBehaviour {
+	ADSBtn adsBtn;
 
 	/// <summary>
 	/// Needs an object tagged Menu carrying Die; the lookup throws otherwise.
@@ -41,7 +42,7 @@ public class Die : MonoBehaviour {
 
 		// Past the deaths allowed without one, an ad may bring the player back, once a level.
 		if (DB.obj.getPlayerInfo().dieCount > GlobalVariables.dieCountBeforeADS && !DB.obj.isAdsWatchedForLevel(Application.loadedLevel))
-			UberMind.instance.adsManager.getAdsBtn(resurrect, null);
+			adsBtn = UberMind.instance.adsManager.getAdsBtn(resurrect, null);
 
 		// The death plays out for three seconds, and an ad that plays to its end, before the level reloads.
 		yield return new WaitForSeconds(3);
@@ -53,7 +54,7 @@ public class Die : MonoBehaviour {
 
 	void resurrect() {
 		DB.obj.adsWatchedForLevel(Application.loadedLevel);
-		Destroy(FindObjectOfType<ADSBtn>().gameObject);
+		Destroy(adsBtn.gameObject);
 		Interface.obj.runADSresurect();
 	}
 }

@@ -43,7 +43,7 @@ public class LocationSprites : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Bought as its catalogue product, for crystals; without enough of them the store's offer opens instead.
+	/// Bought as its catalogue product, for crystals; without enough of them a message says so.
 	/// </summary>
 	public void buyThisLoc() {
 		Product product = Store.getProdById(Store.getInnerNonConsumableProducts(), productId);

@@ -3,9 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// A short slow motion for a throw, a blast or a fine death: Time.timeScale eases down to rate over
-/// transitionEnterLenth, holds for length and eases back to 1, all in real seconds; then the
-/// component leaves, since its users add a new one each time. It waits while the game is paused
-/// (timeScale 0).
+/// transitionEnterLenth, holds for length and eases back to 1, all in real seconds. It waits while
+/// the game is paused (timeScale 0).
 /// </summary>
 public class SlowMoTrigg : MonoBehaviour
 {
@@ -33,6 +32,5 @@ public class SlowMoTrigg : MonoBehaviour
 			else
 				Time.timeScale = Mathf.Lerp(rate, 1f, (passed - transitionEnterLenth - length) / transitionExitLenth);
 		}
-		Destroy(this);
 	}
 }

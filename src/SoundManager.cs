@@ -58,7 +58,7 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A one-shot over whatever the channel plays; done is called when the clip has played out.
+	/// A one-shot over whatever the channel plays.
 	/// </summary>
 	public void playAudio(string name, ChannelType channel = ChannelType.Default, float volume = 1f, Callback done = null, float pitch = 1f) {
 		AudioClip clip = getClip(name);
@@ -68,15 +68,6 @@ public class SoundManager : MonoBehaviour {
 		c.source.pitch = pitch;
 		c.source.PlayOneShot(clip, volume);
 		apply(c);
-		if (done != null)
-			StartCoroutine(callAfter(clip.length / Mathf.Abs(pitch), done));
-	}
-
-	IEnumerator callAfter(float seconds, Callback done) {
-		float end = Time.unscaledTime + seconds;
-		while (Time.unscaledTime < end)
-			yield return null;
-		done();
 	}
 
 	/// <summary>
@@ -187,8 +178,7 @@ public class SoundManager : MonoBehaviour {
 	void Update() {
 		foreach (Channel c in channels) {
 			if (c.next != null && c.volume <= 0f) {
-				bool loop = c.nextLoop;
-				play(c, c.next, loop, 1f);
+				play(c, c.next, c.nextLoop, 1f);
 				ease(c, 1f, musicFade / 2f);
 			}
 			apply(c);

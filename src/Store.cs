@@ -2,7 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text.Json;
+using SimpleJSON;
 using UnityEngine;
 
 public class Store : MonoBehaviour {
@@ -33,13 +33,6 @@ public class Store : MonoBehaviour {
 	// Catalogue and purchases
 	//--------------------------------
 
-	// One entry of the catalogue file.
-	class Entry {
-		public string id, type, title, description, price, color, currency, subtype;
-		public string[] subids;
-		public float value;
-	}
-
 	// Loads the catalogue once; the billing's prices then replace those of the packs it lists.
 	public static void init() {
 		if (outerProducts != null)
@@ -47,35 +40,39 @@ public class Store : MonoBehaviour {
 		List<Product> cons = new List<Product>();
 		List<Product> nonCons = new List<Product>();
 		List<OuterProduct> outer = new List<OuterProduct>();
-		string json = Resources.Load<TextAsset>("Store").text;
-		foreach (Entry e in JsonSerializer.Deserialize<Entry[]>(json, new JsonSerializerOptions { IncludeFields = true })) {
-			ProductType type = (ProductType)Enum.Parse(typeof(ProductType), e.type);
+		JSONArray entries = JSON.Parse(Resources.Load<TextAsset>("Store").text).AsArray;
+		for (int i = 0; i < entries.Count; i++) {
+			JSONNode e = entries[i];
+			ProductType type = (ProductType)Enum.Parse(typeof(ProductType), e["type"].Value);
 			Product p;
 			if (type == ProductType.InnerConsumable) {
 				InnerConsumableProduct c = new InnerConsumableProduct();
-				c.Value = (int)e.value;
+				c.Value = e["value"].AsInt;
 				cons.Add(p = c);
 			}
 			else if (type == ProductType.OuterConsumable) {
 				OuterProduct o = new OuterProduct();
-				o.ProductValue = e.value;
+				o.ProductValue = e["value"].AsInt;
 				outer.Add(o);
 				p = o;
 			}
 			else {
 				InnerNonConsumableProduct n = new InnerNonConsumableProduct();
-				n.Subtype = e.subtype;
-				n.Subid = e.subids;
+				n.Subtype = e["subtype"].Value;
+				JSONArray subids = e["subids"].AsArray;
+				n.Subid = new string[subids.Count];
+				for (int j = 0; j < subids.Count; j++)
+					n.Subid[j] = subids[j].Value;
 				nonCons.Add(p = n);
 			}
 			p.Type = type;
-			p.ID = e.id;
-			p.Title = e.title;
-			p.Description = e.description;
-			p.Price = e.price;
-			p.Color = Achievement.parseColorString(e.color);
+			p.ID = e["id"].Value;
+			p.Title = e["title"].Value;
+			p.Description = e["description"].Value;
+			p.Price = e["price"].Value;
+			p.Color = Achievement.parseColorString(e["color"].Value);
 			if (p is OuterProduct)
-				((OuterProduct)p).setPrice(e.price, e.currency);
+				((OuterProduct)p).setPrice(e["price"].Value, e["currency"].Value);
 		}
 		innerConsumable = cons.ToArray();
 		innerNonConsumable = nonCons.ToArray();

@@ -633,7 +633,6 @@ public class LevelHazardTests {
 		Assert.Equal(0.3f, Time.timeScale);
 		Host.Run(0.7f);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.Null(e.GetComponent<SlowMoTrigg>());
 		Assert.Empty(Host.exceptions);
 	}
 	// J31: a floor button stops the player, shows the camera its point and works its switch; raised again it turns it off.

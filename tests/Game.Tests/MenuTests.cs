@@ -258,7 +258,7 @@ public class MenuTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J7: a location past progress offers itself for 100 crystals or an ad; too few crystals open the store's offer instead.
+	// J7: a location past progress offers itself for 100 crystals or an ad; too few crystals are told so.
 	[Fact]
 	public void LockedLocationIsBoughtWithCrystalsOrAnAd() {
 		progress(2, 150);

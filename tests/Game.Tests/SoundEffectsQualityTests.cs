@@ -58,21 +58,18 @@ public class SoundEffectsQualityTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J19: a one-shot calls back once its clip (shortened by pitch) has played on the real clock, paused
-	// or not; a looped sound replaces the channel's sound until stopped; a muted channel stays muted
-	// till the next scene; muting the sound leaves the music and back; an unknown name is reported.
+	// J19: a one-shot plays its clip (shortened by pitch) on the real clock, paused or not; a looped sound replaces the
+	// channel's sound until stopped; a muted channel stays muted till the next scene; muting the sound leaves the music
+	// and back; an unknown name is reported.
 	[Fact]
 	public void ChannelsPlayOneShotsLoopsAndMutes() {
 		Host.Reset();
 		SoundManager sm = SoundManager.obj;
-		bool done = false;
 		Time.timeScale = 0f;
-		sm.playAudio("Collect", ChannelType.Support, 0.3f, () => done = true, 2f);
+		sm.playAudio("Collect", ChannelType.Support, 0.3f, null, 2f);
 		Host.Run(0.4f);
 		Assert.True(sm.isChannelPlaying(ChannelType.Support));
-		Assert.False(done);
 		Host.Run(0.2f);
-		Assert.True(done);
 		Assert.False(sm.isChannelPlaying(ChannelType.Support));
 		Time.timeScale = 1f;
 
