@@ -1,5 +1,6 @@
 // Tests of the HUD and level flow (J24), bonuses (J25), boosts and shields (J26), collectibles (J27) and the level end (J30).
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -80,11 +81,21 @@ public static class LevelScene {
 		return p;
 	}
 
-	// A rag doll whose parts are children named after its Transform fields, as RagDoll copies poses part by part.
+	// A rig with the rag doll's parts, each with a kinematic "Bone" that burning or electrocution shows, and its effects.
 	public static RagDoll doll(GameObject go) {
 		RagDoll d = go.AddComponent<RagDoll>();
-		foreach(FieldInfo f in typeof(RagDoll).GetFields())
-			if(f.FieldType == typeof(Transform)) f.SetValue(d, add(go.transform, f.Name).transform);
+		d.model = HazardLevel.obj("Model", go.transform).transform;
+		Dictionary<string, Transform> parts = new Dictionary<string, Transform> { { "pelvis", HazardLevel.obj("pelvis", go.transform).transform } };
+		foreach(string p in "ribcage:pelvis head:ribcage lThigh:pelvis lCalf:lThigh lFoot:lCalf rThigh:pelvis rCalf:rThigh rFoot:rCalf lUpperarm:ribcage lForearm:lUpperarm lPalm:lForearm rUpperarm:ribcage rForearm:rUpperarm rPalm:rForearm cape:ribcage".Split(' '))
+			parts[p.Split(':')[0]] = HazardLevel.obj(p.Split(':')[0], parts[p.Split(':')[1]]).transform;
+		foreach(KeyValuePair<string, Transform> p in parts) {
+			p.Value.localPosition = Vector3.up * 0.1f;
+			typeof(RagDoll).GetField(p.Key).SetValue(d, p.Value);
+			HazardLevel.off(HazardLevel.obj("Bone", p.Value, typeof(MeshRenderer), typeof(BoxCollider), typeof(Rigidbody))).rigidbody.isKinematic = true;
+		}
+		d.flame = HazardLevel.ps("Flame", go.transform);
+		d.poison = HazardLevel.ps("Poison", go.transform);
+		d.electric = HazardLevel.ps("Electric", go.transform);
 		return d;
 	}
 
@@ -182,10 +193,7 @@ public class HudTests {
 		click("PopupPause(Clone)", "Play");
 		Host.Run(0.6f);
 		Assert.True(Time.timeScale == 1f && GameObject.Find("PopupPause(Clone)") == null);
-		Host.SetButton("Cancel", true);
-		Host.Frame();
-		Host.SetButton("Cancel", false);
-		Host.Frame();
+		MenuTests.press("Cancel");
 		Assert.True(inter.paused && GameObject.Find("PopupPause(Clone)") != null);
 		noErrors();
 	}
@@ -245,50 +253,17 @@ public class HudTests {
 		noErrors();
 	}
 
-	// Opens level n with the stock given, picks a bonus kind in the popup, closes it and taps Go.
-	static void startWith(int n, string pick) {
-		LevelScene.load(n);
-		Host.Run(0.5f);
-		if(pick != null) click("PopupBonuses(Clone)", pick);
-		click("PopupBonuses(Clone)", "Close");
-		click("Canvas", "Go");
-	}
-
-	// J25: with a life picked, a trap's kill is taken by it: the soul flies up, the player comes back running and
-	// immortal for 2 s, and the life is used up; the next kill is a death and the level reloads.
-	[Fact]
-	public void LifeBonusTakesTheKill() {
-		Host.Reset();
-		stock(1, 0, 0);
-		startWith(5, "Life");
-		Player p = Player.obj;
-		GameObject trap = LevelScene.add(null, "Spikes", typeof(BoxCollider), typeof(DieTrigger));
-		Vector3 from = p.transform.position;
-		trap.SendMessage("OnTriggerEnter", p.collider);
-		Assert.True(Bonus.inLifeProcess);
-		Host.Run(0.75f);
-		Assert.InRange(p.transform.position.y - from.y, 0.9f, 1.1f);
-		Host.Run(0.8f);
-		Assert.True(p.active && p.immortal && !p.isDie && !Bonus.inLifeProcess);
-		Assert.Equal(0, DB.obj.getBonusInfo().Life);
-		Assert.False(inter.bonusPlace[0].activeSelf);
-		Host.Run(2f);
-		Assert.False(p.immortal);
-		trap.SendMessage("OnTriggerEnter", p.collider);
-		Host.Frame();
-		Assert.True(p.isDie);
-		Host.Run(3.1f);
-		Assert.True(trap == null && GameObject.Find("PopupBonuses(Clone)") == null);
-		noErrors();
-	}
-
 	// J25: a checkpoint can't be put in the first 2 s of the run; then the bonus button puts the ghost where the
 	// player stands, uses up one of the stock and frees its slot.
 	[Fact]
 	public void CheckpointBonusPutsTheGhost() {
 		Host.Reset();
 		stock(0, 0, 2);
-		startWith(5, "Checkpoint");
+		LevelScene.load(5);
+		Host.Run(0.5f);
+		click("PopupBonuses(Clone)", "Checkpoint");
+		click("PopupBonuses(Clone)", "Close");
+		click("Canvas", "Go");
 		Host.Run(1f);
 		click("Canvas", "Bonus1");
 		Host.Frame();
@@ -441,33 +416,6 @@ public class HudTests {
 		noErrors();
 	}
 
-	// J27: what was collected before a checkpoint stays collected when the level comes back from it after a death.
-	[Fact]
-	public void CollectedItemsStayCollectedAfterCheckpoint() {
-		Host.Reset();
-		stock(0, 0, 1);
-		LevelScene.load(5, () => {
-			LevelScene.pickup<ButtonCollect>("Button", Vector3.zero);
-			LevelScene.pickup<ButtonCollect>("Button2", Vector3.zero);
-		});
-		Host.Run(0.5f);
-		click("PopupBonuses(Clone)", "Checkpoint");
-		click("PopupBonuses(Clone)", "Close");
-		click("Canvas", "Go");
-		touch(GameObject.Find("Button").GetComponentInChildren<ButtonCollect>());
-		Host.Run(2.1f);
-		click("Canvas", "Bonus0");
-		Host.Frame();
-		Interface before = inter;
-		LevelScene.add(null, "Spikes", typeof(DieTrigger)).SendMessage("OnTriggerEnter", Player.obj.collider);
-		Host.Run(3.2f);
-		Assert.True(before == null);
-		Assert.Equal(1, inter.getButtonsCount());
-		Assert.False(GameObject.Find("Button") != null);
-		Assert.True(GameObject.Find("Button2").activeSelf);
-		noErrors();
-	}
-
 	// J30: a player whose record of level 1-5 is one star (300) reaches its end with both buttons and the artefact in
 	// 5 s: the record becomes 3 stars and 2*50 + 84*10 + 500, the total score swaps one for the other, the HUD goes;
 	// after the victory dance the win popup counts up, shows the stars and the artefact and flies the crystals of the
@@ -531,10 +479,7 @@ public class HudTests {
 		LevelScene.load(5, () => LevelScene.end(5, 10, null));
 		Host.Run(0.5f);
 		click("PopupBonuses(Clone)", "SlowMo");
-		Host.SetButton("Cancel", true);
-		Host.Frame();
-		Host.SetButton("Cancel", false);
-		Host.Frame();
+		MenuTests.press("Cancel");
 		Assert.Null(GameObject.Find("PopupBonuses(Clone)"));
 		click("Canvas", "Go");
 		Host.Pause(true);

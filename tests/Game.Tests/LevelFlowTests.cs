@@ -34,7 +34,7 @@ public class LevelFlowTests {
 
 	// A scene as the game has them: the canvas with DB, Die and the HUD (kept still, with its timer) that buttons go under,
 	// and the level loader; its level is a blank placeholder, or the named prefab of a bundle.
-	static void scene(int index, int videoIndex = 0, BundleName bundle = BundleName.None, bool withPlayer = false) {
+	static void scene(int index, int videoIndex = 0, BundleName bundle = BundleName.None) {
 		Host.scenes[index] = () => {
 			GameObject c = Scenes.canvas();
 			c.AddComponent<Die>();
@@ -47,7 +47,6 @@ public class LevelFlowTests {
 			l.bundleName = bundle;
 			if(bundle == BundleName.None) l.prefub = new GameObject("Level" + index);
 			else l.prefubName = "Level" + index;
-			if(withPlayer) player();
 		};
 	}
 
@@ -172,30 +171,6 @@ public class LevelFlowTests {
 			Host.Run(0.1f);
 			Assert.True(loaded(3));
 			Assert.Null(UnityEngine.Object.FindObjectOfType<CheckpointInstantController>());
-		});
-	}
-
-	// A death counts, stops the player and reloads the level three seconds later, the count kept.
-	[Fact]
-	public void DeathReloadsTheLevelAfterThreeSeconds() {
-		run(server => {
-			scene(3, 0, BundleName.None, true);
-			Host.LoadLevel(3);
-			Host.Frame();
-			Player hero = Player.obj;
-			Die.respawnPlayer();
-			Assert.Equal(1, DB.obj.getPlayerInfo().dieCount);
-			Host.Frame();
-			Assert.True(hero.isDie);
-			Assert.True(hero.rigidbody.isKinematic);
-			Assert.False(hero.collider.enabled);
-			Host.Run(2.9f);
-			Assert.True(hero != null);
-			Host.Run(0.2f);
-			Assert.True(hero == null);
-			Assert.True(loaded(3));
-			Assert.False(Player.obj.isDie);
-			Assert.Equal(1, DB.obj.getPlayerInfo().dieCount);
 		});
 	}
 

@@ -1,4 +1,5 @@
-// Tests of checkpoints (J28), death (J29), level triggers and switches (J31), traps (J32) and enemies (J33) in a level scene.
+// Tests of checkpoints (J28), death (J29) with its ad (J15), analytics (J16) and Life (J25), level triggers and switches (J31),
+// traps (J32) and enemies (J33) in a level scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,9 +24,12 @@ public static class HazardLevel {
 		DB.setTutorDoneByType(TutorialType.UseCheckpoint);
 		UberMind.init();
 		Host.scenes[index] = () => {
-			canvas();
-			makePlayer();
-			ghost();
+			obj("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+			LevelScene.hud();
+			// The player stands still: the physics stand-in has no ground to hold him up.
+			Player p = LevelScene.player();
+			p.rigidbody.isKinematic = p.rigidbody.useGravity = p.GetComponent<PlayerSpring>().enabled = false;
+			LevelScene.ghost();
 			obj("Activators").tag = "ActivatorsHolder";
 			if(extra != null) extra();
 		};
@@ -60,71 +64,6 @@ public static class HazardLevel {
 		return t;
 	}
 
-	public static void canvas() {
-		obj("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
-		GameObject c = obj("Interface", null, typeof(RectTransform), typeof(DB), typeof(Die));
-		c.tag = "Menu";
-		Interface i = c.AddComponent<Interface>();
-		i.timer = on<Timer>("Timer", c.transform);
-		i.timer.label = on<Text>("Label", i.timer.transform);
-		i.buttonsCounter = on<Counter>("Buttons", c.transform);
-		i.buttonsCounter.label = on<Text>("Label", i.buttonsCounter.transform);
-		i.goBtn = obj("Go", c.transform);
-		i.pauseBtn = obj("Pause", c.transform, typeof(Image));
-		i.buttonsIco = obj("ButtonsIco", c.transform);
-		i.bonusPlace = new GameObject[3];
-		for(int s = 0; s < 3; s++) obj("Ico", (i.bonusPlace[s] = off(obj("Bonus" + s, c.transform))).transform, typeof(Image));
-	}
-
-	// A rig with the rag doll's parts, each with a kinematic "Bone" that burning or electrocution shows, and its effects.
-	public static RagDoll doll(GameObject go) {
-		RagDoll d = go.AddComponent<RagDoll>();
-		d.model = obj("Model", go.transform).transform;
-		Dictionary<string, Transform> parts = new Dictionary<string, Transform> { { "pelvis", obj("pelvis", go.transform).transform } };
-		foreach(string p in "ribcage:pelvis head:ribcage lThigh:pelvis lCalf:lThigh lFoot:lCalf rThigh:pelvis rCalf:rThigh rFoot:rCalf lUpperarm:ribcage lForearm:lUpperarm lPalm:lForearm rUpperarm:ribcage rForearm:rUpperarm rPalm:rForearm cape:ribcage".Split(' '))
-			parts[p.Split(':')[0]] = obj(p.Split(':')[0], parts[p.Split(':')[1]]).transform;
-		foreach(KeyValuePair<string, Transform> p in parts) {
-			p.Value.localPosition = Vector3.up * 0.1f;
-			typeof(RagDoll).GetField(p.Key).SetValue(d, p.Value);
-			off(obj("Bone", p.Value, typeof(MeshRenderer), typeof(BoxCollider), typeof(Rigidbody))).rigidbody.isKinematic = true;
-		}
-		d.flame = ps("Flame", go.transform);
-		d.poison = ps("Poison", go.transform);
-		d.electric = ps("Electric", go.transform);
-		return d;
-	}
-
-	// The player, standing still: the physics stand-in has no ground to hold him up, so gravity and his spring are off.
-	public static Player makePlayer() {
-		GameObject p = obj("Player", null, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(AudioSource), typeof(LineRenderer), typeof(Controll), typeof(PlayerClothController));
-		p.tag = "Player";
-		p.rigidbody.useGravity = false;
-		p.AddComponent<PlayerSpring>().enabled = false;
-		add<PlayerSoundController>(p);
-		p.AddComponent<RopeController>().hook = obj("Hook", p.transform);
-		AuraManager aura = p.AddComponent<AuraManager>();
-		aura.ground = on<Aura>("AuraGround", p.transform, typeof(BoxCollider));
-		aura.side = on<Aura>("AuraSide", p.transform, typeof(BoxCollider));
-		aura.cap = on<Aura>("AuraCap", p.transform, typeof(BoxCollider));
-		doll(p);
-		Player player = p.AddComponent<Player>();
-		player.aura = aura;
-		player.weapon = obj("Weapon", p.transform).transform;
-		player.shield = on<PlayerShield>("Shield", p.transform, typeof(MeshRenderer));
-		return player;
-	}
-
-	// The checkpoint's ghost: a silhouette rag doll the checkpoint poses as the player stood.
-	public static void ghost() {
-		GameObject g = obj("CheckpointInstant");
-		g.tag = "Respawn";
-		CheckpointInstantController c = g.AddComponent<CheckpointInstantController>();
-		doll(g);
-		c.rootBone = obj("RootBone", g.transform);
-		c.magicDust = ps("MagicDust", g.transform);
-		c.flare = ps("Flare", g.transform);
-	}
-
 	// An enemy: a rag doll with a look-at head, a ground aura, a weapon whose blade kills, and the trigger that wakes him.
 	public static Enemy enemy(string name, Vector3 position) {
 		GameObject e = obj(name, null, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(AudioSource), typeof(PlayerSpring));
@@ -132,20 +71,12 @@ public static class HazardLevel {
 		e.transform.position = position;
 		add<PlayerSoundController>(e);
 		on<Aura>("AuraGround", e.transform, typeof(BoxCollider));
-		e.AddComponent<RootMotion.FinalIK.LookAtIK>().solver.head.transform = doll(e).head;
+		e.AddComponent<RootMotion.FinalIK.LookAtIK>().solver.head.transform = LevelScene.doll(e).head;
 		Enemy enemy = add<Enemy>(e);
 		enemy.weapon = on<Weapon>("Weapon", e.transform, typeof(BoxCollider)).transform;
 		on<DieTrigger>("Blade", enemy.weapon, typeof(BoxCollider));
 		on<EnemyActivator>("Activator", e.transform, typeof(BoxCollider));
 		return enemy;
-	}
-
-	// The level's follow camera (tagged MainCamera) with its sub camera.
-	public static Camera2D camera() {
-		Camera2D cam = on<Camera2D>("CameraRig");
-		cam.subCamera = obj("Camera", cam.transform, typeof(Camera), typeof(BoxCollider)).transform;
-		cam.subCamera.tag = "MainCamera";
-		return cam;
 	}
 
 	// A pickup of the scene's list of collected items (Interface.collectedItem): a parent tagged collectedItem, the item inside.
@@ -172,7 +103,8 @@ public static class HazardLevel {
 }
 
 public class LevelHazardTests {
-	// J28: after a death the checkpoint brings back the place, buttons, time, artefact, collected items and pressed button.
+	// J28: after a death the checkpoint brings back the place, buttons, time, artefact, collected items (and those not
+	// collected) and pressed button.
 	[Fact]
 	public void CheckpointBringsTheLevelBackAfterDeath() {
 		GameObject t = null, door = null;
@@ -182,6 +114,7 @@ public class LevelHazardTests {
 		start(() => {
 			t = trap("Spikes");
 			coin = item<ButtonCollect>("Coin");
+			item<ButtonCollect>("Coin2");
 			scarab = item<Artefact>("Scarab");
 			b = on<FloorButton>("FloorButton", holder, typeof(BoxCollider));
 			b.from = obj("Up").transform;
@@ -217,6 +150,7 @@ public class LevelHazardTests {
 		Assert.Equal(time, hud.getLevelTime(), 1);
 		Assert.True(hud.isArtefactCollected());
 		Assert.Null(GameObject.Find("Coin"));
+		Assert.True(GameObject.Find("Coin2").activeInHierarchy);
 		Assert.True(door.activeSelf);
 		Assert.Same(ghost, Assert.Single(GameObject.FindGameObjectsWithTag("Respawn")).GetComponent<CheckpointInstantController>());
 		Assert.Empty(Host.exceptions);
@@ -371,7 +305,7 @@ public class LevelHazardTests {
 			(spear = trap("Spear")).GetComponent<DieTrigger>().isEnemy = true;
 			m = on<Muk>("Mummy", null, typeof(Rigidbody), typeof(CapsuleCollider));
 			m.tag = "Enemy";
-			doll(m.gameObject);
+			LevelScene.doll(m.gameObject);
 			pit = trigger<FallDieTrigg>("Pit").gameObject;
 		});
 		go();
@@ -436,7 +370,7 @@ public class LevelHazardTests {
 			GameObject a = obj("AZ", null, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(AudioSource));
 			a.tag = "Enemy";
 			a.transform.position = z(-10f);
-			doll(a);
+			LevelScene.doll(a);
 			add<PlayerSoundController>(a);
 			az = add<AZ>(a);
 			az.auraGround = on<Aura>("Aura", a.transform, typeof(BoxCollider));
@@ -565,7 +499,7 @@ public class LevelHazardTests {
 		Rockzilla rz = null;
 		DieTrigger jaws = null;
 		start(() => {
-			camera();
+			LevelScene.camera();
 			GameObject r = obj("Rockzilla", null, typeof(Rigidbody), typeof(BoxCollider), typeof(Animator), typeof(PlayerSpring));
 			r.transform.position = z(-12f);
 			r.rigidbody.useGravity = r.GetComponent<PlayerSpring>()._activated = false;
@@ -643,7 +577,7 @@ public class LevelHazardTests {
 		Fire fire = null;
 		Camera2D cam = null;
 		start(() => {
-			cam = camera();
+			cam = LevelScene.camera();
 			b = trigger<FloorButton>("FloorButton");
 			b.from = obj("Up").transform;
 			b.to = obj("Down").transform;

@@ -112,7 +112,7 @@ public class MenuTests {
 		e.persistentCalls.Add(call);
 	}
 
-	static void press(string button) {
+	internal static void press(string button) {
 		Host.SetButton(button, true);
 		Host.Frame();
 		Host.SetButton(button, false);
@@ -200,32 +200,6 @@ public class MenuTests {
 		Assert.Equal(CameraPoint.Map, m.getState());
 		press("Cancel");
 		Assert.Equal(CameraPoint.Default, m.getState());
-	}
-
-	// J6: the first Facebook login flies the reward crystals to the counter; a login on a later run gives none.
-	[Fact]
-	public void FirstFacebookLoginGivesCrystalsOnce() {
-		Environment.SetEnvironmentVariable("FB_USER_ID", "fb42");
-		try {
-			Host.Reset();
-			Menu m = menu();
-			m.loginFB();
-			Host.Run(0.5f);
-			Assert.True(DB.obj.isFacebookLogin());
-			Assert.Equal(0, player().currentCrystalsCount);
-			Host.Run(1f);
-			Assert.Equal(GlobalVariables.fbCrystalCount, player().currentCrystalsCount);
-			Assert.Equal(GlobalVariables.fbCrystalCount, player().crystalsCount);
-			Host.Quit();
-			Host.Reset(true);
-			m = menu();
-			m.loginFB();
-			Host.Run(2f);
-			Assert.Contains("LOGGED ID: fb42", Host.log);
-			Assert.Equal(GlobalVariables.fbCrystalCount, player().currentCrystalsCount);
-			Assert.Empty(Host.exceptions);
-		}
-		finally { Environment.SetEnvironmentVariable("FB_USER_ID", null); }
 	}
 
 	// J7: on the map an open location shows its levels page by page, open up to the one after progress; a level button plays it.

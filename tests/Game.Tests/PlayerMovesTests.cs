@@ -17,22 +17,12 @@ public static class PlayerLevel {
 	public static Player build() {
 		Host.Reset();
 		Host.Build(() => {
-			hud = Scenes.canvas().AddComponent<Interface>();
-			hud.goBtn = new GameObject("Go");
-			hud.pauseBtn = make<Image>("Pause").gameObject;
-			hud.timer = make<Timer>("Timer");
-			hud.timer.label = hud.timer.gameObject.AddComponent<Text>();
+			hud = LevelScene.hud();
 			make<EventSystem>("EventSystem");
 			player = makePlayer();
 			ground = box("Ground", "Ground", v(0f, -0.5f, 0f), v(1f, 1f, 100f));
-			GameObject rig = new GameObject("CameraRig");
-			GameObject sub = child(rig.transform, "Camera", Vector3.zero).gameObject;
-			sub.tag = "MainCamera";
-			sub.AddComponent<Camera>();
-			sub.AddComponent<BoxCollider>();
-			rig.transform.rotation = Quaternion.Euler(0f, 270f, 0f);
-			cam = rig.AddComponent<Camera2D>();
-			cam.subCamera = sub.transform;
+			cam = LevelScene.camera();
+			cam.transform.rotation = Quaternion.Euler(0f, 270f, 0f);
 		});
 		Host.Run(0.3f);
 		return player;

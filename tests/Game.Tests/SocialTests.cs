@@ -25,7 +25,6 @@ public class SocialTests {
 
 	static T popup<T>() where T : Popup { return Object.FindObjectsOfType<T>().Single(); }
 	static UnityEngine.UI.Button button(Component root, string path) { return root.transform.Find(path).GetComponent<UnityEngine.UI.Button>(); }
-	static string text(Component root, string path) { return root.transform.Find(path).GetComponent<Text>().text; }
 
 	// J11: new stats queue one popup per completed achievement, shown one after another; the menu's counter shows the rewards waiting, the list puts them first, and a reward is paid once.
 	[Fact]
@@ -46,11 +45,11 @@ public class SocialTests {
 			UberMind.instance.achievementsManager.calculateAvaliableAchievCount();
 			Host.Run(1.2f);
 			PopupAchievement first = popup<PopupAchievement>();
-			Assert.Equal("Первые шаги", text(first, "Title"));
+			Assert.Equal("Первые шаги", StoreTests.text(first, "Title"));
 			button(first, "Ok").onClick.Invoke();
 			Host.Frame();
 			PopupAchievement second = popup<PopupAchievement>();
-			Assert.Equal("Попрыгунчик", text(second, "Title"));
+			Assert.Equal("Попрыгунчик", StoreTests.text(second, "Title"));
 			button(second, "Ok").onClick.Invoke();
 			Host.Frame();
 			Assert.Empty(Object.FindObjectsOfType<PopupAchievement>());
@@ -171,7 +170,7 @@ public class SocialTests {
 		finally { server.stop(); }
 	}
 
-	// J13: the menu's Facebook button logs in, the profile goes to the server, friends come back with avatars, and the first login pays crystals.
+	// J13: the menu's Facebook button logs in, the profile goes to the server, friends come back with avatars, and the first login pays crystals, which fly to the counter.
 	[Fact]
 	public void FacebookLoginLoadsFriendsWithAvatarsAndPaysOnce() {
 		GameServer server = Scenes.server();
@@ -186,7 +185,9 @@ public class SocialTests {
 			Host.Run(0.5f);
 			Assert.True(fb.activeSelf && plus.activeSelf);
 			m.loginFB();
-			Host.Run(2f);
+			Host.Run(0.5f);
+			Assert.Equal(0, DB.obj.getPlayerInfo().currentCrystalsCount);
+			Host.Run(1.5f);
 			Assert.False(fb.activeSelf || plus.activeSelf);
 			Assert.Equal("1001|Ann||0", DB.obj.getFBProfile());
 			SocialUser bob = UberMind.instance.social.socialUsers.Single();
@@ -195,6 +196,7 @@ public class SocialTests {
 			Assert.NotNull(bob.pic);
 			Assert.Same(bob.pic, ava.sprite);
 			Assert.Equal(GlobalVariables.fbCrystalCount, DB.obj.getPlayerInfo().crystalsCount);
+			Assert.Equal(GlobalVariables.fbCrystalCount, DB.obj.getPlayerInfo().currentCrystalsCount);
 			Assert.Empty(Host.exceptions);
 		}
 		finally { server.stop(); facebookUser(null); }

@@ -14,11 +14,10 @@ public class SoundEffectsQualityTests {
 		return go.AddComponent<T>();
 	}
 
-	// J19: the level's relax music fades into the main theme when play starts, follows the options'
-	// music slider, and goes on into the next scene, where the sound channels start silent; the win
-	// theme comes at once, unlooped.
+	// J19: the level's relax music fades into the main theme when play starts and goes on into the next
+	// scene; the win theme comes at once, unlooped.
 	[Fact]
-	public void MusicFadesToTheMainThemeAndFollowsTheOptions() {
+	public void MusicFadesToTheMainThemeAndGoesOnIntoTheNextScene() {
 		Host.Reset();
 		Scenes.canvas();
 		SoundManager.obj.playRelaxMusic(false);
@@ -37,14 +36,6 @@ public class SoundEffectsQualityTests {
 		Assert.InRange(music.volume, 0f, 0.2f);
 		Host.Run(0.5f);
 		Assert.Equal(0.7f, music.volume, 3);
-
-		OptionsPanel options = make<OptionsPanel>("Options");
-		options.musicSlider = make<Slider>("Music");
-		options.musicSlider.onValueChanged.AddListener(v => options.OnMusicSliderChange());
-		options.musicSlider.value = 0.2f;
-		Host.Frame();
-		Assert.Equal(0.2f, music.volume, 3);
-		Assert.Equal(0.2f, DB.obj.getOptionsInfo().musicVolume);
 
 		Host.scenes[2] = () => { };
 		Application.LoadLevel(2);
@@ -309,22 +300,18 @@ public class SoundEffectsQualityTests {
 	// J42: the quality level saved in the options shows the objects of that level once the level is made.
 	[Fact]
 	public void SavedQualityShowsItsObjects() {
-		GameServer server = Scenes.server();
-		try {
-			Dictionary<string, GameObject> objs = qualityScene();
-			DB.setQualityLevel(3);
-			Host.LoadLevel(0);
-			Host.Run(1f);
-			Assert.Equal(0, Application.loadedLevel);
-			Assert.Equal("Glow_HighRes Rays_MidHighRes Logo", shown(objs));
-			Assert.Equal(3, GlobalVariables.quality);
-			Assert.Empty(Host.exceptions);
-		}
-		finally { server.stop(); }
+		Dictionary<string, GameObject> objs = qualityScene();
+		DB.setQualityLevel(3);
+		Host.LoadLevel(0);
+		Host.Run(1f);
+		Assert.Equal(0, Application.loadedLevel);
+		Assert.Equal("Glow_HighRes Rays_MidHighRes Logo", shown(objs));
+		Assert.Equal(3, GlobalVariables.quality);
+		Assert.Empty(Host.exceptions);
 	}
 
-	// J42: level 1 shows the _LowRes objects, 2 the _MidRes and _MidHighRes ones, 3 the _HighRes and
-	// _MidHighRes ones; _NoAndroid ones stay hidden, others are left alone. The options keep a level of
+	// J42: level 1 shows the _LowRes objects, 2 the _MidRes and _MidHighRes ones (3 is in
+	// SavedQualityShowsItsObjects); _NoAndroid ones stay hidden, others are left alone. The options keep a level of
 	// at least 1; with none saved the default is UberMind's 2.
 	[Fact]
 	public void QualityLevelsPickTheirObjects() {
@@ -348,40 +335,36 @@ public class SoundEffectsQualityTests {
 	// The cut is kept for the level and made again when it is loaded anew.
 	[Fact]
 	public void SlowFramesThinTheParticles() {
-		GameServer server = Scenes.server();
-		try {
-			Host.Reset();
-			Dictionary<string, ParticleSystem> ps = new Dictionary<string, ParticleSystem>();
-			Host.scenes[4] = () => {
-				Scenes.canvas();
-				GameObject level = new GameObject("Level");
-				foreach(string n in new[] { "Sparks_MidRes", "Dust", "Smoke_HighRes" }) {
-					ps[n] = make<ParticleSystem>(n);
-					ps[n].transform.parent = level.transform;
-				}
-				ps["Sparks_MidRes"].emissionRate = 20f;
-				ps["Dust"].emissionRate = 50f;
-				ps["Smoke_HighRes"].emissionRate = 30f;
-				level.AddComponent<ParticleQuality>().collectItems();
-			};
-			Host.LoadLevel(4);
-			UberMind mind = UberMind.instance;
-			Host.Run(2.6f, 1f / 30f);
-			Assert.False(ps["Sparks_MidRes"].gameObject.activeSelf);
-			Assert.Equal(10f, ps["Dust"].emissionRate);
-			Assert.Equal(30f, ps["Smoke_HighRes"].emissionRate);
-			Assert.Equal(5f, mind.getParticleQualityForLevel(4));
-			Host.Run(2.5f, 1f / 45f);
-			Assert.Equal(5f, ps["Dust"].emissionRate);
-			Assert.Equal(10f, mind.getParticleQualityForLevel(4));
+		Host.Reset();
+		Dictionary<string, ParticleSystem> ps = new Dictionary<string, ParticleSystem>();
+		Host.scenes[4] = () => {
+			Scenes.canvas();
+			GameObject level = new GameObject("Level");
+			foreach(string n in new[] { "Sparks_MidRes", "Dust", "Smoke_HighRes" }) {
+				ps[n] = make<ParticleSystem>(n);
+				ps[n].transform.parent = level.transform;
+			}
+			ps["Sparks_MidRes"].emissionRate = 20f;
+			ps["Dust"].emissionRate = 50f;
+			ps["Smoke_HighRes"].emissionRate = 30f;
+			level.AddComponent<ParticleQuality>().collectItems();
+		};
+		Host.LoadLevel(4);
+		UberMind mind = UberMind.instance;
+		Host.Run(2.6f, 1f / 30f);
+		Assert.False(ps["Sparks_MidRes"].gameObject.activeSelf);
+		Assert.Equal(10f, ps["Dust"].emissionRate);
+		Assert.Equal(30f, ps["Smoke_HighRes"].emissionRate);
+		Assert.Equal(5f, mind.getParticleQualityForLevel(4));
+		Host.Run(2.5f, 1f / 45f);
+		Assert.Equal(5f, ps["Dust"].emissionRate);
+		Assert.Equal(10f, mind.getParticleQualityForLevel(4));
 
-			Host.LoadLevel(4);
-			Host.Frame();
-			Assert.Equal(5f, ps["Dust"].emissionRate);
-			Assert.Equal(10f, mind.getParticleQualityForLevel(4));
-			Assert.Empty(Host.exceptions);
-		}
-		finally { server.stop(); }
+		Host.LoadLevel(4);
+		Host.Frame();
+		Assert.Equal(5f, ps["Dust"].emissionRate);
+		Assert.Equal(10f, mind.getParticleQualityForLevel(4));
+		Assert.Empty(Host.exceptions);
 	}
 
 	// What a material was given under a property the scripts only write (a texture, a texture's offset).

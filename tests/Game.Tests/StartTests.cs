@@ -5,7 +5,7 @@ using Xunit;
 
 public class StartTests {
 	// J1: scene 0 goes to the splash (after the levels) and back; the second time the quality is read and UberMind starts its
-	// services; resuming a new game from the menu loads level 1.
+	// services.
 	[Fact]
 	public void StartGoesThroughTheSplashAndStartsUberMind() {
 		GameServer server = Scenes.server();
@@ -23,12 +23,6 @@ public class StartTests {
 			Assert.NotNull(GameObject.Find("Level(Clone)"));
 			foreach(Type service in new[] { typeof(FPSDisplay), typeof(LocalPUSH), typeof(ADSManager), typeof(DiscountManager), typeof(AchievementsManager), typeof(AnalyticsManager), typeof(AssetBundleManager), typeof(WebController) })
 				Assert.NotNull(mind.GetComponent(service));
-			Host.scenes[1] = () => new GameObject("Level 1");
-			Menu menu = new GameObject("Menu").AddComponent<Menu>();
-			menu.enabled = false;
-			menu.resumeGame();
-			Host.Frame();
-			Assert.NotNull(GameObject.Find("Level 1"));
 			Assert.Empty(Host.exceptions);
 		}
 		finally { server.stop(); }

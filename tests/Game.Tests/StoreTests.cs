@@ -5,34 +5,17 @@ using UnityEngine.UI;
 using Xunit;
 
 public class StoreTests {
-	// The menu scene's objects these jobs use: the canvas tagged Menu with DB and Menu, the camera rig, the store panel and its box,
-	// the crystal counter and the room character. Menu's own screens are issue 11's; here they are bare.
+	// The menu scene (MenuTests.menu) with the room character; a product bought earlier is saved before the menu starts, as
+	// the skin tutorial reads it then.
 	static Menu menu(int crystals = 0, string bought = null, bool keepData = false) {
-		Menu m = null;
 		Host.Reset(keepData);
+		if(bought != null) {
+			Scenes.canvas().GetComponent<DB>().addBoughtProduct(bought);
+			PlayerPrefs.Save();
+			Host.Reset(true);
+		}
+		Menu m = MenuTests.menu();
 		Host.Build(() => {
-			Transform c = Scenes.canvas().transform;
-			GameObject cam = new GameObject("Camera", typeof(Camera));
-			cam.tag = "MainCamera";
-			cam.transform.SetParent(new GameObject("Rig", typeof(MenuCamera)).transform);
-			m = c.gameObject.AddComponent<Menu>();
-			m.box = ui<AnimatedButtonScale>("Box", c);
-			m.GCBtn = ui<AnimatedButtonScale>("GC", c);
-			m.backBtn = ui<Image>("Back", c).gameObject;
-			m.levelNavBtns = new[] { ui<Image>("PrevPage", c).gameObject, ui<Image>("NextPage", c).gameObject };
-			m.fadeScene = ui<Image>("Fade", c);
-			m.achievTutorArrow = ui<AnimatedIcon>("AchievArrow", c);
-			m.achievTutorArrow2 = ui<AnimatedIcon>("AchievArrow2", c);
-			m.storePanel = ui<Store>("Store", c);
-			StoreBox box = m.storePanel.box = ui<StoreBox>("StoreBox", m.storePanel.transform);
-			box.gameObject.AddComponent<Animator>();
-			box.gameObject.AddComponent<AnimatedButtonScale>();
-			box.btns = new UnityEngine.UI.Button[0];
-			box.subBtns = new AnimatedButton[0];
-			box.tooltip = ui<AnimatedIcon>("Tooltip", c);
-			box.storeTutorArrow = ui<AnimatedIcon>("StoreArrow", c);
-			box.potionTutorArrow = ui<AnimatedIcon>("PotionArrow", c);
-			((GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Popup/CrystalCounter"))).transform.SetParent(c, false);
 			GameObject p = new GameObject("RoomPlayer");
 			p.tag = "Player";
 			RoomPlayer rp = p.AddComponent<RoomPlayer>();
@@ -45,7 +28,6 @@ public class StoreTests {
 			cc.head.SetParent(p.transform);
 		});
 		DB.obj.getPlayerInfo().currentCrystalsCount = crystals;
-		if(bought != null) DB.obj.addBoughtProduct(bought);
 		Host.Run(0.1f);
 		return m;
 	}
@@ -66,7 +48,7 @@ public class StoreTests {
 		Host.Frame();
 	}
 
-	static string text(Component view, string path) {
+	internal static string text(Component view, string path) {
 		return view.transform.Find(path).GetComponent<Text>().text;
 	}
 

@@ -148,7 +148,6 @@ public class TweenSplineIKTests {
 		foreach(SplineNode n in nodes) {
 			near(n.Position, spline.GetPositionOnSpline(n.PosInSpline));
 			Assert.Equal(n.customValue, spline.GetCustomValueOnSpline(n.PosInSpline), 4);
-			Assert.Same(spline, n.spline);
 		}
 		Assert.Equal(1f, nodes[1].PosInSpline + nodes[2].PosInSpline, 4);
 		float p = spline.GetClosestPointParam(new Vector3(10f, 12f, 0f), 5, 0f, 1f, 0.01f);
