@@ -1,7 +1,6 @@
 // Tests of the HUD and level flow (J24), bonuses (J25), boosts and shields (J26), collectibles (J27) and the level end (J30).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
