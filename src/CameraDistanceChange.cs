@@ -40,12 +40,20 @@ public class CameraDistanceChange : MonoBehaviour
 		yield break;
 	}
 	/// <summary>
-	/// Restores only if this zone still controls the camera, so a later zone's settings are kept.
+	/// A path zone turns tracking back on; otherwise restores only if this zone still controls the
+	/// camera, so a later zone's settings are kept.
 	/// </summary>
 	private void disableMe(bool _dis = false)
 	{
 		if (this.cam == null)
 		{
+			return;
+		}
+		if (this.inMoveOnPath)
+		{
+			this.inMoveOnPath = false;
+			this.inTrigger = false;
+			this.cam.isActive = true;
 			return;
 		}
 		if (this.cam.curControl != base.transform)
@@ -107,8 +115,8 @@ public class CameraDistanceChange : MonoBehaviour
 			return;
 		}
 		this.done = true;
-		// The path branch turns off camera tracking and sets no curControl, so disableMe returns
-		// early for it.
+		// The path branch turns off camera tracking and sets no curControl; disableMe only turns
+		// tracking back on for it.
 		if (this.moveOnPath.Length > 0)
 		{
 			this.inTrigger = true;
@@ -132,7 +140,7 @@ public class CameraDistanceChange : MonoBehaviour
 			}
 			if (this.lookAt)
 			{
-				this.cam.enableLookAt(null);
+				this.cam.enableLookAt(this.lookObject);
 			}
 			else
 			{
@@ -184,8 +192,9 @@ public class CameraDistanceChange : MonoBehaviour
 	private void Update()
 	{
 		// Height offset follows vertical speed: velocity 6 with velocityUpdate 2 gives upperTo 3.
-		// A value of 1 turns this off.
-		if (this.cam != null && this.velocityUpdate != 1f && this.cam.target.rigidbody != null)
+		// A value of 1 turns this off; it runs only while the player is inside and this zone controls
+		// the camera.
+		if (this.inTrigger && this.cam != null && this.cam.curControl == base.transform && this.velocityUpdate != 1f && this.cam.target.rigidbody != null)
 		{
 			this.cam.setCurDistance(this.newDistance, (int)(this.cam.target.rigidbody.velocity.y / this.velocityUpdate));
 		}

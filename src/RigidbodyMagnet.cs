@@ -17,8 +17,8 @@ public class RigidbodyMagnet : MonoBehaviour {
 	}
 	
 	public void disconnectRigidbody(){
-		// This clears the follow in FixedUpdate, but a connect coroutine still running keeps
-		// moving the object until its time ends.
+		// This clears the follow in FixedUpdate and stops a connect coroutine still running.
+		StopCoroutine("connectRigidbodyCor");
 		connected = false;
 		obj.isKinematic = false;
 

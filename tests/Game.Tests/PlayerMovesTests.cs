@@ -621,7 +621,8 @@ public class PlayerMovesTests : System.IDisposable {
 	}
 
 	// J35: JointThisShit hangs the hero on a carrier (kinematic, his scripts off, a pose) and lets him go; a
-	// RigidbodyMagnet draws a body onto its magnet in its time, keeps it there, and after letting go sends its message.
+	// RigidbodyMagnet draws a body onto its magnet in its time, keeps it there, and after letting go sends its message;
+	// let go while still drawing, it draws the body no more.
 	[Fact]
 	public void CarriersHoldAndReleaseBodies() {
 		Player p = build();
@@ -654,6 +655,11 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.Empty(door.got);
 		Host.Run(0.2f);
 		Assert.Single(door.got);
+		magnet.SendMessage("connectRigidbody");
+		Host.Run(0.3f);
+		magnet.SendMessage("disconnectRigidbody");
+		Host.Run(1f);
+		Assert.True(magnet.obj.position.y < 5f);
 	}
 
 	// J35: a teleport shrinks the hero into it, stopped, and grows him out at its out point turned back, going again. A
@@ -746,7 +752,8 @@ public class PlayerMovesTests : System.IDisposable {
 	}
 
 	// J36: in a CameraDistanceChange zone the camera stands at the zone's distance and height with its objects hidden;
-	// leaving it gives the camera back its own distance and height, and the objects.
+	// leaving it gives the camera back its own distance and height (also where the height follows the hero's vertical
+	// speed), and the objects. Leaving a path zone gives the camera back its follow.
 	[Fact]
 	public void CameraZoneChangesTheViewWhileInside() {
 		Player p = build();
@@ -756,6 +763,7 @@ public class PlayerMovesTests : System.IDisposable {
 		zone.transform.position = v(0f, 10f, 0f);
 		zone.constraintAxis = Vector3.up;
 		zone.disableObjs = new GameObject[] { new GameObject("Wall") };
+		zone.velocityUpdate = 2f;
 		enter(zone, p.collider);
 		Host.Run(4f);
 		near(v(15f, 10f, 0f), Vector3.Scale(cam.transform.position, v(1f, 1f, 0f)), 0.05f);
@@ -764,6 +772,13 @@ public class PlayerMovesTests : System.IDisposable {
 		Host.Run(4f);
 		near(v(7f, 2f, 0f), Vector3.Scale(cam.transform.position, v(1f, 1f, 0f)), 0.05f);
 		Assert.True(zone.disableObjs[0].activeSelf);
+		CameraDistanceChange path = make<CameraDistanceChange>("PathZone");
+		path.moveOnPath = new Transform[] { child(path.transform, "Point", v(0f, 5f, 5f)) };
+		enter(path, p.collider);
+		exit(path, p.collider);
+		p.transform.position = v(0f, 0f, 10f);
+		Host.Run(6f);
+		near(v(7f, 2f, 13f), cam.transform.position, 0.1f);
 	}
 
 	// J36: a second after the level opens, a cinema camera takes over from the main camera with black bars, flies to its
