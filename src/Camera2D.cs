@@ -360,7 +360,7 @@ public class Camera2D : MonoBehaviour
 		// to zero.
 		if (Interface.obj.started && this.deltaBeforeStart > 0f)
 		{
-			this.deltaBeforeStart -= Time.deltaTime;
+			this.deltaBeforeStart -= Time.unscaledDeltaTime;
 			if (this.deltaBeforeStart < 0f)
 			{
 				this.deltaBeforeStart = 0f;

@@ -26,6 +26,7 @@ public class Fun : MonoBehaviour {
 			// them unset.
 			playerScript.setFun(false);
 			player.ActivateSpring();
+			player = null;
 		}
 		// A ragdoll leaving the zone is frozen on X.
 		if (other.tag == "RagDoll" && other.rigidbody != null)
@@ -33,7 +34,7 @@ public class Fun : MonoBehaviour {
 	}
 
 	void OnTriggerStay(Collider other) {
-	    // The spring is suppressed every physics step while anything is inside.
+	    // The player's spring is suppressed every physics step while he is inside.
 	    if (player != null)
 			player.DeactivateSpring();
 		if (other.rigidbody != null) {

@@ -52,12 +52,11 @@ public class JointThisShit : MonoBehaviour {
 	
 	void Update() {
 		if(isOn) {
-			// While paused, extrapolation is dropped; after unpause it goes back to Extrapolate
-			// only if the interpolation reads Interpolate.
+			// While paused, extrapolation is dropped; after unpause it goes back to Extrapolate.
 			if(shit.tag == "Player" && Interface.obj.paused) {
 				shit.interpolation = RigidbodyInterpolation.None;
 			}
-			else if(shit.tag == "Player" && !Interface.obj.paused && shit.interpolation == RigidbodyInterpolation.Interpolate) {
+			else if(shit.tag == "Player" && !Interface.obj.paused && shit.interpolation == RigidbodyInterpolation.None) {
 				shit.interpolation = RigidbodyInterpolation.Extrapolate;
 			}
 		}

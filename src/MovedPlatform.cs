@@ -70,12 +70,15 @@ public class MovedPlatform : MonoBehaviour
             button.setControlObj(transform, false);
         }
 
-        // Detaches when no platform is set; the GetComponent below then throws.
+        // Detaches when no platform is set.
         if (platform == null)
         {
             transform.parent = null;
         }
-        platformScr = platform.GetComponent<Platform>();
+        else
+        {
+            platformScr = platform.GetComponent<Platform>();
+        }
 
         int index = 0;
         if (fromIndex >= 0)
@@ -91,7 +94,7 @@ public class MovedPlatform : MonoBehaviour
                 index = points.Length - 1;
             }
         }
-        if (placeOnStart && !alreadyMoved)
+        if (enabled && placeOnStart && !alreadyMoved)
         {
             placeIntoStart(index);
         }
@@ -128,8 +131,7 @@ public class MovedPlatform : MonoBehaviour
 
     void placeIntoStart(int _startIndex)
     {
-        // Tests the current index, not _startIndex, before using it.
-        if(points[index] == null)
+        if(points[_startIndex] == null)
         {
             enabled = false;
             return;
