@@ -164,6 +164,7 @@ public class PopupSnapshot : Popup {
 			DB.obj.setFacebookLogin(true);
 			DB.obj.getPlayerInfo().currentCrystalsCount += GlobalVariables.fbCrystalCount;
 			DB.obj.getPlayerInfo().crystalsCount += GlobalVariables.fbCrystalCount;
+			DB.obj.savePlayerInfo (true);
 
 			// post() is retried only when this login granted the reward.
 			post();

@@ -167,8 +167,12 @@ public class WebController : MonoBehaviour
         // The url is escaped first, so characters such as spaces do not break the request.
         WWW www = new WWW(System.Uri.EscapeUriString(_url));
         yield return www;
-        www.LoadImageIntoTexture(tex);
-        Debug.Log("IMAGE LOADED");
+        // On an error the blank texture of the asked size is handed on, so callers always get one.
+        if (www.error == null)
+        {
+            www.LoadImageIntoTexture(tex);
+            Debug.Log("IMAGE LOADED");
+        }
         
         _callback.Invoke(tex);
     }

@@ -412,7 +412,7 @@ public class SocialTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J17: only a push with an id and a text is kept; a failed token upload keeps the device's own token.
+	// J17: only a push with an id and a text is kept, and its id is given at once; a failed token upload keeps the device's own token.
 	[Fact]
 	public void OnlyARealPushIsKeptAndAFailedTokenUploadKeepsTheOwnToken() {
 		Host.Reset();
@@ -423,6 +423,8 @@ public class SocialTests {
 		local.setLastPush(SimpleJSON.JSON.Parse("{\"success\":\"false\",\"error\":\"no push for this device\"}"));
 		Assert.Equal("", DB.obj.getLastPush());
 		Assert.Equal(0, local.getLastPushID());
+		local.setLastPush(SimpleJSON.JSON.Parse("{\"id\":\"5\",\"text\":\"Hi\"}"));
+		Assert.Equal(5, local.getLastPushID());
 
 		MyPUSH push = new GameObject("Push").AddComponent<MyPUSH>();
 		DB.obj.setDeviceToken("gcm-own");
