@@ -116,9 +116,9 @@ public class Achievement
         if (progress >= 100 && !completed)
         {
             UberMind.instance.achievementsManager.achievPopupQueue.Add(this);
-            UberMind.instance.achievementsManager.calculateAvaliableAchievCount();
             completed = true;
             collected = false;
+            UberMind.instance.achievementsManager.calculateAvaliableAchievCount();
             DB.obj.saveAchievemntStat(id, getStat());
         }
 

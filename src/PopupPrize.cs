@@ -356,7 +356,7 @@ public class PopupPrize : Popup {
 
 	/// <summary>
 	/// Updates the timer every frame until it runs out or the chest is unlocked another way. It
-	/// then shows zero and unlocks.
+	/// then shows zero and unlocks, unless it was unlocked already.
 	/// </summary>
 	IEnumerator timerCor(){
 		System.TimeSpan difTime = getTimeToUnlock();
@@ -369,7 +369,8 @@ public class PopupPrize : Popup {
 
 		timer.setText(Timer.formatTimeWithH(new System.TimeSpan(0,0,0)), false);
 
-		unlock();
+		if (prize.locked)
+			unlock();
 	}
 
 	public void setTitle(string _title, bool localized = true) {

@@ -334,7 +334,7 @@ public class PopupStore : Popup {
 
 					string action = cc.getPopupActionName(clothPart, prod as InnerNonConsumableProduct);
 
-					ClothPart clothp = clothPart.GetComponent<ClothPart>();
+					ClothPart clothp = clothPart != null ? clothPart.GetComponent<ClothPart>() : null;
 
 
 					// For a skin, "get" and "drop" only change what is worn; any other action goes

@@ -49,7 +49,9 @@ public class StoreBox : MonoBehaviour {
             }
             if(withBox)
             {
-                // Stopping first keeps repeated taps from running two opening sequences.
+                // Stopping first keeps repeated taps from running two opening sequences, and a
+                // pending close from hiding the box button after it.
+                StopCoroutine("closeWithBox");
                 StopCoroutine("openWithBox");
                 StartCoroutine("openWithBox");
             }

@@ -42,7 +42,7 @@ public class SocialTests {
 			info.levelCompleted = 1;
 			info.jumpCount = 620;
 			AchievementsManager.checkForNewAchievement();
-			UberMind.instance.achievementsManager.calculateAvaliableAchievCount();
+			Assert.Equal(2, UberMind.instance.achievementsManager.avaliableAchiveCount);
 			Host.Run(1.2f);
 			PopupAchievement first = popup<PopupAchievement>();
 			Assert.Equal("Первые шаги", StoreTests.text(first, "Title"));

@@ -219,7 +219,7 @@ public class StoreTests {
 	}
 
 	// J9/J10: a skin in the store is tried on the room character; buying it pays, keeps it and saves the outfit; for a bought skin the
-	// same button puts its last part on (saved by its part name) and then takes it off again.
+	// same button puts its last part on (saved by its part name) and then takes it off again; a location shown there is bought as well.
 	[Fact]
 	public void SkinsAreTriedOnBoughtAndWorn() {
 		GameServer server = Scenes.server();
@@ -239,6 +239,11 @@ public class StoreTests {
 			Assert.EndsWith(",ExplorerJacket,", PlayerPrefs.GetString("clothParts"));
 			click(pop, "Buy");
 			Assert.EndsWith(",ExplorerShoes", PlayerPrefs.GetString("clothParts"));
+			DB.obj.getPlayerInfo().currentCrystalsCount = 100;
+			pop.setProduct(Store.getProdById(Store.getInnerNonConsumableProducts(), "Pyramid"));
+			click(pop, "Buy");
+			click(find<PopupYesNo>(), "Yes");
+			Assert.True(DB.obj.boughtProductsHasId("Pyramid"));
 			Assert.Empty(Host.exceptions);
 		}
 		finally { server.stop(); }
