@@ -107,12 +107,6 @@ public class AnimatorStart : ObjActivator
         if (qualityParticles != null) qualityParticles.runParticles();
         if (soundObject != null) soundObject.playAudio();
 
-        if (manyTimeAnim)
-        {
-            // Clears the Start flag one frame later so the animator can be triggered again.
-            StartCoroutine("setStartFalse");
-        }
-
         if (isCameraShake)
         {
             if (cameraShakeTime > 0)
@@ -131,8 +125,8 @@ public class AnimatorStart : ObjActivator
         {
             yield return new WaitForSeconds(disableColliderAfter);
 
-            // The as-casts expect BoxColliders; any other collider type gives null and throws
-            // here.
+            // The as-casts expect BoxColliders; zeroing the size of any other collider type
+            // throws, while disabling works for any type.
             for (int i = 0; i < anim.transform.childCount; i++)
             {
                 Transform _coll = anim.transform.GetChild(i);
@@ -160,7 +154,7 @@ public class AnimatorStart : ObjActivator
                 }
                 else
                 {
-                    coll.enabled = false;
+                    transform.collider.enabled = false;
                 }
             }
         }
@@ -175,7 +169,7 @@ public class AnimatorStart : ObjActivator
                 }
                 else
                 {
-                    coll.enabled = false;
+                    anim.transform.collider.enabled = false;
                 }
             }
         }
@@ -213,6 +207,13 @@ public class AnimatorStart : ObjActivator
             anim.SetBool("Reverce", isReverce);
             anim.SetBool("Start", true);
             anim.SetInteger("ClipNum", clipNum);
+        }
+
+        if (manyTimeAnim)
+        {
+            // Clears the Start flag one frame after it is set so the animator can be triggered
+            // again.
+            StartCoroutine("setStartFalse");
         }
 
         if (activateDieTrigger)

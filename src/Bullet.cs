@@ -68,6 +68,7 @@ public class Bullet : MonoBehaviour {
 			
 			if(destroyAtCollision){
 				gameObject.SetActive(false);
+				Destroy(gameObject);
 			}
 		}
 	}

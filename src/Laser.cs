@@ -68,7 +68,7 @@ public class Laser : MonoBehaviour {
 	void Update () {
 		if(active) {
 			// Casts up to 30 units and keeps the nearest non-trigger hit closer than 20; tempL
-			// stays 20 when nothing qualifies.
+			// becomes 15 below when nothing qualifies.
 			RaycastHit[] raycastHitArr = Physics.RaycastAll(transform.position, transform.forward, 30f);
 			
 			Vector3 hitPoint = Vector3.zero;
@@ -83,10 +83,11 @@ public class Laser : MonoBehaviour {
 				}
 			}
 			
-			// A zero hit point means no hit was found, so the beam is drawn 15 units ahead, while
-			// the texture and collider still use length 20.
+			// A zero hit point means no hit was found, so the beam, its texture and its collider
+			// are 15 units long.
 			if(hitPoint.magnitude == 0) {
-				hitPoint = transform.position + transform.forward * 15f;
+				tempL = 15f;
+				hitPoint = transform.position + transform.forward * tempL;
 			}
 			
 			line.SetPosition(0, transform.position);

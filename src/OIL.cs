@@ -59,7 +59,7 @@ public class OIL : MonoBehaviour{
 				GameObject obj = Instantiate(splash.gameObject,pos,splash.transform.rotation) as GameObject;
 				ParticleSystem ps = obj.GetComponent < ParticleSystem >();
 				ps.Play();
-				// The clone is deactivated after 2 seconds, not destroyed.
+				// The clone is deactivated and destroyed after 2 seconds.
 				StartCoroutine( "disableObj", ps.gameObject );
 			}
 			
@@ -77,5 +77,6 @@ public class OIL : MonoBehaviour{
 	IEnumerator disableObj( GameObject obj ){
 		yield return new WaitForSeconds(2);
 		obj.SetActive(false);
+		Destroy(obj);
 	}
 }

@@ -31,6 +31,12 @@ public class RandomSpikes : TagTrigger
         bool canActivateBottom = true;
         if (!done)
         {
+            // Set before the delays so a trigger during the sequence cannot run it again.
+            if (once)
+            {
+                done = true;
+            }
+
             foreach (TransformPair pair in spikesPair)
             {
                 yield return new WaitForSeconds(pair.delayBeforeActivation);
@@ -50,11 +56,6 @@ public class RandomSpikes : TagTrigger
                 }
 
                 obj.SendMessage(message);
-            }
-
-            if (once)
-            {
-                done = true;
             }
         }
 

@@ -86,7 +86,8 @@ public class RotateObject : TagTrigger
                 }
                 else
                 {
-                    // A second L click with any other count resets the sequence.
+                    // A second L click with any other count resets the sequence and its timer.
+                    StopCoroutine("disableCheatCount");
                     collectCheatCount = 0;
                     collectCheat = false;
                 }

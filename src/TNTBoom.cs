@@ -17,13 +17,13 @@ public class TNTBoom : PlayerAction {
 		Player playerScript = Player.getPlayer ();
 		playerScript.removeAction (this);
 		toggleTooltip (false);
-		// Only the delayed branch ends the level; with zero delay the detonator fires but
-		// cinematicDone is never called.
+		// Either branch ends the cinematic 1.5 s after the detonator fires.
 		if (delayToDetonation > 0.0f) {
 			StartCoroutine("delayCor");
 		}
 		else {
 			detonator.turnOn ();
+			levelEnd.Invoke ("cinematicDone", 1.5f);
 		}
 	}
 

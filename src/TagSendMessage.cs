@@ -60,13 +60,13 @@ public class TagSendMessage : ObjActivator
 
     void OnTriggerStay(Collider other)
     {
-        // done is set before TurnOn, so with once the trap cannot fire twice even if both paths
-        // run in one frame.
+        // done is set after TurnOn (which returns early once done is set with once), so the
+        // trap fires here and cannot fire twice even if both paths run in one frame.
         if (checkShield && !done && other.tag == "Player" && Player.obj.shield.type != ShieldType.GroundTraps)
         {
-            done = true;
             checkShield = false;
             TurnOn(other);
+            done = true;
         }
     }
 

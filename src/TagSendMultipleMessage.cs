@@ -105,10 +105,9 @@ public class TagSendMultipleMessage : TagSendMessage
                         }
                     }
                 }
-                // The wait sits inside the for loop, so one entry is checked per frame, not the
-                // whole list.
-                yield return new WaitForEndOfFrame();
             }
+            // The wait sits after the for loop, so the whole list is checked each frame.
+            yield return new WaitForEndOfFrame();
         }
     }
 }

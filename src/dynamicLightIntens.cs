@@ -32,7 +32,7 @@ public class dynamicLightIntens : MonoBehaviour {
 				lightObj.enabled = false;
 			}
 		
-		if (isOn) lightObj.enabled = true;
+		if (isOn && lightObj != null) lightObj.enabled = true;
 		
 		// Example: min 0, max 2, chgTime 1 gives 0.02 per 0.01 s tick over about 100 ticks.
 		step = (maxIntens - minIntens) / (chgTime * 100);
@@ -71,9 +71,10 @@ public class dynamicLightIntens : MonoBehaviour {
 	}
 	
 	IEnumerator lightIntensChange() {
+		float intens = minIntens;
 		for (float i = 0f; i <= chgTime; i += 0.01f) {
-			lightObj.intensity = minIntens;
-			minIntens += step;
+			lightObj.intensity = intens;
+			intens += step;
 			yield return new WaitForSeconds(0.01f);
 		}
 	}

@@ -608,7 +608,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J31: trigger scripts fire for their tag only; a ground trap waits while the player's shield holds.
+	// J31: trigger scripts fire for their tag only; a ground trap waits while the player's shield holds; a long message list sends each message.
 	[Fact]
 	public void TriggersFireForTheirTag() {
 		start();
@@ -634,6 +634,11 @@ public class LevelHazardTests {
 		ActivateObj groundTrap = trigger<ActivateObj>("GroundTrap");
 		groundTrap.isGroundTrap = true;
 		groundTrap.obj = new[] { rock };
+		TagSendMessage pit = trigger<TagSendMessage>("Pit");
+		pit.tag = "Player";
+		pit.message = "turnOff";
+		pit.obj = fire.gameObject;
+		pit.isGroundTrap = true;
 		Host.Frame();
 		enter(send.gameObject, rock.transform);
 		Assert.False(fire.collider.enabled);
@@ -660,21 +665,35 @@ public class LevelHazardTests {
 		off(rock);
 		player.shield.enableShield(ShieldType.GroundTraps);
 		enter(groundTrap.gameObject);
+		enter(pit.gameObject);
 		groundTrap.SendMessage("OnTriggerStay", player.collider);
+		pit.SendMessage("OnTriggerStay", player.collider);
 		Assert.False(rock.activeSelf);
+		Assert.True(fire.collider.enabled);
 		player.shield.disableShield();
 		groundTrap.SendMessage("OnTriggerStay", player.collider);
+		pit.SendMessage("OnTriggerStay", player.collider);
 		Assert.True(rock.activeSelf);
+		Assert.False(fire.collider.enabled);
+		TagSendMultipleMessage many = trigger<TagSendMultipleMessage>("Many");
+		many.tag = "Player";
+		many.objsInfo = new[] { new ObjectMessageInfo { obj = lamp.gameObject, message = "turnOff", delay = 1f } }.Concat(Enumerable.Repeat(new ObjectMessageInfo { obj = fire.gameObject, message = "turnOn" }, 50)).ToArray();
+		enter(many.gameObject);
+		Host.Run(2f);
+		Assert.False(lamp.collider.enabled);
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J31, J32: a TimeSpan cycles a laser twice; random scripts pick from their lists; a cycle and a switch show their objects.
+	// J31, J32: a TimeSpan cycles a laser twice, a laser with nothing ahead is as long as its beam; random scripts pick from their lists; a cycle and a switch show their objects.
 	[Fact]
 	public void CyclesRandomsAndSwitches() {
 		start();
 		Laser laser = on<Laser>("Laser", null, typeof(BoxCollider), typeof(MeshRenderer));
 		laser.transform.position = z(0f, 3f);
 		laser.collider.isTrigger = true;
+		Laser beam = on<Laser>("Beam", null, typeof(BoxCollider), typeof(MeshRenderer));
+		beam.transform.position = z(0f, 10f);
+		beam.collider.isTrigger = true;
 		obj("Wall", null, typeof(BoxCollider)).transform.position = z(5f, 3f);
 		global::TimeSpan span = on<global::TimeSpan>("Span");
 		span.obj = laser.transform;
@@ -701,6 +720,7 @@ public class LevelHazardTests {
 		Host.Frame();
 		Assert.True(laser.collider.enabled);
 		Assert.Equal(4.5f, ((BoxCollider)laser.collider).size.z, 2);
+		Assert.Equal(15f, ((BoxCollider)beam.collider).size.z, 2);
 		Assert.NotNull(GameObject.Find("Crate(Clone)"));
 		Assert.True(fire.collider.enabled && maybe.collider.enabled);
 		cycle.SendMessage("turnOn");
@@ -761,7 +781,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J32: a button makes the canon shoot; a tap at the TNT blows the bomb and ends the cinematic; a charge blows its pieces.
+	// J32: a button makes the canon shoot; a tap at the TNT blows the bomb and ends the cinematic, with or without a delay; a charge blows its pieces.
 	[Fact]
 	public void CanonTntAndCharges() {
 		Button b = null;
@@ -820,6 +840,11 @@ public class LevelHazardTests {
 		Assert.True(piece.transform.parent == null && piece.rigidbody.velocity.magnitude > 0f);
 		Host.Run(1.5f);
 		Assert.True((bool)typeof(LevelEnd).GetField("cinCompleted", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tnt.levelEnd));
+		typeof(LevelEnd).GetField("cinCompleted", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(tnt.levelEnd, false);
+		tnt.delayToDetonation = 0f;
+		tnt.action();
+		Host.Run(1.6f);
+		Assert.True((bool)typeof(LevelEnd).GetField("cinCompleted", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tnt.levelEnd));
 
 		charge.turnOn();
 		Host.Frame();
@@ -827,13 +852,14 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J32: fire wall, brittle pot, random spikes, oil, falling platform and joint trigger.
+	// J32: fire wall, brittle pot, random spikes, oil, falling platform, joint trigger and an animated trap with a round collider.
 	[Fact]
 	public void FireBreakingSpikesOilAndDrops() {
 		FireWall wall = null;
 		BrittleObj pot = null;
 		RandomSpikes spikes = null;
 		OIL oil = null;
+		AnimatorStart slab = null;
 		GameObject shard = null, platform = null, drop = null, chain = null, hangs = null;
 		start(() => {
 			wall = on<FireWall>("FireWall");
@@ -856,6 +882,9 @@ public class LevelHazardTests {
 			DestroyJointTrigger cut = add<DestroyJointTrigger>(chain);
 			cut.force = Vector3.up;
 			cut.subDestroy = new[] { (hangs = obj("Hangs")).transform };
+			slab = trigger<AnimatorStart>("Slab");
+			slab.anim = obj("SlabBody", null, typeof(Animator), typeof(SphereCollider)).GetComponent<Animator>();
+			slab.disableColliderSize = false;
 		});
 		go();
 		wall.turnOn();
@@ -882,6 +911,9 @@ public class LevelHazardTests {
 		enter(chain);
 		Host.Run(0.05f);
 		Assert.True(chain.GetComponent<HingeJoint>() == null && hangs == null && chain.rigidbody.velocity.y > 0f);
+		enter(slab.gameObject);
+		Host.Run(0.05f);
+		Assert.True(!slab.anim.collider.enabled && slab.anim.GetBool("Start"));
 		Assert.Empty(Host.exceptions);
 	}
 }

@@ -421,7 +421,8 @@ public class SoundEffectsQualityTests {
 
 	// J41: switched on, AnimateDistortion eases its renderer's distortion to the end value over its
 	// duration; leaving a fog zone forward fades the fog to the zone's, leaving it backward fades it
-	// back; a lightmap switch sets its objects' lightmaps at Start and flips them when switched.
+	// back; a lightmap switch sets its objects' lightmaps at Start and flips them when switched; a light
+	// ramps from its minimum to its maximum intensity on each entry.
 	[Fact]
 	public void EffectsEaseAndSwitch() {
 		Host.Reset();
@@ -463,6 +464,17 @@ public class SoundEffectsQualityTests {
 		Host.Run(2.1f);
 		Assert.Equal(distance, RenderSettings.fogStartDistance);
 		Assert.Equal(colour, RenderSettings.fogColor);
+
+		Light lamp = make<Light>("Lamp");
+		dynamicLightIntens ramp = lamp.gameObject.AddComponent<dynamicLightIntens>();
+		ramp.lightObj = lamp;
+		ramp.maxIntens = 2f;
+		Host.Frame();
+		for(int i = 0; i < 2; i++) {
+			ramp.SendMessage("OnTriggerEnter", body);
+			Host.Run(2f);
+			Assert.InRange(lamp.intensity, 1.9f, 2.01f);
+		}
 	}
 
 	// J41: a torch's light flickers within its range every 0.1 s; a shaking object drifts for its shake
