@@ -75,7 +75,10 @@ public class Coin : MonoBehaviour {
 		{
 			foreach (GameObject _obj in alterCoin)
 			{
-				ani.scale(_obj.transform, Vector3.zero, .3f, Ani.Easing.Linear, new AnimCallback(callbackAlter));
+				if(ani != null)
+					ani.scale(_obj.transform, Vector3.zero, .3f, Ani.Easing.Linear, new AnimCallback(callbackAlter));
+				else
+					callbackAlter(_obj.transform);
 			}
 		}
 

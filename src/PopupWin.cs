@@ -201,9 +201,8 @@ public class PopupWin : Popup
             {
                 showStar(1);
             }
-            // This branch checks only the length, so an artefact of "0" is activated here when
-            // skipped.
-            if (info.artefact.Length > 0)
+            // An artefact id of "0" means none was found, as in the loop above.
+            if (info.artefact.Length > 0 && info.artefact != "0")
             {
                 artefact.activate(instant);
             }

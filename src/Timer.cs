@@ -45,6 +45,7 @@ public class Timer : MonoBehaviour
     public void stopTimer()
     {
         started = false;
+        time = 0;
         resetTimer();
     }
 

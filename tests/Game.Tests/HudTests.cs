@@ -166,7 +166,8 @@ public class HudTests {
 	}
 
 	// J24: the level opens with the bonus popup, which the HUD's bonus button opens again; Go starts the timer and the
-	// run; the pause button stops time under PopupPause, its play button brings time back; the Cancel key pauses too.
+	// run; the pause button stops time under PopupPause, its play button brings time back; the timer stopped and started
+	// again counts from zero; the Cancel key pauses too.
 	[Fact]
 	public void LevelStartsPausesAndResumes() {
 		Host.Reset();
@@ -192,6 +193,10 @@ public class HudTests {
 		click("PopupPause(Clone)", "Play");
 		Host.Run(0.6f);
 		Assert.True(Time.timeScale == 1f && GameObject.Find("PopupPause(Clone)") == null);
+		inter.timer.stopTimer();
+		inter.timer.startTimer();
+		Host.Run(0.5f);
+		Assert.InRange(inter.getLevelTime(), 0.4f, 0.6f);
 		MenuTests.press("Cancel");
 		Assert.True(inter.paused && GameObject.Find("PopupPause(Clone)") != null);
 		noErrors();
@@ -519,7 +524,8 @@ public class HudTests {
 
 	// J30: the last desert level finished with fewer stars than its record keeps the record, and its stars, earned
 	// before, give no crystals; with every desert level done in 3 stars the desert counts as passed, perfectly; the
-	// popup comes without the dance (popupNow); a tap during the count-up shows the end at once, the next goes to the menu.
+	// popup comes without the dance (popupNow); a tap during the count-up shows the end at once, with no crystals for an
+	// artefact of "0" (none), the next goes to the menu.
 	[Fact]
 	public void SlowerFinishKeepsRecordAndPassesTheDesert() {
 		Host.Reset();
@@ -532,10 +538,11 @@ public class HudTests {
 		});
 		Host.scenes[0] = () => { };
 		LevelEnd end = null;
-		LevelScene.load(10, () => { end = LevelScene.end(10, 2, null); end.popupNow = 0.5f; });
+		LevelScene.load(10, () => { end = LevelScene.end(10, 2, "0"); end.popupNow = 0.5f; });
 		Host.Run(0.5f);
 		click("PopupBonuses(Clone)", "Close");
 		click("Canvas", "Go");
+		touch(end.artefact);
 		Host.Run(5f);
 		touch(end);
 		Assert.Equal(2000, DB.obj.getLevelInfo(1, 10).score);
@@ -545,11 +552,11 @@ public class HudTests {
 		Host.Run(1.1f);
 		PopupWin win = UnityEngine.Object.FindObjectOfType<PopupWin>();
 		Host.Run(2.5f);
-		Assert.NotEqual("840", win.score.label.text);
+		Assert.NotEqual("1340", win.score.label.text);
 		click("PopupWin(Clone)", "Map");
 		Host.Frame();
 		Host.Frame();
-		Assert.Equal("840", win.score.label.text);
+		Assert.Equal("1340", win.score.label.text);
 		Assert.True(win.stars[1].gameObject.activeSelf && !win.stars[2].gameObject.activeSelf);
 		Assert.Equal(Vector3.one, win.stars[1].transform.localScale);
 		Assert.Equal(0, DB.obj.getPlayerInfo().currentCrystalsCount);
