@@ -31,9 +31,9 @@ public class AnimatedButtonMove : AnimatedButton {
 	}
 
 	public override void show() {
-		// Repeat calls in the same state are ignored, and showed flips as soon as the animation
-		// starts.
-		if(showed) return;
+		// A repeat call in the same state starts nothing but drops a queued opposite request, so the
+		// latest request wins; showed flips as soon as the animation starts.
+		if(showed) { needHide = false; return; }
 		
 		if(!inProcess) {
 			showed = true;
@@ -47,7 +47,7 @@ public class AnimatedButtonMove : AnimatedButton {
 	}
 
 	public override void hide() {
-		if(!showed) return;
+		if(!showed) { needShow = false; return; }
 		
 		if(!inProcess) {
 			showed = false;

@@ -34,7 +34,8 @@ public class AnimatedButtonScale : AnimatedButton {
 			transform.SetParent(transform.parent);
 		}
 		
-		if(showed) return;
+		// A request for the state already taken drops a queued opposite one, so the latest request wins.
+		if(showed) { needHide = false; return; }
 		
 		if(!inProcess) {
 			showed = true;
@@ -51,7 +52,7 @@ public class AnimatedButtonScale : AnimatedButton {
 	}
 	
 	public override void hide() {
-		if(!showed) return;
+		if(!showed) { needShow = false; return; }
 		
 		if(!inProcess) {
 			showed = false;

@@ -46,6 +46,8 @@ public class AnimatedIcon : MonoBehaviour {
             transform.SetParent(transform.parent);
         gameObject.SetActive(true);
         StopCoroutine("animateObjScaleHide");
+        // A stopped hide can't end its transition itself, so the pulse would never resume.
+        inTransition = false;
 
         // The default scale is taken once, on the first show. A scale with magnitude up to 1 is
         // replaced by Vector3.one; a zero scale left by an earlier hide is one such case.
@@ -113,11 +115,13 @@ public class AnimatedIcon : MonoBehaviour {
 	{
 		inTransition = true;
 		var startTime = Time.unscaledTime;
+		// Shrinks from the icon's own scale (its default one, give or take the pulse), not from unit size.
+		var fromScale = _obj.localScale;
 		
 		while(Time.unscaledTime < startTime + durationHide)
 		{
 			var delta = Ani.Linear(Time.unscaledTime - startTime, 0, 1, durationHide);
-			_obj.localScale = Vector3.one * (1f - delta);
+			_obj.localScale = fromScale * (1f - delta);
 			yield return new WaitForEndOfFrame();
 		}
 		

@@ -123,5 +123,6 @@ public class Counter : MonoBehaviour
 			transform.localScale = Vector3.Lerp(toScale, Vector3.one, delta );
 			yield return new WaitForEndOfFrame();
 		}
+		transform.localScale = Vector3.one;
 	}
 }

@@ -36,7 +36,8 @@ public class CrystalCounter : Counter
 	// Use this for initialization
 	void Start () 
 	{
-		setCount( DB.obj.getPlayerInfo().currentCrystalsCount );
+		// Added to the starting zero rather than set, so the label is written even for a balance of zero.
+		addDigit( DB.obj.getPlayerInfo().currentCrystalsCount );
 		// btn is assigned in Start, so show, hide and onTop fail if they are called before Start.
 		btn = transform.parent.GetComponent<AnimatedButton>();
 	}

@@ -244,7 +244,8 @@ public class Interface : MonoBehaviour {
 	}
 	
 	void OnApplicationPause(bool pauseStatus) {
-		UberMind.instance.analytics.leaveGameFromLevel(Application.loadedLevel);
+		// Only leaving counts; the call on return (pauseStatus false) records nothing.
+		if (pauseStatus) UberMind.instance.analytics.leaveGameFromLevel(Application.loadedLevel);
         // An OS pause opens the pause popup only if no popup is open and the game is not already
         // stopped.
         if (pauseStatus && !paused && GlobalVariables.popupCreated <= 0 && Time.timeScale > 0f) {

@@ -121,8 +121,9 @@ public class LevelEnd : MonoBehaviour {
 		// The record is replaced only by more stars, or by equal stars with a score at least as
 		// high; totalScore swaps the old score for the new so it never counts a level twice.
 		if(info.stars > oldInfo.stars || (info.stars == oldInfo.stars && info.score >= oldInfo.score)) {
-			// A saved score of zero is taken to mean the level was never completed before.
-			if(oldInfo.score == 0) {
+			// A saved score and time of zero mean the level was never completed before; a finish
+			// scored zero still saves its time, so replaying it counts the level only once.
+			if(oldInfo.score == 0 && oldInfo.time == 0) {
 				DB.obj.getPlayerInfo().levelCompleted ++;
 			}
 			

@@ -62,7 +62,7 @@ public class PopupPause : Popup {
 
     public void goToMap()
     {
-        buttonClick();
+        // goToRoom plays the click.
         Menu.toMap = true;
         goToRoom();
     }
