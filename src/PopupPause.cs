@@ -62,7 +62,7 @@ public class PopupPause : Popup {
 
     public void goToMap()
     {
-        // goToRoom plays the click.
+        buttonClick();
         Menu.toMap = true;
         goToRoom();
     }
