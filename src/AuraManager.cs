@@ -69,8 +69,7 @@ public class AuraManager : MonoBehaviour {
 	
 	public void resetSideAura()
 	{
-		// Resets the ground aura, not the side aura.
-		ground.resetGround();
+		side.resetGround();
 	}
 	
 	public Transform getWall()

@@ -52,7 +52,8 @@ public class Controll : MonoBehaviour
 
     bool isControllStart()
     {
-        if (Input.GetMouseButtonDown(0) && !EventSystem.current.IsPointerOverGameObject())
+        int pointerId = Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1;
+        if (Input.GetMouseButtonDown(0) && !EventSystem.current.IsPointerOverGameObject(pointerId))
         {
             return true;
         }

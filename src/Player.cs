@@ -546,9 +546,9 @@ public class Player : MonoBehaviour {
 			float dist = Vector3.Distance(pos, catchPoint.position);
 			if (dist > 1.1f) {
 				sm.setVar("Catch", false);
-				// This yield does not end the coroutine; the pull continues for the remaining
-				// duration after Catch is cleared.
-				yield return false;
+				// The catch is let go: the body falls free again and the pull ends.
+				thorCatchCorner();
+				yield break;
 			}
 			float delta = (Time.time - startTime) / duration;
 			Vector3 tmp = Vector3.Lerp(catchPoint.position, pos, delta);
@@ -703,7 +703,7 @@ public class Player : MonoBehaviour {
 			action.action();
 		}
 		
-		if (!inVerticalState() && sm.isInLocomotion("Slide") && sm.isInLocomotion("LegSlide")) {
+		if (!inVerticalState() && (sm.isInLocomotion("Slide") || sm.isInLocomotion("LegSlide"))) {
 			aura.disableGround();
 		}
 		else {
@@ -801,8 +801,8 @@ public class Player : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Clamps each axis to its limit scaled by the direction, e.g. velocity (0, 30, 0) becomes y =
-	/// 20 * 1 = 20.
+	/// Clamps each axis to its limit with its sign, e.g. velocity (0, 30, 30) becomes y = 20 and
+	/// z = 15.
 	/// </summary>
 	void limitVelocity () {
 		Vector3 curVel = rigidbody.velocity;
@@ -810,10 +810,10 @@ public class Player : MonoBehaviour {
 		float maxZ = 15f;
 		float maxY = 20f;
 		if (Mathf.Abs(curVel.z) > maxZ) {
-			curVel.z = maxZ * normVel.z;
+			curVel.z = maxZ * Mathf.Sign(normVel.z);
 		}
 		if (Mathf.Abs(curVel.y) > maxY) {
-			curVel.y = maxY * normVel.y;
+			curVel.y = maxY * Mathf.Sign(normVel.y);
 		}
 		setVelocity(curVel);
 	}
@@ -1005,7 +1005,7 @@ public class Player : MonoBehaviour {
 				eulerAngle.x = legSlideProcess();
 			}
 			if (reverce) {
-				eulerAngle = reverceDirection;
+				eulerAngle.y = reverceDirection.y;
 			}
 		}
 		

@@ -790,7 +790,7 @@ public class PlayerOld : MonoBehaviour {
 	void checkSlide() {
 		// Sliding needs the ground state: no slide while jumping, and on a rope -1 drops the hero
 		// instead.
-		if (axis == -1 && !slideState && !jumpState) {
+		if (axis == -1 && !slideState && !jumpState && !onRope) {
 			startSlide();
 		} else if (axis == -1 && onRope) {
 			ropeDown();

@@ -142,7 +142,7 @@ public class RopeController : MonoBehaviour
 		hook.transform.parent = root;
 		hook.transform.rotation = hookRot;
 		hook.transform.localScale = hookScale;
-		hook.transform.localPosition = Vector3.zero;
+		hook.transform.localPosition = hookPosition;
 	}
 
 	private IEnumerator takeHook()
@@ -215,7 +215,11 @@ public class RopeController : MonoBehaviour
 		while (Time.time <= startTime + speed)
 		{
 			if (player.isDie || rigidHinge == null || hook == null || inTake)
-				yield return false;
+			{
+				inThrow = false;
+				uncatch();
+				yield break;
+			}
 			float delta = (Time.time - startTime) / speed;
 			hook.transform.position = Vector3.Lerp(transform.position, rigidHinge.transform.position, delta);
 			hook.transform.localScale = Vector3.Lerp(hookScale, new Vector3(0.5f, 0.5f, 0.5f), delta);
@@ -230,14 +234,18 @@ public class RopeController : MonoBehaviour
 		hook.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
 		hook.transform.position = rigidHinge.transform.position;
 		if (player.isDie || rigidHinge == null || hook == null || inTake)
-			yield return false;
+		{
+			inThrow = false;
+			uncatch();
+			yield break;
+		}
 
 		Vector3 trPos = transform.position;
 		trPos.y += capCol.height / 2f;
 		float dist = Vector3.Distance(trPos, rigidHinge.transform.position);
 		// Example: distance 3.0 gives count = 3.0 / 0.6 = 5, pieceDelta = (3.0 - 2.5) / 5 = 0.1,
-		// so each piece is 0.6 long. A distance under 0.6 gives count 0 and a division by zero.
-		int count = (int)(dist / (ropePieceLenth + pieceRadius));
+		// so each piece is 0.6 long. A distance under 0.6 gives one piece as long as the distance.
+		int count = Mathf.Max(1, (int)(dist / (ropePieceLenth + pieceRadius)));
 		float pieceDelta = (dist - count * ropePieceLenth) / count;
 		float currentLenth = ropePieceLenth + pieceDelta;
 		// One extra slot holds the hook as the final link.
@@ -327,11 +335,11 @@ public class RopeController : MonoBehaviour
 		SoftJointLimit limit = new SoftJointLimit();
 		// The hook may swing up to 80 degrees; ordinary pieces are held to 45.
 		float angle = obj == hook ? 80f : 45f;
-		limit.limit = angle;
+		limit.limit = -angle;
 		ConfigurableJoint joint = obj.AddComponent<ConfigurableJoint>();
 		joint.angularXMotion = ConfigurableJointMotion.Limited;
 		joint.lowAngularXLimit = limit;
-		limit.limit = -angle;
+		limit.limit = angle;
 		joint.highAngularXLimit = limit;
 		joint.angularYMotion = ConfigurableJointMotion.Locked;
 		joint.angularZMotion = ConfigurableJointMotion.Locked;

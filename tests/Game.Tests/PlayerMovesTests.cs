@@ -129,7 +129,8 @@ public class PlayerMovesTests : System.IDisposable {
 		return new ObjectWithString[] { new ObjectWithString { obj = to.transform, newString = message } };
 	}
 
-	// J21: the animator's run speed drives the hero on ground and leg slides (leaning him down them); a tap jumps him.
+	// J21: the animator's run speed drives the hero on ground and leg slides (leaning him down them either way he faces,
+	// his ground aura off); a tap jumps him.
 	[Fact]
 	public void HeroRunsAndJumpsOnTap() {
 		Player p = build();
@@ -151,6 +152,13 @@ public class PlayerMovesTests : System.IDisposable {
 		p.transform.position = Vector3.zero;
 		Host.Run(0.1f);
 		Assert.InRange(p.transform.eulerAngles.x, 330f, 350f);
+		Assert.False(p.aura.ground.collider.enabled);
+		p.turnBack();
+		p.transform.position = v(0f, -0.3f, 0f);
+		p.rigidbody.velocity = Vector3.zero;
+		Host.Run(0.2f);
+		Assert.InRange(p.transform.eulerAngles.x, 10f, 30f);
+		p.turnForward(true);
 		float y = p.transform.position.y;
 		tap(center);
 		Assert.True(p.isInJump());
@@ -220,7 +228,8 @@ public class PlayerMovesTests : System.IDisposable {
 
 	// J22: by a hook hinge a tap in the air throws the hook: a rope of pieces reaches the hinge and its messages go out;
 	// the hero hangs on the piece he touches; a tap jumps him off, the hinge hears "uncatch", the hook comes back. A
-	// throw cut short by leaving the hinge's area brings the hook back too.
+	// throw cut short by leaving the hinge's area brings the hook back too. A hinge nearer than a piece's length gets a
+	// rope of one piece; a throw the hero dies in builds none.
 	[Fact]
 	public void HookIsThrownCaughtAndTakenBack() {
 		Player p = build();
@@ -238,6 +247,8 @@ public class PlayerMovesTests : System.IDisposable {
 		RopeController hook = p.getRopeHook();
 		Rope[] pieces = hinge.GetComponentsInChildren<Rope>();
 		Assert.True(hook.created && pieces.Length >= 8);
+		ConfigurableJoint joint = pieces[0].GetComponent<ConfigurableJoint>();
+		Assert.True(joint.lowAngularXLimit.limit == -45f && joint.highAngularXLimit.limit == 45f);
 		Assert.Equal(new[] { "turnOn" }, inbox.got);
 		Assert.Equal(1, DB.obj.getPlayerInfo().ropeThrowCount);
 		enter(pieces[0], p.collider);
@@ -261,6 +272,21 @@ public class PlayerMovesTests : System.IDisposable {
 		Host.Run(0.3f);
 		Assert.False(hook.inThrow || hook.created || hook.canCreate());
 		Assert.Equal(hook.root, hook.hook.transform.parent);
+
+		enter(area, p.collider);
+		p.rigidbody.isKinematic = true;
+		hinge.transform.position = p.transform.position + v(0f, 1.3f, 0f);
+		tap(center);
+		Host.Run(0.2f);
+		Assert.True(hook.created);
+		Assert.Single(hinge.GetComponentsInChildren<Rope>());
+		hook.uncatch();
+		Host.Run(0.3f);
+		tap(center);
+		p.prepareToDie();
+		Host.Run(0.3f);
+		Assert.False(hook.inThrow || hook.created);
+		Assert.Equal(Vector3.zero, hook.hook.transform.localPosition);
 	}
 
 	// A level rope of segments tagged Rope (bodies and joints) through the points.

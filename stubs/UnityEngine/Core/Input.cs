@@ -7,6 +7,7 @@ namespace UnityEngine {
 	public struct Touch {
 		public Vector2 position;
 		public TouchPhase phase;
+		public int fingerId;
 	}
 
 	public static class Input {

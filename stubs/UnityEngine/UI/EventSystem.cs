@@ -7,5 +7,6 @@ namespace UnityEngine.EventSystems {
 		void OnDisable() { if(current == this) current = null; }
 
 		public bool IsPointerOverGameObject() { return false; }
+		public bool IsPointerOverGameObject(int pointerId) { return false; }
 	}
 }
