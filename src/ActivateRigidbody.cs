@@ -83,13 +83,15 @@ public class ActivateRigidbody : TagTrigger
         for (int i = 0; i < _obj.childCount; i++)
         {
             Transform childObj = _obj.GetChild(i);
-            // A child with children is woken twice when recursive: inside the recursion and again
-            // after it; AddForce is then applied twice.
+            // A child with children is woken once when recursive, inside the recursion.
             if (recursively && childObj.childCount > 0)
             {
                 doThisWithObj(childObj, destructor);
             }
-            makeObjAlive(childObj, destructor);
+            else
+            {
+                makeObjAlive(childObj, destructor);
+            }
         }
     }
 

@@ -333,9 +333,11 @@ public class Enemy : MonoBehaviour {
 	}
 	
 	public void pieceOffAndDisable(){
-		// Counts down without touching activated, so it should not be paired with
-		// StopAndDeactivate on the same enemy.
-		Player.obj.decrementEnemyCount();
+		// Counts down only an enemy that is counted, as StopAndDeactivate does.
+		if(activated){
+			activated = false;
+			Player.obj.decrementEnemyCount();
+		}
 		gameObject.SetActive(false);
 	}
 
@@ -344,9 +346,11 @@ public class Enemy : MonoBehaviour {
 	}
 	
 	public void Die(Vector3 epicenter, float impuls = 0){
-		// Always decrements, even if StopAndDeactivate already did, so dying while inactive lowers
-		// the count twice.
-		Player.obj.decrementEnemyCount();
+		// Counts down only an enemy that is counted, so dying while inactive leaves the count alone.
+		if(activated){
+			activated = false;
+			Player.obj.decrementEnemyCount();
+		}
 		
 		// Throw first, while the rigidbody still moves, so the weapon inherits the enemy's
 		// velocity.
@@ -386,7 +390,7 @@ public class Enemy : MonoBehaviour {
 	
 	void throwWeapon(Vector3 velocity){
 		if(weaponScript != null){
-			weaponScript.throwWeapon(velocity, player.transform);
+			weaponScript.throwWeapon(velocity, Player.obj.transform);
 		}
 	}
 
@@ -522,10 +526,10 @@ public class Enemy : MonoBehaviour {
 			return;
 		}
 		// Beyond 14 units the enemy stops and no longer counts as active; inside it activates
-		// again.
+		// again, unless it is waiting after giveOdds.
 		if(dist > 14){
 			StopAndDeactivate();
-		} else {
+		} else if(!waitMode){
 			Activate();
 		}
 
@@ -558,7 +562,7 @@ public class Enemy : MonoBehaviour {
 		   !inTurn &&
 		   (!player.isOnRope() || dist2 > 7)&&
 		   !sideTouch && activated){
-			  	if((dist<=3 && weaponScript.flyMode != Weapon.FlyMode.Shot) || (weaponScript.flyMode == Weapon.FlyMode.Shot && weaponScript.canShoot())){
+			  	if((dist<=3 && (weaponScript == null || weaponScript.flyMode != Weapon.FlyMode.Shot)) || (weaponScript != null && weaponScript.flyMode == Weapon.FlyMode.Shot && weaponScript.canShoot())){
 					finishHim(1);
 				}
 			if(!justAttak){
@@ -567,11 +571,11 @@ public class Enemy : MonoBehaviour {
 			
 		} else if ((zVelPlayer < 1f && dist2 <= 1) || inTurn || (player.isOnRope() && dist2 <= 4) || sideTouch || !activated){
 			anim.SetInteger("Speed", 0);
-			if(weaponScript.flyMode != Weapon.FlyMode.Shot){
+			if(weaponScript == null || weaponScript.flyMode != Weapon.FlyMode.Shot){
 				finishHim(1);
 			}
 		} else {
-			if((dist<=3 && weaponScript.flyMode != Weapon.FlyMode.Shot) || (weaponScript.flyMode == Weapon.FlyMode.Shot && weaponScript.canShoot())){
+			if((dist<=3 && (weaponScript == null || weaponScript.flyMode != Weapon.FlyMode.Shot)) || (weaponScript != null && weaponScript.flyMode == Weapon.FlyMode.Shot && weaponScript.canShoot())){
 				finishHim(1);
 			}
 			if(!justAttak){
@@ -609,7 +613,7 @@ public class Enemy : MonoBehaviour {
 	}
 
 	void LateUpdate(){
-		if(states == null){
+		if(states == null || isDead){
 			return;
 		}
 	
@@ -641,12 +645,12 @@ public class Enemy : MonoBehaviour {
 				if(canSee){
 					// Exact comparisons to 0 and 1 only match after a fade finishes, so a new fade
 					// never starts mid-fade.
-					if(lookAt.solver.IKPositionWeight == 1){
-						LookAtFromTo(0, 0.5f);
-					}
-				} else {
 					if(lookAt.solver.IKPositionWeight == 0){
 						LookAtFromTo(1, 0.5f);
+					}
+				} else {
+					if(lookAt.solver.IKPositionWeight == 1){
+						LookAtFromTo(0, 0.5f);
 					}
 				}
 			}

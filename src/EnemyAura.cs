@@ -74,8 +74,8 @@ public class EnemyAura : MonoBehaviour {
 				activated = true;
 				obj.SendMessage( message, other );
 			}
-			// This runs even when no message was sent.
-			if( once )
+			// Once mode turns the zone off only after a message was sent.
+			if( once && ( player == null || player.active ) )
 			{
 				gameObject.SetActive( false );
 			}

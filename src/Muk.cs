@@ -38,7 +38,7 @@ public class Muk : MonoBehaviour
 
     public void explosionDie(Vector3 veloc)
     {
-        this.doll.turnOn(this.getVeloc());
+        this.doll.turnOn(veloc);
     }
 
     public void die()

@@ -91,6 +91,11 @@ public class RagDoll : MonoBehaviour
 
     private void copyChildBonesRecurs(Transform boneSource, Transform boneDest)
     {
+        // An unassigned cape, palm or foot on either doll is skipped.
+        if (boneSource == null || boneDest == null)
+        {
+            return;
+        }
         copyBoneToBone(boneSource, boneDest);
 
         for (int i = 0; i < boneSource.childCount; i++)
@@ -115,6 +120,10 @@ public class RagDoll : MonoBehaviour
 
     private void copyBoneToBone(Transform sourceBone, Transform destBone)
     {
+        if (sourceBone == null || destBone == null)
+        {
+            return;
+        }
         destBone.localPosition = sourceBone.localPosition;
         destBone.localRotation = sourceBone.localRotation;
     }
@@ -524,6 +533,9 @@ public class RagDoll : MonoBehaviour
 
     IEnumerator fixedConnectToThisProc()
     {
+        // Read before the first yield, so a second connection in the same frame keeps its own.
+        Transform connectedObj = this.connectedObj, connectedPart = this.connectedPart;
+        float connectDuration = this.connectDuration;
         addR(connectedObj);
         addR(connectedPart);
         yield return new WaitForEndOfFrame();

@@ -53,7 +53,6 @@ public class Tripod : MonoBehaviour {
 		// the victim every physics step.
 		if(target!=null)
 		{
-			head.rigidbody.drag/=3;
 			Quaternion delta=Quaternion.LookRotation(target.position-head.transform.position,Vector3.up);
 			head.rigidbody.MoveRotation(delta);
 		}
@@ -85,15 +84,16 @@ public class Tripod : MonoBehaviour {
 			yield return new WaitForFixedUpdate();
 		}
 		target=_target;
+		head.rigidbody.drag/=3;
 
 		deathRay.Play();
 		if(deathRaySound!=null)
 			deathRaySound.SendMessage("playAudio");
 		yield return new WaitForSeconds(0.5f);
 		deathRay.collider.enabled=true;
+		yield return new WaitForSeconds(0.5f);
 		if(deathRaySound!=null)
 		{
-			yield return new WaitForSeconds(0.5f);
 			deathRaySound.SendMessage("stopAudio");
 		}
 		deathRay.collider.enabled=false;
@@ -148,8 +148,8 @@ public class Tripod : MonoBehaviour {
 			randomPoint=Random.Range(0,searchPoints.Length);
 			if(randomSearch)
 			{
-				// Draws again until the point differs from the last one.
-				while(lookIndex==randomPoint)
+				// Draws again until the point differs from the last one, when there is another one.
+				while(lookIndex==randomPoint && searchPoints.Length>1)
 				{
 					randomPoint=Random.Range(0,searchPoints.Length);
 				}

@@ -316,14 +316,21 @@ public class LevelHazardTests {
 		GlobalVariables.eternalLife = false;
 		enter(spear, m);
 		Assert.False(m.isDie);
+		m.explosionDie(z(5f));
 		enter(t, m);
 		Assert.True(m.isDie && !m.collider.enabled && m.rigidbody.isKinematic);
+		// A pose is copied to and from a doll without a cape or right foot.
+		RagDoll copy = LevelScene.doll(obj("Copy"));
+		copy.cape = copy.rFoot = null;
+		copy.setPoseFromDoll(m.GetComponent<RagDoll>());
+		m.GetComponent<RagDoll>().setPoseFromDoll(copy);
 		Transform ground = obj("Ground", null, typeof(BoxCollider)).transform;
 		hit(p.gameObject, ground, Vector3.up * 30f);
 		enter(pit);
 		hit(p.gameObject, ground, Vector3.up * 10f);
 		Host.Frame();
 		Assert.False(p.isDie);
+		Assert.Equal(5f, m.GetComponent<RagDoll>().ribcage.rigidbody.velocity.z);
 		hit(p.gameObject, ground, Vector3.up * 30f);
 		Host.Frame();
 		Assert.True(p.isDie);
@@ -333,10 +340,12 @@ public class LevelHazardTests {
 	// J33: the activator wakes the enemy (no checkpoint meanwhile); he chases, attacks near, and dies by a trap as a rag doll.
 	[Fact]
 	public void EnemyWakesChasesAttacksAndDies() {
-		Enemy e = null;
+		Enemy e = null, sleeper = null, bare = null;
 		GameObject t = null;
 		start(() => {
 			e = enemy("Mummy", z(10f));
+			sleeper = enemy("Sleeper", z(30f));
+			(bare = enemy("Bare", z(16f))).weapon = null;
 			t = trap("Fire");
 		});
 		go();
@@ -352,11 +361,19 @@ public class LevelHazardTests {
 		player.transform.position = z(8f);
 		Host.Frame();
 		Assert.Equal(1, anim.GetInteger("AttakIndex"));
+		// An enemy that never woke dies: his weapon falls, the count of those awake stays.
+		enter(t, sleeper);
+		Host.Frame();
+		Assert.True(sleeper.weapon.parent == null && !player.isCanPutCheckpoint());
 		enter(t, e);
 		Host.Frame();
 		Assert.True(player.isCanPutCheckpoint());
 		Assert.True(e.weapon.parent == null && e.weapon.rigidbody != null);
 		Assert.True(e.tag == "RagDoll" && !e.enabled);
+		// An enemy without a weapon chases the player 8 units away.
+		enter(bare.transform.Find("Activator").gameObject);
+		Host.Run(0.05f);
+		Assert.Equal(2, bare.GetComponent<Animator>().GetInteger("Speed"));
 		Assert.Empty(Host.exceptions);
 	}
 
@@ -452,25 +469,32 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J33: the tripod patrols; the player in its sight makes it fire the death ray, on for 0.5 s, which kills.
+	// J33: the tripod patrols; the player in its sight makes it fire the death ray, on for 0.5 s, which kills; so does a
+	// silent one that searches at random its only point. The sight waits for the player to be active.
 	[Fact]
 	public void TripodSeesThePlayerAndFiresItsRay() {
-		Tripod tri = null;
+		Tripod tri = null, solo = null;
 		GameObject sight = null;
-		start(() => {
-			tri = on<Tripod>("Tripod");
-			tri.transform.position = z(10f, 5f);
-			tri.head = obj("Head", tri.transform, typeof(Rigidbody)).transform;
-			tri.idlePoint = obj("Idle", tri.transform).transform;
-			tri.searchPoints = new[] { obj("Look1").transform, obj("Look2").transform };
-			tri.lightBeam = on<MeshRenderer>("Beam", tri.head);
-			tri.lightGlass = on<MeshRenderer>("Glass", tri.head);
-			tri.light = on<Light>("Light", tri.head);
+		Tripod tripod(string name, params Transform[] points) {
+			Tripod tr = on<Tripod>(name);
+			tr.transform.position = z(10f, 5f);
+			tr.head = obj("Head", tr.transform, typeof(Rigidbody)).transform;
+			tr.idlePoint = obj("Idle", tr.transform).transform;
+			tr.searchPoints = points;
+			tr.lightBeam = on<MeshRenderer>("Beam", tr.head);
+			tr.lightGlass = on<MeshRenderer>("Glass", tr.head);
+			tr.light = on<Light>("Light", tr.head);
 			GameObject ray = trap("Ray", typeof(ElectricDie));
-			ray.transform.SetParent(tri.head, false);
+			ray.transform.SetParent(tr.head, false);
 			ray.collider.enabled = false;
-			tri.deathRay = ray.AddComponent<ParticleSystem>();
+			tr.deathRay = ray.AddComponent<ParticleSystem>();
+			return tr;
+		}
+		start(() => {
+			tri = tripod("Tripod", obj("Look1").transform, obj("Look2").transform);
 			tri.deathRaySound = on<SoundObject>("RaySound", tri.head);
+			solo = tripod("Solo", obj("Look3").transform);
+			solo.randomSearch = true;
 			EnemyAura aura = trigger<EnemyAura>("Sight");
 			aura.tag = new List<string> { "Player" };
 			aura.message = "killHim";
@@ -480,16 +504,21 @@ public class LevelHazardTests {
 		go();
 		Host.Run(1f);
 		Assert.NotEqual(Quaternion.identity, tri.head.rotation);
+		player.active = false;
+		sight.SendMessage("OnTriggerStay", player.collider);
+		Assert.True(sight.activeSelf);
+		player.active = true;
 		sight.SendMessage("OnTriggerStay", player.collider);
 		Assert.False(sight.activeSelf);
+		solo.killHim(player.collider);
 		Host.Run(0.3f);
 		Assert.True(tri.deathRay.isPlaying && !tri.deathRay.collider.enabled);
 		Host.Run(0.4f);
-		Assert.True(tri.deathRay.collider.enabled);
+		Assert.True(tri.deathRay.collider.enabled && solo.deathRay.collider.enabled);
 		enter(tri.deathRay.gameObject);
 		Assert.Equal(1, DB.obj.getPlayerInfo().electricDieCount);
 		Host.Run(0.5f);
-		Assert.False(tri.deathRay.collider.enabled);
+		Assert.False(tri.deathRay.collider.enabled || solo.deathRay.collider.enabled);
 		Assert.Empty(Host.exceptions);
 	}
 
@@ -567,6 +596,24 @@ public class LevelHazardTests {
 		Assert.Equal(0.3f, Time.timeScale);
 		Host.Run(0.7f);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(Host.exceptions);
+	}
+
+	// J31: a trigger wakes its bodies, recursively its children's children too, each pushed once.
+	[Fact]
+	public void ActivateRigidbodyPushesEachBodyOnce() {
+		start();
+		ActivateRigidbody wake = trigger<ActivateRigidbody>("Wake");
+		wake.rigidObject = obj("Crate").transform;
+		wake.recursively = true;
+		wake.force = z(60f);
+		Rigidbody lid = obj("Lid", wake.rigidObject, typeof(Rigidbody)).rigidbody, nail = obj("Nail", lid.transform, typeof(Rigidbody)).rigidbody;
+		lid.isKinematic = nail.isKinematic = true;
+		lid.useGravity = nail.useGravity = false;
+		enter(wake.gameObject);
+		Host.Frame();
+		Assert.True(!lid.isKinematic && lid.velocity.z > 0f);
+		Assert.Equal(nail.velocity, lid.velocity);
 		Assert.Empty(Host.exceptions);
 	}
 	// J31: a floor button stops the player, shows the camera its point and works its switch; raised again it turns it off.
