@@ -616,6 +616,7 @@ public class LevelHazardTests {
 		Assert.Equal(nail.velocity, lid.velocity);
 		Assert.Empty(Host.exceptions);
 	}
+
 	// J31: a floor button stops the player, shows the camera its point and works its switch; raised again it turns it off.
 	[Fact]
 	public void FloorButtonWorksItsSwitch() {
