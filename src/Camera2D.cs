@@ -208,7 +208,7 @@ public class Camera2D : MonoBehaviour
 	}
 	public void setLookAtSpeed(int newLookAtSpeed)
 	{
-		this.lookAtSpeed = (float)newLookAtSpeed;
+		this.lookAtSpeed = newLookAtSpeed;
 	}
 	public void reserLookAtSpeed()
 	{
@@ -282,7 +282,7 @@ public class Camera2D : MonoBehaviour
 		this.curDistance = _newDistance;
 		if (_newUpperTo != -999)
 		{
-			this.upperTo = (float)_newUpperTo;
+			this.upperTo = _newUpperTo;
 		}
 	}
 	public void moveForward()
@@ -304,11 +304,11 @@ public class Camera2D : MonoBehaviour
 			return;
 		}
 		this.buferVector = this.target.position;
-		this.buferVector.x = this.target.position.x + (float)this.curDistance;
+		this.buferVector.x = this.target.position.x + this.curDistance;
 		this.buferVector.y += this.upperTo;
 		if (this.useForrwardDelta)
 		{
-			this.buferVector.z += (float)this.toForward;
+			this.buferVector.z += this.toForward;
 		}
 		if (this.isLook)
 		{
@@ -410,27 +410,26 @@ public class Camera2D : MonoBehaviour
 			// Depth eases at a fixed 1.5 rate, unaffected by moveSpeed.
 			position = new Vector3(Mathf.Lerp(base.transform.position.x, this.buferVector.x, Time.unscaledDeltaTime * this.moveSpeed), Mathf.Lerp(base.transform.position.y, this.buferVector.y, Time.unscaledDeltaTime * this.moveSpeed), Mathf.Lerp(base.transform.position.z, this.buferVector.z, Time.unscaledDeltaTime * 1.5f));
 		}
-		float num = 0f;
 		base.transform.position = position;
 		if (this.subCamera != null)
 		{
 			// The remaining depth lag, capped at 5, shifts the subCamera sideways; the height lag
 			// is always made non-positive.
-			float z = this.buferVector.z - base.transform.position.z;
-			float num2 = this.buferVector.y - base.transform.position.y;
-			if (num2 > 0f)
+			float depthLag = this.buferVector.z - base.transform.position.z;
+			float heightLag = this.buferVector.y - base.transform.position.y;
+			if (heightLag > 0f)
 			{
-				num2 *= -1f;
+				heightLag *= -1f;
 			}
 			Vector3 localPosition = this.subCamera.localPosition;
-			if (Mathf.Abs(z) > 5f)
+			if (Mathf.Abs(depthLag) > 5f)
 			{
-				z = ((z <= 0f) ? -5f : 5f);
+				depthLag = ((depthLag <= 0f) ? -5f : 5f);
 			}
-			localPosition.x = Mathf.Lerp(localPosition.x, z, Time.unscaledDeltaTime * 1.3f);
-			localPosition.y = Mathf.Lerp(localPosition.y, num2, Time.unscaledDeltaTime * 1.3f);
+			localPosition.x = Mathf.Lerp(localPosition.x, depthLag, Time.unscaledDeltaTime * 1.3f);
+			localPosition.y = Mathf.Lerp(localPosition.y, heightLag, Time.unscaledDeltaTime * 1.3f);
 			// At most 0.06 units per frame, so the offset never jumps.
-			this.subCamera.localPosition = Vector3.MoveTowards(this.subCamera.localPosition, localPosition, 0.06f + num);
+			this.subCamera.localPosition = Vector3.MoveTowards(this.subCamera.localPosition, localPosition, 0.06f);
 		}
 		if (this.shake > 0f || this.permanentShake)
 		{
@@ -446,7 +445,7 @@ public class Camera2D : MonoBehaviour
 	{
 		this.inLerp = true;
 		this.lookPos = base.transform.position;
-		this.lookPos.x -= (float)this.curDistance;
+		this.lookPos.x -= this.curDistance;
 		float startTime = Time.time;
 		while (Time.time - startTime <= 1f)
 		{
@@ -490,11 +489,11 @@ public class Camera2D : MonoBehaviour
 	{
 		if (Camera2D.me == null)
 		{
-			GameObject gameObject = GameObject.FindGameObjectWithTag("MainCamera");
-			Camera2D.me = gameObject.GetComponent<Camera2D>();
-			if (Camera2D.me == null && gameObject.transform.parent != null)
+			GameObject camObj = GameObject.FindGameObjectWithTag("MainCamera");
+			Camera2D.me = camObj.GetComponent<Camera2D>();
+			if (Camera2D.me == null && camObj.transform.parent != null)
 			{
-				Camera2D.me = gameObject.transform.parent.GetComponent<Camera2D>();
+				Camera2D.me = camObj.transform.parent.GetComponent<Camera2D>();
 			}
 		}
 		return Camera2D.me;

@@ -78,11 +78,11 @@ public class CameraDistanceChange : MonoBehaviour
 		this.cam.reserLookAtSpeed();
 		if (this.disableObjs.Length > 0)
 		{
-			GameObject[] array = this.disableObjs;
-			for (int i = 0; i < array.Length; i++)
+			GameObject[] objs = this.disableObjs;
+			for (int i = 0; i < objs.Length; i++)
 			{
-				GameObject gameObject = array[i];
-				gameObject.SetActive(true);
+				GameObject obj = objs[i];
+				obj.SetActive(true);
 			}
 		}
 	}
@@ -176,11 +176,11 @@ public class CameraDistanceChange : MonoBehaviour
 			}
 			if (this.disableObjs.Length > 0)
 			{
-				GameObject[] array = this.disableObjs;
-				for (int i = 0; i < array.Length; i++)
+				GameObject[] objs = this.disableObjs;
+				for (int i = 0; i < objs.Length; i++)
 				{
-					GameObject gameObject = array[i];
-					gameObject.SetActive(false);
+					GameObject obj = objs[i];
+					obj.SetActive(false);
 				}
 			}
 			if (this.enableTime > 0f)

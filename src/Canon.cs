@@ -29,15 +29,15 @@ public class Canon : MonoBehaviour
 	}
 	public bool hasAmmo()
 	{
-		int num = 0;
+		int loaded = 0;
 		for (int i = 0; i < this.bullets.Length; i++)
 		{
 			if (this.bullets[i] != null)
 			{
-				num++;
+				loaded++;
 			}
 		}
-		return num > 0;
+		return loaded > 0;
 	}
 	public void turnOff()
 	{

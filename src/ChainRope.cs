@@ -37,33 +37,33 @@ public class ChainRope : MonoBehaviour
 	/// </summary>
 	private void moveRope()
 	{
-		string left = this.relativePositionSlideRope.ToString();
-		ConfigurableJoint component = from.GetComponent<ConfigurableJoint>();
-		float num = 0f;
-		if (component != null)
+		string relativePosition = this.relativePositionSlideRope.ToString();
+		ConfigurableJoint joint = from.GetComponent<ConfigurableJoint>();
+		float offset = 0f;
+		if (joint != null)
 		{
-			switch (left)
+			switch (relativePosition)
 			{
 			case "Start":
-				num = -component.linearLimit.limit;
+				offset = -joint.linearLimit.limit;
 				break;
 			case "End":
-				num = component.linearLimit.limit;
+				offset = joint.linearLimit.limit;
 				break;
 			}
 		}
 		// Zero means "Free", no joint, or a zero limit, so nothing moves.
-		if (num != 0f)
+		if (offset != 0f)
 		{
 			Vector3 position = from.position;
-			position.z += num;
+			position.z += offset;
 			from.position = position;
 			if (this.chains != null)
 			{
 				foreach (Transform current in this.chains)
 				{
 					position = current.position;
-					position.z += num;
+					position.z += offset;
 					current.position = position;
 				}
 			}
@@ -79,8 +79,8 @@ public class ChainRope : MonoBehaviour
 		base.StopCoroutine("returnToStartCor");
 		if (this.isBroke)
 		{
-			ConfigurableJoint component = to.GetComponent<ConfigurableJoint>();
-			UnityEngine.Object.Destroy(component);
+			ConfigurableJoint joint = to.GetComponent<ConfigurableJoint>();
+			UnityEngine.Object.Destroy(joint);
 		}
 	}
 	public bool isRopeReady()
@@ -150,16 +150,16 @@ public class ChainRope : MonoBehaviour
 	/// </summary>
 	public void createChainRope()
 	{
-		CapsuleCollider component = this.chain1.GetComponent<CapsuleCollider>();
+		CapsuleCollider capsule = this.chain1.GetComponent<CapsuleCollider>();
 		this.chains = new List<Transform>();
 		// Height minus both caps gives the overlapping length one link adds.
-		this.step = component.height - component.radius * 2f;
-		float num = Vector3.Distance(this.from.position, this.to.position) + component.radius * 2f;
+		this.step = capsule.height - capsule.radius * 2f;
+		float span = Vector3.Distance(this.from.position, this.to.position) + capsule.radius * 2f;
 		// Zero pieces would make the division below by countOfPieces yield NaN or infinity.
-		this.countOfPieces = Mathf.RoundToInt(num / this.step);
-		float num2 = (num - (float)this.countOfPieces * this.step) / (float)this.countOfPieces;
-		float num3 = num2 / this.step;
-		this.newScale = this.chain1.localScale + this.chain1.localScale * num3;
+		this.countOfPieces = Mathf.RoundToInt(span / this.step);
+		float leftoverPerPiece = (span - this.countOfPieces * this.step) / this.countOfPieces;
+		float scaleGrowth = leftoverPerPiece / this.step;
+		this.newScale = this.chain1.localScale + this.chain1.localScale * scaleGrowth;
 		this.step *= this.newScale.z;
 		this.chain1.localScale = this.newScale;
 		this.chain2.localScale = this.newScale;
@@ -170,33 +170,33 @@ public class ChainRope : MonoBehaviour
 		this.chain2.rotation *= Quaternion.Euler(180f, 0f, 0f);
 		this.chain1.position = this.from.position;
 		this.chain1.position = this.from.position;
-		Rigidbody rigidbody = this.from.rigidbody;
+		Rigidbody prevBody = this.from.rigidbody;
 		for (int i = 0; i < this.countOfPieces; i++)
 		{
-			GameObject gameObject = (i % 2 != 0) ? this.chain2.gameObject : this.chain1.gameObject;
-			Vector3 position = Vector3.MoveTowards(this.from.position, this.to.position, this.step * (float)i);
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject, position, this.chain1.rotation) as GameObject;
-			gameObject2.transform.parent = this.chain1.parent;
-			this.chains.Add(gameObject2.transform);
+			GameObject template = (i % 2 != 0) ? this.chain2.gameObject : this.chain1.gameObject;
+			Vector3 position = Vector3.MoveTowards(this.from.position, this.to.position, this.step * i);
+			GameObject link = UnityEngine.Object.Instantiate(template, position, this.chain1.rotation) as GameObject;
+			link.transform.parent = this.chain1.parent;
+			this.chains.Add(link.transform);
 			// The first two links lose their Rope component.
 			if (i < 2)
 			{
-				Rope component2 = gameObject2.GetComponent<Rope>();
-				if (component2 != null)
+				Rope rope = link.GetComponent<Rope>();
+				if (rope != null)
 				{
-					UnityEngine.Object.DestroyImmediate(component2);
+					UnityEngine.Object.DestroyImmediate(rope);
 				}
 			}
-			ConfigurableJoint configurableJoint = gameObject2.GetComponent<ConfigurableJoint>();
+			ConfigurableJoint configurableJoint = link.GetComponent<ConfigurableJoint>();
 			// Each link hangs on the previous body, starting with "from", so the joints form one
 			// chain.
-			configurableJoint.connectedBody = rigidbody;
-			rigidbody = gameObject2.rigidbody;
+			configurableJoint.connectedBody = prevBody;
+			prevBody = link.rigidbody;
 		}
-		ConfigurableJoint component3 = this.to.GetComponent<ConfigurableJoint>();
-		if (component3 != null)
+		ConfigurableJoint toJoint = this.to.GetComponent<ConfigurableJoint>();
+		if (toJoint != null)
 		{
-			component3.connectedBody = rigidbody;
+			toJoint.connectedBody = prevBody;
 		}
 		// The templates are hidden so only the copies take part in physics.
 		this.chain1.gameObject.SetActive(false);
