@@ -166,19 +166,19 @@ public class Achievement
             int.TryParse(node.Attributes["bonus"].Value, out _bonus);
 
             Color _color = parseColorString(node.Attributes["color"].Value);
-            Achievement tmpAch = new Achievement(_id, _basedOnProperty, _needCount, _bonus);
+            Achievement ach = new Achievement(_id, _basedOnProperty, _needCount, _bonus);
 
             // These keys are built from the property name, not the id.
-            tmpAch.title        = "Ach_" + _basedOnProperty + "_Title";
-            tmpAch.description  = "Ach_" + _basedOnProperty + "_Descr";
-            tmpAch.preDescription = "Ach_" + _basedOnProperty + "_PreDescr";
+            ach.title        = "Ach_" + _basedOnProperty + "_Title";
+            ach.description  = "Ach_" + _basedOnProperty + "_Descr";
+            ach.preDescription = "Ach_" + _basedOnProperty + "_PreDescr";
 			// The icon is the sprite named after the id. If several match, the last one wins. If
 			// none match, img stays null.
 			foreach(Sprite img in arrSprites)
 				if(img.name == _id)
-					tmpAch.img = img;
-            tmpAch.color = _color;
-			newAch.Add(tmpAch);
+					ach.img = img;
+            ach.color = _color;
+			newAch.Add(ach);
 		}
 		// Releases the document; calling this again without registerAchievements throws.
 		achXML = null;

@@ -99,8 +99,8 @@ public class AchievemntRow : MonoBehaviour {
 	}
 
 	public void setColor(Color col){
-		Text descr = title.GetComponent<Text>();
-		descr.color = col;
+		Text titleText = title.GetComponent<Text>();
+		titleText.color = col;
 
 		imgBG.color = col;
 		

@@ -15,8 +15,8 @@ public class AnalyticsManager : Analytics {
 		analyticsArr = new List<Analytics>();
 		
 		// Added as a component so the integration gets the MonoBehaviour lifecycle on this object.
-		UnityAnalyticsIntegration u1 = gameObject.AddComponent<UnityAnalyticsIntegration>();
-		analyticsArr.Add(u1);
+		UnityAnalyticsIntegration unityAnalytics = gameObject.AddComponent<UnityAnalyticsIntegration>();
+		analyticsArr.Add(unityAnalytics);
 	}
 	
 	public override void adsViewed(string type) {

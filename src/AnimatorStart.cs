@@ -129,18 +129,18 @@ public class AnimatorStart : ObjActivator
             // throws, while disabling works for any type.
             for (int i = 0; i < anim.transform.childCount; i++)
             {
-                Transform _coll = anim.transform.GetChild(i);
-                if (_coll.collider != null)
+                Transform _child = anim.transform.GetChild(i);
+                if (_child.collider != null)
                 {
                     if (disableColliderSize)
                     {
-                        BoxCollider coll = _coll.collider as BoxCollider;
+                        BoxCollider coll = _child.collider as BoxCollider;
                         // A zero size stops contacts while the collider stays enabled.
                         coll.size = Vector3.zero;
                     }
                     else
                     {
-                        _coll.collider.enabled = false;
+                        _child.collider.enabled = false;
                     }
                 }
             }

@@ -47,10 +47,10 @@ public class BackgroundController : MonoBehaviour {
 		{
 			fonFirst[i] = false;
 			
-			Vector3 buff = ob.fon.position;
-			buff.z += fonSize;
+			Vector3 copyPos = ob.fon.position;
+			copyPos.z += fonSize;
 			// A copy placed one tile width further along z lets the two tiles leapfrog.
-			ob.fonCopy = Instantiate(ob.fon,buff, ob.fon.rotation) as Transform;
+			ob.fonCopy = Instantiate(ob.fon,copyPos, ob.fon.rotation) as Transform;
 			ob.fonCopy.parent = ob.fon.parent;
 			if(ob.isRandom)
 			{   
@@ -78,7 +78,7 @@ public class BackgroundController : MonoBehaviour {
 			return;
 		}
 		
-		float delta = cam.transform.position.z;
+		float camZ = cam.transform.position.z;
 		int i=0;
 		foreach(FonObj ob in fons)
 		{
@@ -110,7 +110,7 @@ public class BackgroundController : MonoBehaviour {
 			
 			// Each layer moves against the camera's z motion scaled by speed; e.g. the camera
 			// moves 1 and speed 0.5 shifts the layer by -0.5.
-			buffer.z += (delta - oldPos)*-1*ob.speed;
+			buffer.z += (camZ - oldPos)*-1*ob.speed;
 			
 			if(fonFirst[i])
 			{

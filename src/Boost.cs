@@ -32,10 +32,10 @@ public class Boost : CollectedItem
 
         if (boostTimerObj == null)
         {
-            GameObject oldTimer = Resources.Load<GameObject>("Bonuses/BonusTimer");
-            if (oldTimer != null)
+            GameObject timerPrefab = Resources.Load<GameObject>("Bonuses/BonusTimer");
+            if (timerPrefab != null)
             {
-                boostTimerObj = Instantiate(oldTimer) as GameObject;
+                boostTimerObj = Instantiate(timerPrefab) as GameObject;
                 // False keeps the prefab's local layout under the UI parent.
                 boostTimerObj.transform.SetParent(Interface.obj.transform, false);
                 boostTimerObj.name = transform.name + "_timer";

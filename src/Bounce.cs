@@ -42,14 +42,14 @@ public class Bounce : MonoBehaviour {
 	}
 
 	private IEnumerator returnSpeedToNormal(){
-		int tmp = allowMaxSpeed;
+		int speed = allowMaxSpeed;
 		// With the defaults 10 and 0 this gives 0.1 s per step; equal speeds would divide by zero.
-		float timeDelta = speedReturnTime/(tmp-normalSpeed);
+		float timeDelta = speedReturnTime/(speed-normalSpeed);
 		Debug.Log(timeDelta);
 		
 		yield return new WaitForSeconds(maxSpeedTimeDelay);
-		while(tmp > normalSpeed){
-			tmp--;
+		while(speed > normalSpeed){
+			speed--;
 			yield return new WaitForSeconds(timeDelta);
 		}
 

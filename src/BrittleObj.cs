@@ -38,13 +38,13 @@ public class BrittleObj : MonoBehaviour {
 		
 	void FixedUpdate(){
 		if(!done){
-			float curMag = KineticEnergy(rigidbody); 
-			float mag2 = curMag - energy;
+			float curEnergy = KineticEnergy(rigidbody); 
+			float energyChange = curEnergy - energy;
 			// A sudden drop of more than hardness times 100 in one step counts as an impact.
-			if (mag2 < -hardness*100) {
+			if (energyChange < -hardness*100) {
 				brokeMe(lastVelocity);
 			}
-			energy = curMag;
+			energy = curEnergy;
 			lastVelocity = rigidbody.velocity;
 		}
 	}

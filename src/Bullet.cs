@@ -36,9 +36,9 @@ public class Bullet : MonoBehaviour {
 			activated = true;	
 			
 			if (freezeXaxis) {
-				Vector3 fre = rigidbody.position;
-				fre.x = 0;
-				rigidbody.position = fre;
+				Vector3 pos = rigidbody.position;
+				pos.x = 0;
+				rigidbody.position = pos;
 				rigidbody.constraints = RigidbodyConstraints.FreezePositionX;
 			}
 			// Coroutines cannot start on an inactive object.

@@ -57,11 +57,11 @@ public class CheckpointObj : MonoBehaviour {
 	/// </summary>
 	public Vector3 getSpawnPoint()
 	{
-		RaycastHit[] p = Physics.RaycastAll(transform.position, Vector3.down, 5);
+		RaycastHit[] hits = Physics.RaycastAll(transform.position, Vector3.down, 5);
 		float minDist = 6;
 		Vector3 pos = transform.position;
-		for (int i=0; i < p.Length; i++){
-			RaycastHit h = p[i];
+		for (int i=0; i < hits.Length; i++){
+			RaycastHit h = hits[i];
 			if (h.collider.tag == "Ground" && h.distance < minDist){
 				pos = h.point;
 				minDist = h.distance;
