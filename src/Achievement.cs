@@ -74,7 +74,7 @@ public class Achievement
     /// </summary>
     public int getStat()
     {
-        int returnVal = 0;
+        int returnVal = (int)AchievementStat.None;
 
         if (completed && !collected)
             returnVal = (int)AchievementStat.UnCollected;
@@ -110,7 +110,7 @@ public class Achievement
     {
         // Example: count 3 and needCount 4 give 75. A needCount of 0 gives Infinity for any
         // positive count.
-        this.progress = ((float)count / (float)needCount) * 100f;
+        this.progress = ((float)count / needCount) * 100f;
         // Completion happens once. achievPopupQueue is non-null here because getAchievemnts and
         // checkForNewAchievement reset it first. Progress is clamped to 100 afterwards.
         if (progress >= 100 && !completed)

@@ -14,8 +14,7 @@ public class ControlOld : MonoBehaviour {
 	bool isDrag = false;
 
 	/// <summary>
-	/// Control setup is skipped entirely because Awake throws? No: Start builds the plane through
-	/// this object on the X axis.
+	/// Never read.
 	/// </summary>
 	int oldAxis = -1;
 

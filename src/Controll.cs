@@ -101,7 +101,7 @@ public class Controll : MonoBehaviour
         if (!isDrag)
         {
             isDrag = true;
-            axis = 1;
+            axis = AxisKey.UpDown;
             lastTime = Time.unscaledTime;
             return;            
         }        
@@ -120,8 +120,7 @@ public class Controll : MonoBehaviour
 
     public bool isBonusTouch()
     {
-        bool temp = bonusTouch || btnBonusTouch;
-        return temp;
+        return bonusTouch || btnBonusTouch;
     }
 
     public void tapBonusBtn()
@@ -167,7 +166,7 @@ public class Controll : MonoBehaviour
         // action below.
         if (!activated) axis = 0;
 
-        if (axis == 1 && !_action )
+        if (axis == AxisKey.UpDown && !_action )
         {
 
             // The action fires only after axis has been 1 for at least 0.03 s; if a second finger
