@@ -180,14 +180,14 @@ public class DB : MonoBehaviour
 		return PlayerPrefs.GetInt("lastCompletedLevel");
 	}
 
-    public static void setQualityLevel(int _qL)
+    public static void setQualityLevel(int _quality)
     {
         // Values below 1 are stored as 1, because getQualityLevel treats 0 as unset.
-        if (_qL < 1)
+        if (_quality < 1)
         {
-            _qL = 1;
+            _quality = 1;
         }
-        PlayerPrefs.SetInt("QualityLevel", _qL);
+        PlayerPrefs.SetInt("QualityLevel", _quality);
     }
 
     public static int getQualityLevel()
@@ -361,12 +361,12 @@ public class DB : MonoBehaviour
 			if (fi.Name == fieldName)
 			{
 				// Unboxing with the (int) cast throws if the named field is not an int.
-				int val = (int)fi.GetValue(bonusInfo);
-				if (val < 0)
+				int count = (int)fi.GetValue(bonusInfo);
+				if (count < 0)
 				{
 					return 0;
 				}
-				return val;
+				return count;
 			}
 		}
 
@@ -404,14 +404,14 @@ public class DB : MonoBehaviour
 				// parsed give 0.
 				if (typeCode == TypeCode.Single)
 				{
-					float val1 = (float)fi.GetValue(playerInfo);
-					return (int)val1;
+					float floatValue = (float)fi.GetValue(playerInfo);
+					return (int)floatValue;
 				}
 				else if (typeCode == TypeCode.String)
 				{
-					string val2 = (string)fi.GetValue(playerInfo);
+					string stringValue = (string)fi.GetValue(playerInfo);
 					int ret = 0;
-					int.TryParse(val2, out ret);
+					int.TryParse(stringValue, out ret);
 					return ret;
 				}
 				return (int)fi.GetValue(playerInfo);
@@ -636,31 +636,31 @@ public class DB : MonoBehaviour
 	// получаем информацию по настройкам
 	private OptionsInfo getOptionsInfoFromBase()
 	{
-		OptionsInfo bi = new OptionsInfo();
-		Type t = bi.GetType();	
+		OptionsInfo options = new OptionsInfo();
+		Type t = options.GetType();	
 		
 		// проверяем по громкости музыки, сохранялись ли настройки
-		float mV = PlayerPrefs.GetFloat("musicVolume", -1);
+		float savedMusicVolume = PlayerPrefs.GetFloat("musicVolume", -1);
 		// musicVolume is used as a marker: the -1 default means options were never saved, so the
 		// field defaults and globals are kept.
-		if (mV > -1)
+		if (savedMusicVolume > -1)
 		{
 			// они есть
 			for (int i = 0; i < t.GetFields().Length; i++)
 			{
-				t.GetFields()[i] = getPropertyValue(t.GetFields()[i], bi);
+				t.GetFields()[i] = getPropertyValue(t.GetFields()[i], options);
 			}
-			GlobalVariables.musicVolume = bi.musicVolume; // громкость музыки
-			GlobalVariables.soundVolume = bi.soundVolume; // громкость звука
+			GlobalVariables.musicVolume = options.musicVolume; // громкость музыки
+			GlobalVariables.soundVolume = options.soundVolume; // громкость звука
 		}
 		else
 		{
 			// On first run the globals overwrite the class defaults of 0.7 and 1.0.
-			bi.musicVolume = GlobalVariables.musicVolume;
-			bi.soundVolume = GlobalVariables.soundVolume;
+			options.musicVolume = GlobalVariables.musicVolume;
+			options.soundVolume = GlobalVariables.soundVolume;
 		}
 		
-		return bi;
+		return options;
 	}
 	
 	
