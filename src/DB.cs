@@ -116,8 +116,7 @@ public class DB : MonoBehaviour
 	// запрашиваем url бандла
 	public string getBundleURL()
 	{
-		string locationURL = PlayerPrefs.GetString("undleURL", GlobalVariables.assetBundleURL);
-		return locationURL;
+		return PlayerPrefs.GetString("undleURL", GlobalVariables.assetBundleURL);
 	}
 	
 	// задаем версию бандла 
@@ -130,8 +129,7 @@ public class DB : MonoBehaviour
 	
 	public int getBundleVersion()
 	{
-        int version = PlayerPrefs.GetInt("BundleVersion", GlobalVariables.bundleVersion);
-        return version;
+        return PlayerPrefs.GetInt("BundleVersion", GlobalVariables.bundleVersion);
 	}
 
 	// обнуление призового значения для уровня
@@ -170,8 +168,7 @@ public class DB : MonoBehaviour
 	// запрашиваем последний пришедший пуш
 	public string getLastPush()
 	{
-		string ret = PlayerPrefs.GetString("lastPush");
-		return ret;
+		return PlayerPrefs.GetString("lastPush");
 	}
 
 	// запрашиваем последний пройденный уровень по системе
@@ -326,8 +323,7 @@ public class DB : MonoBehaviour
 	public int getPlayerId()
 	{
 		// -1 если игрок не создан
-		int ret = PlayerPrefs.GetInt("PlayerID", -1); 
-		return ret;
+		return PlayerPrefs.GetInt("PlayerID", -1); 
 	}
 	
 	// сохраняем статус запуска ачивки
@@ -357,7 +353,6 @@ public class DB : MonoBehaviour
 		FieldInfo[] fields = t.GetFields();
 		foreach (FieldInfo fi in fields)
 		{
-			TypeCode typeCode = Type.GetTypeCode(fi.FieldType);
 			if (fi.Name == fieldName)
 			{
 				// Unboxing with the (int) cast throws if the named field is not an int.
@@ -380,7 +375,6 @@ public class DB : MonoBehaviour
 		FieldInfo[] fields = t.GetFields();
 		foreach (FieldInfo fi in fields)
 		{
-			TypeCode typeCode = Type.GetTypeCode(fi.FieldType);
 			if (fi.Name == fieldName)
 			{
 				// A value of the wrong type for the field makes SetValue throw. The change stays
@@ -614,8 +608,7 @@ public class DB : MonoBehaviour
 			return new DateTime();
 		}
 
-		var date = convertDate(dateStr);
-		return date;
+		return convertDate(dateStr);
 	}
 	
 	// получаем информацию по сделанным бонусам
