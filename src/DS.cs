@@ -194,20 +194,17 @@ public class PlayerSoundController:MonoBehaviour
 
     public void playJump()
     {
-        AudioClip clip = jump.getRandomClip();
-        playOneShot(clip);
+        playOneShot(jump.getRandomClip());
     }
 
     public void playJumpFromWater()
     {
-        AudioClip clip = outFromWater;
-        playOneShot(clip);
+        playOneShot(outFromWater);
     }
 
     public void playFallingInWater()
     {
-        AudioClip clip = fallingInWater;
-        playOneShot(clip);
+        playOneShot(fallingInWater);
     }
 
     public void enterCave()
@@ -469,7 +466,7 @@ public class PlayerClothController : MonoBehaviour
 			return null;
 		}
 
-		GameObject sourcePart = (GameObject)Resources.Load<GameObject>("Cloth/" + partName);		
+		GameObject sourcePart = Resources.Load<GameObject>("Cloth/" + partName);		
 		if (sourcePart == null) {
 			return null;
 		}
@@ -608,7 +605,7 @@ public class PlayerClothController : MonoBehaviour
 		delCurPart(_loc);
 		
 		string clothName = bodyCloth.getDefClothPart (_loc);
-		GameObject part = wearThisCloth (clothName);
+		wearThisCloth (clothName);
 	}
 
 	public string getDefClothPart(ClothPosition _loc)
@@ -636,7 +633,7 @@ public class PlayerClothController : MonoBehaviour
 		if(clothName != _part.gameObject.name)
 		{
 			delCurPart(_part.location);
-			GameObject part = wearThisCloth (clothName);
+			wearThisCloth (clothName);
 		}
 	}
 
@@ -930,8 +927,7 @@ public class BodyCloth
 	{
 		// Saves seven comma-separated fields in the fixed order head, hair, eyes, arms, legs,
 		// body, shoes. getClothParts reads the same order, so a name must not contain a comma.
-		string tempString = head + "," + hair + "," + eyes + "," + arms + "," + legs + "," + body + "," + shoes;
-		DB.obj.saveClothParts (tempString);
+		DB.obj.saveClothParts (head + "," + hair + "," + eyes + "," + arms + "," + legs + "," + body + "," + shoes);
 	}
 
 	void getClothParts()
