@@ -486,18 +486,18 @@ public class PlayerClothController : MonoBehaviour
 			return null;
 		}
 
-		ClothPart clothP = partClone.GetComponent<ClothPart>();
-		PlayerCloth pClothP = partClone.GetComponent<PlayerCloth>();
+		ClothPart clothPart = partClone.GetComponent<ClothPart>();
+		PlayerCloth playerCloth = partClone.GetComponent<PlayerCloth>();
 
-		if (pClothP != null) {
-			pClothP.setRootBone(pelvis);
+		if (playerCloth != null) {
+			playerCloth.setRootBone(pelvis);
 		}
 
-		delCurPart(clothP.location);		
+		delCurPart(clothPart.location);		
 
-		Transform parent = getClothParent(clothP);		
+		Transform parent = getClothParent(clothPart);		
 
-		setCurPart(clothP);
+		setCurPart(clothPart);
 
 		// worldPositionStays is false, so the part keeps its prefab local pose under the new
 		// parent.
@@ -790,33 +790,33 @@ public class PlayerClothController : MonoBehaviour
 
 	ClothPart getClothPart(ClothPosition _loc)
 	{
-		ClothPart prt = null;
+		ClothPart part = null;
 		switch (_loc) {
 		case ClothPosition.Head:
-			prt = curHead;
+			part = curHead;
 			break;
 		case ClothPosition.Hair:
-			prt = curHair;
+			part = curHair;
 			break;
 		case ClothPosition.Eyes:
-			prt = curEyes;
+			part = curEyes;
 			break;
 		case ClothPosition.Arms:
-			prt = curArms;
+			part = curArms;
 			break;
 		case ClothPosition.Body:
-			prt = curBody;
+			part = curBody;
 			break;
 		case ClothPosition.Legs:
-			prt = curLegs;
+			part = curLegs;
 			break;
 		case ClothPosition.Shoes:
-			prt = curShoes;
+			part = curShoes;
 			break;
 		default:
 			break;
 		}
-		return prt;
+		return part;
 	}
 }
 //BodyCloth.cs
@@ -1019,13 +1019,13 @@ public class PlayerCloth:MonoBehaviour
 	/// </summary>
 	Transform[] gatherBones(Transform root)
 	{
-		Transform[] ts = new Transform[boneIndexes.Length];
+		Transform[] bones = new Transform[boneIndexes.Length];
 
-		for (int i = 0; i < ts.Length; i++) {
-			ts[i] = findBoneInRoot(root,boneIndexes[i]);
+		for (int i = 0; i < bones.Length; i++) {
+			bones[i] = findBoneInRoot(root,boneIndexes[i]);
 		}
 
-		return ts;
+		return bones;
 	}
 
 	/// <summary>
@@ -1034,13 +1034,13 @@ public class PlayerCloth:MonoBehaviour
 	/// </summary>
 	Transform findBoneInRoot(Transform root, BoneIndexes bi)
 	{
-		Transform boneT = root;
+		Transform bone = root;
 		
 		for (int i = 0; i < bi.indexes .Length; i++) {
-			boneT = boneT.GetChild (bi.indexes[i]);
+			bone = bone.GetChild (bi.indexes[i]);
 		}
 		
-		return boneT;
+		return bone;
 	}
 }
 
@@ -1250,12 +1250,12 @@ public class AZ : Muk
 
         // The first waypoint, if any, is the chase target, otherwise the player. Waypoints are
         // only ever added or removed through the private helpers.
-        Transform closestWP = (waypoints.Count > 0)
+        Transform target = (waypoints.Count > 0)
             ? waypoints[0].transform
             : player.transform;
 
-        float horzDistance = Mathf.Abs(transform.position.z - closestWP.position.z);
-        if (transform.position.z < closestWP.position.z)
+        float horzDistance = Mathf.Abs(transform.position.z - target.position.z);
+        if (transform.position.z < target.position.z)
         {
             toRight = true;
         }
@@ -1265,7 +1265,7 @@ public class AZ : Muk
         }
 
 
-        float verticalDistance = Mathf.Abs(transform.position.y - closestWP.position.y);
+        float verticalDistance = Mathf.Abs(transform.position.y - target.position.y);
 
         // In the air, state 2 (jump) is returned unless paused. Pausing only forces idle; it does
         // not stop the fall.
