@@ -106,7 +106,7 @@ public class Interface : MonoBehaviour {
 
 	public void openBonusPopup() {
 	    if (Popup.getBG() == null) {
-            PopupBonuses p = Popup.createPopup(PopupType.Bonuses, null, string.Empty, null) as PopupBonuses;
+            Popup.createPopup(PopupType.Bonuses, null, string.Empty, null);
         }
 	}
 
@@ -368,8 +368,8 @@ public class Interface : MonoBehaviour {
 
     public void runADSresurect(GameObject _obj = null) {
         GameObject go = new GameObject();
-        Life l = go.AddComponent<Life> ();
-        l.runADSBonus(_obj);
+        Life life = go.AddComponent<Life> ();
+        life.runADSBonus(_obj);
     }
 
 	public void checkIfHasBonus(){
@@ -393,17 +393,17 @@ public class Interface : MonoBehaviour {
 	
     public void assignBonuses(int count, BonusType type) {
 		if(count == 0) return;
-		int c = 0;
+		int owned = 0;
 		// Under 3 and with no instant checkpoint, the count is replaced by stock owned, capped at
 		// 3; e.g. 5 owned gives 3.
 		if (count < 3 && !CheckpointInstantController.obj.active) {
 			switch(type) {
-				case BonusType.Life: c = DB.obj.getBonusInfo().Life; break;
-				case BonusType.SlowMo: c = DB.obj.getBonusInfo().SlowMo; break;
-				case BonusType.Checkpoint: c = DB.obj.getBonusInfo().Checkpoint; break;
+				case BonusType.Life: owned = DB.obj.getBonusInfo().Life; break;
+				case BonusType.SlowMo: owned = DB.obj.getBonusInfo().SlowMo; break;
+				case BonusType.Checkpoint: owned = DB.obj.getBonusInfo().Checkpoint; break;
 			}
-            if (c > 0) {
-                count = Mathf.Min (3, c);
+            if (owned > 0) {
+                count = Mathf.Min (3, owned);
             }
 		}
 		bonusesAssigned = 0;
@@ -499,11 +499,11 @@ public class Interface : MonoBehaviour {
 		if(collectedItems.Length > 0) {
 			collectedItem = new List<CollectedItemInfo>();
 			for (int i = 0; i < collectedItems.Length; i ++) {
-				CollectedItemInfo c = collectedItems[i].GetComponent<CollectedItemInfo>();
-				if(c != null) {
+				CollectedItemInfo item = collectedItems[i].GetComponent<CollectedItemInfo>();
+				if(item != null) {
 					// The index follows the order FindGameObjectsWithTag returns.
-					c.index = i;
-					collectedItem.Add(c);
+					item.index = i;
+					collectedItem.Add(item);
 				} else {
 					Debug.LogError(collectedItems[i].name + " does not contain script CollectedItemInfo, motherfucker");
 				}

@@ -17,7 +17,7 @@ public class LevelEnd : MonoBehaviour {
 	public float popupNow = 0f;
 	
 	private LevelInfo oldInfo;
-	private float tmpTime = 1f;
+	private float afterCinematicWait = 1f;
 	
 	public static LevelEnd currentLevelEnd;
 	
@@ -89,14 +89,14 @@ public class LevelEnd : MonoBehaviour {
 		
 		// Each button is worth 50 and each second under coolLevelTime is worth 10, e.g. 40 buttons
 		// in 80s of a 90s level gives 2000+100=2100; the result is clamped to zero.
-		int tScore = info.buttons * buttonRating + (int) (coolLevelTime - info.time) * timeRating;
-		if(tScore < 0) tScore = 0;
+		int score = info.buttons * buttonRating + (int) (coolLevelTime - info.time) * timeRating;
+		if(score < 0) score = 0;
 		
-		int tTotalScore = totalButtons * buttonRating;
+		int maxScore = totalButtons * buttonRating;
 		
 		// With totalButtons 50, the coefficient is measured against 2500, e.g. 2100/2500=0.84
 		// gives 2 stars; 3 stars also require every button.
-		float coef = 1f*tScore / tTotalScore;
+		float coef = 1f*score / maxScore;
 		
 		if(coef >= 1f && info.buttons >= totalButtons) {
 			info.stars = 3;
@@ -111,7 +111,7 @@ public class LevelEnd : MonoBehaviour {
 			info.stars = 0;
 		}
 		
-		info.score = tScore;
+		info.score = score;
 		if(info.artefact.Length > 0) {
 			info.score += artefact.rating;
 		}
@@ -130,7 +130,7 @@ public class LevelEnd : MonoBehaviour {
 			DB.obj.getPlayerInfo().totalScore -= oldInfo.score;
 			DB.obj.getPlayerInfo().totalScore += info.score;
 			
-			GameCenterManager.ReportScore((long)DB.obj.getPlayerInfo().totalScore, GlobalVariables.leaderboardID);
+			GameCenterManager.ReportScore(DB.obj.getPlayerInfo().totalScore, GlobalVariables.leaderboardID);
 			
 			if(info.stars == 3 && oldInfo.stars < 3) {
 				DB.obj.getPlayerInfo().levelPerfectCompleted++;
@@ -152,12 +152,12 @@ public class LevelEnd : MonoBehaviour {
 		}
 		
 		//analytics
-		bool pr = false;
+		bool prizeCollected = false;
 		PrizeSpawn prizeSp = transform.GetComponent<PrizeSpawn>();
 		if(prizeSp != null && prizeSp.prizeCollected) {
-			pr = true;
+			prizeCollected = true;
 		}
-		UberMind.instance.analytics.levelCompleted(Application.loadedLevel, info.stars, info.time, info.buttons, info.artefact.Length > 0, pr, info.score);
+		UberMind.instance.analytics.levelCompleted(Application.loadedLevel, info.stars, info.time, info.buttons, info.artefact.Length > 0, prizeCollected, info.score);
 		
 		StartCoroutine("finishScenario", info);
 	}
@@ -179,11 +179,11 @@ public class LevelEnd : MonoBehaviour {
 			DB.obj.getPlayerInfo().perfectFactoryPassed = 0;
 		}
 		
-		PlayerInfo pI = DB.obj.getPlayerInfo();
-		if(pI.desertPassed > 0 && pI.pyramidPassed > 0 && pI.factoryPassed > 0) {
+		PlayerInfo playerInfo = DB.obj.getPlayerInfo();
+		if(playerInfo.desertPassed > 0 && playerInfo.pyramidPassed > 0 && playerInfo.factoryPassed > 0) {
 			DB.obj.getPlayerInfo().gameCompleted = 1;
 		}
-		if(pI.perfectDesertPassed > 0 && pI.perfectPyramidPassed > 0 && pI.perfectFactoryPassed > 0) {
+		if(playerInfo.perfectDesertPassed > 0 && playerInfo.perfectPyramidPassed > 0 && playerInfo.perfectFactoryPassed > 0) {
 			DB.obj.getPlayerInfo().perfectGameCompleted = 1;
 		}
 	}
@@ -195,29 +195,29 @@ public class LevelEnd : MonoBehaviour {
 	private void checkLocationPass(int _locIndex, int levelsCount, ref int param, ref int perfectParam) {
 		if(param == 1 && perfectParam == 1) return;
 		
-		bool tmp = true;
-		bool perfTmp = true;
+		bool passed = true;
+		bool perfect = true;
 		for(int i = 1; i <= levelsCount; i++) {
 			LevelInfo inf = DB.obj.getLevelInfo(_locIndex, i);
 			if(inf == null) { //level with such index does not exists
-				tmp = false;
-				perfTmp = false;
+				passed = false;
+				perfect = false;
 				break;
 			}
 			
 			if(inf.score == 0) { //level does not completed
-				tmp = false;
-				perfTmp = false;
+				passed = false;
+				perfect = false;
 				break;
 			}
 			
 			if(inf.stars < 3) { //level not passed perfect
-				perfTmp = false;
+				perfect = false;
 			}
 		}
 		
-		param = tmp ? 1 : 0;
-		perfectParam = perfTmp ? 1 : 0;
+		param = passed ? 1 : 0;
+		perfectParam = perfect ? 1 : 0;
 	}
 	#endregion
 	
@@ -243,7 +243,7 @@ public class LevelEnd : MonoBehaviour {
 		if(popupNow > 0) {
 			yield return new WaitForSeconds(popupNow);
 			cinCompleted = true;
-			tmpTime = 0f;
+			afterCinematicWait = 0f;
 		}
 		else {
 			yield return new WaitForSeconds(1f);
@@ -253,7 +253,7 @@ public class LevelEnd : MonoBehaviour {
 			
 			Player.obj.setVictoryCinematic(gameObject);
 
-			tmpTime = 1f;
+			afterCinematicWait = 1f;
 		}
 		
 		//wait
@@ -261,7 +261,7 @@ public class LevelEnd : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 		}
 		
-		yield return new WaitForSeconds(tmpTime);
+		yield return new WaitForSeconds(afterCinematicWait);
 		
 		SoundManager.obj.mutePlayer(ChannelType.Ambience);
 		SoundObject.mute = true;

@@ -244,19 +244,19 @@ public class Menu : MonoBehaviour {
 		if(Tutorial.isInMenuTutor()){
 			return;
 		}
-		int lc = DB.obj.getPlayerInfo().levelCompleted;
+		int levelsCompleted = DB.obj.getPlayerInfo().levelCompleted;
 		int lastEnterlevel = DB.obj.getLastCompletedLevel();
 		int levelToLoad = 0;
 
 		// When every level is done, play continues after the last entered level and wraps to level
 		// 1 after the final one.
-		if(lc >= GlobalVariables.totalLevelCount){
+		if(levelsCompleted >= GlobalVariables.totalLevelCount){
 			if(lastEnterlevel == GlobalVariables.totalLevelCount)
 				levelToLoad = 1;
 			else 
 				levelToLoad = lastEnterlevel + 1;
 		}else{
-			levelToLoad = lc + 1;
+			levelToLoad = levelsCompleted + 1;
 		}
 		LevelLoader.obj.loadLevelProgress( levelToLoad );
 	}
