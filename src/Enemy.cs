@@ -554,13 +554,13 @@ public class Enemy : MonoBehaviour {
 		float zVelPlayer = Mathf.Abs(player.rigidbody.velocity.z);
 		Vector3 playerPos = player.transform.position;
 		playerPos.y = transform.position.y;
-		float dist2 = Vector3.Distance(playerPos, transform.position);
+		float flatDist = Vector3.Distance(playerPos, transform.position);
 		
 		// Chases while the player is fast or more than 4 units away, unless turning, touching a
 		// side or the player is near on a rope.
-		if((zVelPlayer > 7f || dist2 > 4f) &&
+		if((zVelPlayer > 7f || flatDist > 4f) &&
 		   !inTurn &&
-		   (!player.isOnRope() || dist2 > 7)&&
+		   (!player.isOnRope() || flatDist > 7)&&
 		   !sideTouch && activated){
 			  	if((dist<=3 && (weaponScript == null || weaponScript.flyMode != Weapon.FlyMode.Shot)) || (weaponScript != null && weaponScript.flyMode == Weapon.FlyMode.Shot && weaponScript.canShoot())){
 					finishHim(1);
@@ -569,7 +569,7 @@ public class Enemy : MonoBehaviour {
 				anim.SetInteger("Speed", 2);
 			}
 			
-		} else if ((zVelPlayer < 1f && dist2 <= 1) || inTurn || (player.isOnRope() && dist2 <= 4) || sideTouch || !activated){
+		} else if ((zVelPlayer < 1f && flatDist <= 1) || inTurn || (player.isOnRope() && flatDist <= 4) || sideTouch || !activated){
 			anim.SetInteger("Speed", 0);
 			if(weaponScript == null || weaponScript.flyMode != Weapon.FlyMode.Shot){
 				finishHim(1);

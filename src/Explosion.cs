@@ -25,12 +25,12 @@ public class Explosion : MonoBehaviour {
 		// Children are copied first because reparenting them to null while iterating would shift
 		// indices.
 		if(epicenter.childCount > 0){
-			Transform[] ts = new Transform[epicenter.childCount];
+			Transform[] pieces = new Transform[epicenter.childCount];
 			for(int a = 0; a < epicenter.childCount; a++){
-				ts[a] = epicenter.GetChild(a);
+				pieces[a] = epicenter.GetChild(a);
 			}
-			for(int a=0; a < ts.Length; a++){
-				Transform _part = ts[a];
+			for(int a=0; a < pieces.Length; a++){
+				Transform _part = pieces[a];
 				if(_part.rigidbody != null){
 					_part.rigidbody.isKinematic = false;
 					if(force > 0){

@@ -23,7 +23,7 @@ public class ExplosionDie : DieScenario {
 	public bool multipleTimes;
 
 	private SphereCollider col;
-	private bool flag = true;
+	private bool firstRun = true;
 
 	private List<Transform> objDone;
 
@@ -39,8 +39,8 @@ public class ExplosionDie : DieScenario {
 
 	public override void runScenario (Transform _victim, Vector3 contactPoint, Vector3 victimVelocity = default){
 
-				// flag allows one run unless multipleTimes; later victims are still skipped.
-				if (flag || multipleTimes) {
+				// firstRun allows one run unless multipleTimes; later victims are still skipped.
+				if (firstRun || multipleTimes) {
 
 						if (_victim != null) {
 						
@@ -69,7 +69,7 @@ public class ExplosionDie : DieScenario {
 						}
  
 
-						flag = false;
+						firstRun = false;
 
 						// A null victim, as from boom, runs only the blast itself.
 						StartCoroutine ("explodeProcess");

@@ -2,14 +2,14 @@ using UnityEngine;
 
 public class Fun : MonoBehaviour {
 
-    PlayerSpring player;
+    PlayerSpring spring;
 	Player playerScript;
     public Vector3 axis;
 	public float force = 1.0f;
 
 	void OnTriggerEnter(Collider other) {
 	    if (other.tag == "Player"){
-			player = other.transform.GetComponent<PlayerSpring>();
+			spring = other.transform.GetComponent<PlayerSpring>();
 			playerScript = other.transform.GetComponent<Player>();
 			// Vertical velocity is zeroed on entry so the push begins without a carried fall or
 			// jump.
@@ -25,8 +25,8 @@ public class Fun : MonoBehaviour {
 			// Uses the references stored on entry; an exit without a matching entry would find
 			// them unset.
 			playerScript.setFun(false);
-			player.ActivateSpring();
-			player = null;
+			spring.ActivateSpring();
+			spring = null;
 		}
 		// A ragdoll leaving the zone is frozen on X.
 		if (other.tag == "RagDoll" && other.rigidbody != null)
@@ -35,8 +35,8 @@ public class Fun : MonoBehaviour {
 
 	void OnTriggerStay(Collider other) {
 	    // The player's spring is suppressed every physics step while he is inside.
-	    if (player != null)
-			player.DeactivateSpring();
+	    if (spring != null)
+			spring.DeactivateSpring();
 		if (other.rigidbody != null) {
 			if (other.tag == "RagDoll" || other.tag == "Player")
 		    	other.rigidbody.AddForce(axis * 2000.0f*force);

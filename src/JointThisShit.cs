@@ -9,19 +9,19 @@ public class JointThisShit : MonoBehaviour {
 	public GameObject toObject;
 	public int playerCinematic;
 	
-	private PlayerSpring sp;
-	private Player p;
+	private PlayerSpring spring;
+	private Player player;
 	private bool isOn;
 	
 	public void TurnOn() {
 		if(shit.tag == "Player") {
-			sp = shit.GetComponent<PlayerSpring>();
-			sp.enabled = false;
-			p = shit.GetComponent<Player>();
+			spring = shit.GetComponent<PlayerSpring>();
+			spring.enabled = false;
+			player = shit.GetComponent<Player>();
 			if(playerCinematic > 0) {
-				p.setCinematic(playerCinematic);
+				player.setCinematic(playerCinematic);
 			}
-			p.enabled = false;
+			player.enabled = false;
 		}
 		
 		// Parent first, then kinematic, so physics stops driving the body once it follows
@@ -33,14 +33,14 @@ public class JointThisShit : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Assumes TurnOn ran first for a Player, since sp and p are only fetched there.
+	/// Assumes TurnOn ran first for a Player, since spring and player are only fetched there.
 	/// </summary>
 	public void TurnOff() {
 		if(shit.tag == "Player") {
-			sp.enabled = true;
-			p.enabled = true;
+			spring.enabled = true;
+			player.enabled = true;
 			if(playerCinematic > 0) {
-				p.setCinematic(0);
+				player.setCinematic(0);
 			}
 		}
 		

@@ -67,17 +67,17 @@ public class Laser : MonoBehaviour {
 	// Animate the scroll and pulse
 	void Update () {
 		if(active) {
-			// Casts up to 30 units and keeps the nearest non-trigger hit closer than 20; tempL
+			// Casts up to 30 units and keeps the nearest non-trigger hit closer than 20; length
 			// becomes 15 below when nothing qualifies.
 			RaycastHit[] raycastHitArr = Physics.RaycastAll(transform.position, transform.forward, 30f);
 			
 			Vector3 hitPoint = Vector3.zero;
 			Vector3 hitNormal = Vector3.zero;
 			
-			float tempL = 20f;
+			float length = 20f;
 			for(int i = 0; i < raycastHitArr.Length; i++) {
-				if(!raycastHitArr[i].collider.isTrigger && raycastHitArr[i].distance < tempL) {
-					tempL = raycastHitArr[i].distance;
+				if(!raycastHitArr[i].collider.isTrigger && raycastHitArr[i].distance < length) {
+					length = raycastHitArr[i].distance;
 					hitPoint = raycastHitArr[i].point;
 					hitNormal = raycastHitArr[i].normal;
 				}
@@ -86,8 +86,8 @@ public class Laser : MonoBehaviour {
 			// A zero hit point means no hit was found, so the beam, its texture and its collider
 			// are 15 units long.
 			if(hitPoint.magnitude == 0) {
-				tempL = 15f;
-				hitPoint = transform.position + transform.forward * tempL;
+				length = 15f;
+				hitPoint = transform.position + transform.forward * length;
 			}
 			
 			line.SetPosition(0, transform.position);
@@ -102,15 +102,15 @@ public class Laser : MonoBehaviour {
 			Vector2 scaleVec = renderer.material.mainTextureScale;
 			// Scales the texture with beam length so the pattern density stays fixed, e.g. a
 			// length of 20 gives an x scale of 2.
-			scaleVec.x = 0.1f * tempL;
+			scaleVec.x = 0.1f * length;
 			renderer.material.mainTextureScale = scaleVec;
-			renderer.material.SetTextureScale("_NoiseTex", new Vector2(0.1f * tempL * noiseSize, noiseSize)); 
+			renderer.material.SetTextureScale("_NoiseTex", new Vector2(0.1f * length * noiseSize, noiseSize)); 
 			
 			// Width pulses between minWidth*maxWidth and maxWidth, e.g. 0.2*0.5 = 0.1 up to 0.5.
-			float off = Mathf.PingPong(Time.time * pulseSpeed, 1);
-			off = Mathf.Max(minWidth, off) * maxWidth;
+			float width = Mathf.PingPong(Time.time * pulseSpeed, 1);
+			width = Mathf.Max(minWidth, width) * maxWidth;
 			
-			line.SetWidth(off, off);
+			line.SetWidth(width, width);
 			
 			if(boxCol != null) {
 				Vector3 newSize = boxCol.size;
@@ -118,8 +118,8 @@ public class Laser : MonoBehaviour {
 				
 				// Stretches the collider along local z from the emitter to the hit, centred at
 				// half the length.
-				newSize.z = tempL;
-				newCenter.z = tempL / 2f;
+				newSize.z = length;
+				newCenter.z = length / 2f;
 				
 				boxCol.size = newSize;
 				boxCol.center = newCenter;

@@ -162,10 +162,10 @@ public class MovedPlatform : MonoBehaviour
     {
         if (Time.time <= startTime + duration)
         {
-            float tTime = Time.time - startTime;
+            float elapsed = Time.time - startTime;
             // Odd-numbered targets use easing, even ones easing2, so forward and back can feel
             // different.
-            float delta = Ani.easingByString(index % 2 > 0 ? easingName : easingName2, tTime, 0, 1, duration);
+            float delta = Ani.easingByString(index % 2 > 0 ? easingName : easingName2, elapsed, 0, 1, duration);
             platform.position = Vector3.Lerp(defPos, points[index].position, delta);
         }
         else if (started)
