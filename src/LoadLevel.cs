@@ -25,15 +25,15 @@ public class LoadLevel : MonoBehaviour {
 		// Plays the intro video on scene 0 when no level has been completed, and on other scenes
 		// until that video has been watched.
 		if(videoIndex > 0) {
-			bool tmp = false;
+			bool playVideo = false;
 			if(Application.loadedLevel == 0 && DB.getLevelCompletedCount() == 0) {
-				tmp = true;
+				playVideo = true;
 			}
 			else if(Application.loadedLevel != 0 && !DB.isVideoWatched(videoIndex)) {
-				tmp = true;
+				playVideo = true;
 			}
 			
-			if(tmp) {
+			if(playVideo) {
 				Application.LoadLevel(videoIndex);
 				return;
 			}

@@ -40,10 +40,10 @@ public class LocalPUSH : MonoBehaviour {
 	public static void registerPush (string text, DateTime fireDate) {
 		// The delay is measured from local time now, so a fire date in the past gives a zero or
 		// negative delay.
-		System.TimeSpan ts = fireDate - DateTime.Now;
+		System.TimeSpan delay = fireDate - DateTime.Now;
 		
 		// The delay is rounded up to whole seconds, so 2.1 seconds becomes 3.
-		SA_Singleton<AndroidNotificationManager>.instance.ScheduleLocalNotification(GlobalVariables.gameName, text, (int)Mathf.Ceil((float)ts.TotalSeconds));
+		SA_Singleton<AndroidNotificationManager>.instance.ScheduleLocalNotification(GlobalVariables.gameName, text, (int)Mathf.Ceil((float)delay.TotalSeconds));
 	}
 	
 	public int getLastPushID() {
@@ -76,22 +76,22 @@ public class Push {
 		if (serializedString.Length==0)
 			return;
 		
-		string[] pushes = serializedString.Split('|');
+		string[] fields = serializedString.Split('|');
 		
-		if (pushes.Length>0)
-			int.TryParse(pushes[0], out id);
+		if (fields.Length>0)
+			int.TryParse(fields[0], out id);
 		
-		if (pushes.Length>1)
-			text = pushes[1];
+		if (fields.Length>1)
+			text = fields[1];
 		
-		if (pushes.Length>2)
-			subinfo = pushes[2];
+		if (fields.Length>2)
+			subinfo = fields[2];
 		
-		if (pushes.Length>3)
-			int.TryParse(pushes[3], out time);
+		if (fields.Length>3)
+			int.TryParse(fields[3], out time);
 		
-		if (pushes.Length>4)
-			int.TryParse(pushes[4], out status);
+		if (fields.Length>4)
+			int.TryParse(fields[4], out status);
 	}
 
 	/// <summary>

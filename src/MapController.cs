@@ -41,8 +41,8 @@ public class MapController : MonoBehaviour {
 	}
 
 	void setFriendsOnMap(){
-		List<SocialUser> fri = UberMind.instance.social.socialUsers;
-		List<int> lev = new List<int>();
+		List<SocialUser> friends = UberMind.instance.social.socialUsers;
+		List<int> takenLevels = new List<int>();
 
 		//Level borders
 		int borderDesert = GlobalVariables.desertLevelCount-1;
@@ -61,32 +61,32 @@ public class MapController : MonoBehaviour {
 
 		// The player's own level is seeded first so that no friend pin is put on top of the
 		// player's pin.
-		lev.Add(DB.obj.getPlayerInfo().levelCompleted);
+		takenLevels.Add(DB.obj.getPlayerInfo().levelCompleted);
 
-		for(int i=0; i < fri.Count; i++){
+		for(int i=0; i < friends.Count; i++){
 			// Only the first friend found at each level gets a pin; later friends at the same
 			// level are skipped.
-			if(!lev.Contains(fri[i].progress)){
-				int curLevel = fri[i].progress;
+			if(!takenLevels.Contains(friends[i].progress)){
+				int curLevel = friends[i].progress;
 
 				// Progress past the last level is clamped so that finished players still land in
 				// the factory area.
 				if(curLevel > borderFactory)	curLevel = borderFactory;
 
-				lev.Add(curLevel);
+				takenLevels.Add(curLevel);
 				
 				// Negative progress matches no area and gets no pin.
 				if(curLevel >= 0 && curLevel <= borderDesert && desCount < maxFrCount){
 					desCount ++;
-					setFriend(fri[i], desertColor);
+					setFriend(friends[i], desertColor);
 				}
 				if(curLevel > borderDesert && curLevel <= borderPiramid && pyrCount < maxFrCount){
 					pyrCount ++;
-					setFriend(fri[i], pyramidColor);
+					setFriend(friends[i], pyramidColor);
 				}
 				if(curLevel > borderPiramid && curLevel <= borderFactory && facCount < maxFrCount){
 					facCount ++;
-					setFriend(fri[i], factoryColor);
+					setFriend(friends[i], factoryColor);
 				}
 			}
 		}
@@ -103,10 +103,10 @@ public class MapController : MonoBehaviour {
 		}
 
 		GameObject newPin = Instantiate(friendPin.gameObject) as GameObject;
-		MapMark mp = newPin.GetComponent<MapMark>();
-		mp.setPosition(levelPoints[curLevel].transform);
-		mp.setSocUser(_socUser);
-		mp.setColor(_col);
+		MapMark pin = newPin.GetComponent<MapMark>();
+		pin.setPosition(levelPoints[curLevel].transform);
+		pin.setSocUser(_socUser);
+		pin.setColor(_col);
 	}
 
 	IEnumerator waitForFriends(){
