@@ -378,32 +378,32 @@ public class RagDoll : MonoBehaviour
         }
     }
 
-    private void turnKinematicDoll(bool flag)
+    private void turnKinematicDoll(bool kinematic)
     {
-        frB(pelvis, flag);
-        frB(ribcage, flag);
-        frB(head, flag);
-        frB(lThigh, flag);
-        frB(lCalf, flag);
-        frB(lFoot, flag);
-        frB(rThigh, flag);
-        frB(rCalf, flag);
-        frB(rFoot, flag);
-        frB(lUpperarm, flag);
-        frB(lForearm, flag);
-        frB(lPalm, flag);
-        frB(rUpperarm, flag);
-        frB(rForearm, flag);
-        frB(rPalm, flag);
+        setBoneKinematic(pelvis, kinematic);
+        setBoneKinematic(ribcage, kinematic);
+        setBoneKinematic(head, kinematic);
+        setBoneKinematic(lThigh, kinematic);
+        setBoneKinematic(lCalf, kinematic);
+        setBoneKinematic(lFoot, kinematic);
+        setBoneKinematic(rThigh, kinematic);
+        setBoneKinematic(rCalf, kinematic);
+        setBoneKinematic(rFoot, kinematic);
+        setBoneKinematic(lUpperarm, kinematic);
+        setBoneKinematic(lForearm, kinematic);
+        setBoneKinematic(lPalm, kinematic);
+        setBoneKinematic(rUpperarm, kinematic);
+        setBoneKinematic(rForearm, kinematic);
+        setBoneKinematic(rPalm, kinematic);
     }
 
-    private void frB(Transform bone, bool flag)
+    private void setBoneKinematic(Transform bone, bool kinematic)
     {
         // Bones without a Rigidbody are skipped, so freezing does nothing before turnOn has added
         // bodies.
         if (bone != null && bone.rigidbody != null)
         {
-            bone.rigidbody.isKinematic = flag;
+            bone.rigidbody.isKinematic = kinematic;
         }
     }
 
@@ -423,55 +423,55 @@ public class RagDoll : MonoBehaviour
 
     IEnumerator turnOnProcess(Vector3 velocity)
     {
-        // Every bone gets a Rigidbody before any joint is made, because mbr links each joint to
-        // its parent's body.
-        addR(pelvis);
-        addR(ribcage);
-        addR(head);
-        addR(lThigh);
-        addR(lCalf);
-        addR(lFoot);
-        addR(rThigh);
-        addR(rCalf);
-        addR(rFoot);
-        addR(lUpperarm);
-        addR(lForearm);
-        addR(lPalm);
-        addR(rUpperarm);
-        addR(rForearm);
-        addR(rPalm);
+        // Every bone gets a Rigidbody before any joint is made, because setupBone links each joint
+        // to its parent's body.
+        addRigidbody(pelvis);
+        addRigidbody(ribcage);
+        addRigidbody(head);
+        addRigidbody(lThigh);
+        addRigidbody(lCalf);
+        addRigidbody(lFoot);
+        addRigidbody(rThigh);
+        addRigidbody(rCalf);
+        addRigidbody(rFoot);
+        addRigidbody(lUpperarm);
+        addRigidbody(lForearm);
+        addRigidbody(lPalm);
+        addRigidbody(rUpperarm);
+        addRigidbody(rForearm);
+        addRigidbody(rPalm);
 
         isOn = true;
         yield return new WaitForEndOfFrame();
 
 
-        mbr(pelvis, (float)totalMass * 0.1f, velocity);
+        setupBone(pelvis, totalMass * 0.1f, velocity);
         // The ribcage is anchored halfway between ribcage and pelvis. The head is anchored at its
         // parent's position, and every other part at its own position.
-        mbr(ribcage, (float)totalMass * 0.2f, velocity, pelvis, (ribcage.position + pelvis.position) / 2f);
-        mbr(head, (float)totalMass * 0.1f, velocity, ribcage, head.parent.position);
-        mbr(lThigh, (float)totalMass * 0.07f, velocity, pelvis, lThigh.position);
-        mbr(lCalf, (float)totalMass * 0.05f, velocity, lThigh, lCalf.position);
-        mbr(lFoot, (float)totalMass * 0.03f, velocity, lCalf, lFoot.position);
-        mbr(rThigh, (float)totalMass * 0.07f, velocity, pelvis, rThigh.position);
-        mbr(rCalf, (float)totalMass * 0.05f, velocity, rThigh, rCalf.position);
+        setupBone(ribcage, totalMass * 0.2f, velocity, pelvis, (ribcage.position + pelvis.position) / 2f);
+        setupBone(head, totalMass * 0.1f, velocity, ribcage, head.parent.position);
+        setupBone(lThigh, totalMass * 0.07f, velocity, pelvis, lThigh.position);
+        setupBone(lCalf, totalMass * 0.05f, velocity, lThigh, lCalf.position);
+        setupBone(lFoot, totalMass * 0.03f, velocity, lCalf, lFoot.position);
+        setupBone(rThigh, totalMass * 0.07f, velocity, pelvis, rThigh.position);
+        setupBone(rCalf, totalMass * 0.05f, velocity, rThigh, rCalf.position);
         // rFoot is the only optional part here. Every other bone must be assigned or this step
         // throws.
         if (rFoot != null)
         {
-            mbr(rFoot, (float)totalMass * 0.03f, velocity, rCalf, rFoot.position);
+            setupBone(rFoot, totalMass * 0.03f, velocity, rCalf, rFoot.position);
         }
 
-        mbr(lUpperarm, (float)totalMass * 0.07f, velocity, ribcage, lUpperarm.position);
-        mbr(lForearm, (float)totalMass * 0.05f, velocity, lUpperarm, lForearm.position);
-        mbr(lPalm, (float)totalMass * 0.03f, velocity, lForearm, lPalm.position);
+        setupBone(lUpperarm, totalMass * 0.07f, velocity, ribcage, lUpperarm.position);
+        setupBone(lForearm, totalMass * 0.05f, velocity, lUpperarm, lForearm.position);
+        setupBone(lPalm, totalMass * 0.03f, velocity, lForearm, lPalm.position);
 
-        mbr(rUpperarm, (float)totalMass * 0.07f, velocity, ribcage, rUpperarm.position);
-        mbr(rForearm, (float)totalMass * 0.05f, velocity, rUpperarm, rForearm.position);
-        mbr(rPalm, (float)totalMass * 0.03f, velocity, rForearm, rPalm.position);
+        setupBone(rUpperarm, totalMass * 0.07f, velocity, ribcage, rUpperarm.position);
+        setupBone(rForearm, totalMass * 0.05f, velocity, rUpperarm, rForearm.position);
+        setupBone(rPalm, totalMass * 0.03f, velocity, rForearm, rPalm.position);
 
-        // Runs after the mbr calls, which still see the original "Player" tag for the water drag
-        // check.
+        // Runs after the setupBone calls, which still see the original "Player" tag for the water
+        // drag check.
         disableOther();
     }
 
@@ -536,8 +536,8 @@ public class RagDoll : MonoBehaviour
         // Read before the first yield, so a second connection in the same frame keeps its own.
         Transform connectedObj = this.connectedObj, connectedPart = this.connectedPart;
         float connectDuration = this.connectDuration;
-        addR(connectedObj);
-        addR(connectedPart);
+        addRigidbody(connectedObj);
+        addRigidbody(connectedPart);
         yield return new WaitForEndOfFrame();
         // An existing joint on the object is reused; otherwise a FixedJoint is added. Its anchor
         // sits at the connected part, in the object's local space.
@@ -558,7 +558,7 @@ public class RagDoll : MonoBehaviour
         }
     }
 
-    private void addR(Transform bone)
+    private void addRigidbody(Transform bone)
     {
         if (bone == null)
         {
@@ -571,7 +571,7 @@ public class RagDoll : MonoBehaviour
         }
     }
 
-    private void mbr(Transform bone, float mass, Vector3 velocity, Transform parent = null, Vector3 anchor = new Vector3())
+    private void setupBone(Transform bone, float mass, Vector3 velocity, Transform parent = null, Vector3 anchor = new Vector3())
     {
         if (bone.collider != null)
         {
