@@ -18,7 +18,7 @@ public class Player : MonoBehaviour {
 	private PlayerSpring spring;
 	
 	private Vector3 reverceDirection;
-	private float tmpTime;
+	private float jumpStartTime;
 	private Transform rope;
 	private RopeController ropeHook;
 	private float lastFootstepTime;
@@ -89,7 +89,7 @@ public class Player : MonoBehaviour {
 		
 		weaponPlace = weapon.localPosition;
 		weaponRot = weapon.localRotation;
-		tmpTime = Time.time;
+		jumpStartTime = Time.time;
 		
 		reverceDirection = new Vector3(0, 180, 0);
 	}
@@ -138,9 +138,9 @@ public class Player : MonoBehaviour {
 			else {
 				JumpReverce();
 			}
-			// tmpTime stamps the jump start; Update waits 0.05 s and resetStates waits 0.15 s
+			// jumpStartTime stamps the jump start; Update waits 0.05 s and resetStates waits 0.15 s
 			// after it before accepting another jump or clearing inJump.
-			tmpTime = Time.time;
+			jumpStartTime = Time.time;
 		}
 	}
 	
@@ -194,14 +194,14 @@ public class Player : MonoBehaviour {
 	
 		unSmackOnWall();
 
-		float rzb = 0.9f;
-		float reg = 1.1f;
+		float forceH = 0.9f;
+		float forceV = 1.1f;
 		
 		if (reverce) {
-			JumpLeft(rzb, reg);
+			JumpLeft(forceH, forceV);
 		}
 		else {
-			JumpRight(rzb, reg);
+			JumpRight(forceH, forceV);
 		}
 	}
 	
@@ -328,10 +328,10 @@ public class Player : MonoBehaviour {
 		}
 		else {
 			capCol.direction = 1;
-			Vector3 tmpRot = transform.eulerAngles;
-			tmpRot.x = 0;
-			tmpRot.z = 0;
-			Quaternion look = Quaternion.Euler(tmpRot);
+			Vector3 uprightEuler = transform.eulerAngles;
+			uprightEuler.x = 0;
+			uprightEuler.z = 0;
+			Quaternion look = Quaternion.Euler(uprightEuler);
 			transform.rotation = Quaternion.Slerp(transform.rotation, look, Time.deltaTime * 3f);
 		
 			rigidbody.useGravity = true;
@@ -551,9 +551,9 @@ public class Player : MonoBehaviour {
 				yield break;
 			}
 			float delta = (Time.time - startTime) / duration;
-			Vector3 tmp = Vector3.Lerp(catchPoint.position, pos, delta);
+			Vector3 catchPos = Vector3.Lerp(catchPoint.position, pos, delta);
 			if (transform.rigidbody != null) {
-				transform.rigidbody.MovePosition(tmp - deltaPos);
+				transform.rigidbody.MovePosition(catchPos - deltaPos);
 			}
 			yield return new WaitForFixedUpdate();
 		}
@@ -691,7 +691,7 @@ public class Player : MonoBehaviour {
 			if ((aura.canI(PlayerActivity.Jump) && 
 				inJump == false &&
 				inCatch == false && 
-				(Time.time - tmpTime) > 0.05f) || (inCatch == true && inJump == false) || (onRope == true && inJump == false)) {
+				(Time.time - jumpStartTime) > 0.05f) || (inCatch == true && inJump == false) || (onRope == true && inJump == false)) {
 				Jump();
 			}
 			else if (ropeHook.canCreate() && !sm.inSecTrans && !sm.isInSec("ThrowHook")) {
@@ -977,14 +977,14 @@ public class Player : MonoBehaviour {
 		// Only children with a rigidbody count as links; the result is null when none exist, and
 		// the hinge setup then throws.
 		for (int i = 0; i < rope.childCount; i ++) {
-			Transform tmpCh = rope.GetChild(i);
-			if (tmpCh.rigidbody == null) {
+			Transform link = rope.GetChild(i);
+			if (link.rigidbody == null) {
 				continue;
 			}
-			float tmpDist = Vector3.Distance(tmpCh.position, toPoint.position);
-			if (tmpDist < dist) {
-				dist = tmpDist;
-				ch = tmpCh;
+			float linkDist = Vector3.Distance(link.position, toPoint.position);
+			if (linkDist < dist) {
+				dist = linkDist;
+				ch = link;
 			}
 		}
 		return ch;
@@ -1206,7 +1206,7 @@ public class Player : MonoBehaviour {
 		
 		// inJump is cleared only after the take-off states and base transitions end and at least
 		// 0.15 s has passed since the jump.
-		if (!sm.isInJump("Start") && !sm.isInJump("StartNoMove") && !sm.isInWallJump("Start") && !sm.isInWallJump("Start_r") && !sm.inBaseTrans && inJump == true && (Time.time - tmpTime) > 0.15f) {
+		if (!sm.isInJump("Start") && !sm.isInJump("StartNoMove") && !sm.isInWallJump("Start") && !sm.isInWallJump("Start_r") && !sm.inBaseTrans && inJump == true && (Time.time - jumpStartTime) > 0.15f) {
 			inJump = false;
 			sm.setVar("Jump", false);
 		}

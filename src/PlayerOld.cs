@@ -763,7 +763,7 @@ public class PlayerOld : MonoBehaviour {
 		}
 	}
 
-	IEnumerator enableRope(bool x = false) {
+	IEnumerator enableRope(bool fast = false) {
 		transform.eulerAngles = Vector3.zero;
 		if (reverce) {
 			anim.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
@@ -777,7 +777,7 @@ public class PlayerOld : MonoBehaviour {
             RigidbodyConstraints.FreezePositionZ;
 		// A fast drop skips the 0.2 s wait; otherwise onRope stays true a little longer, which
 		// keeps limitVelosity from overwriting the jump velocity.
-		if (!x) {
+		if (!fast) {
 			yield return new WaitForSeconds(0.2f);
 		}
 		onRope = false;
@@ -861,18 +861,18 @@ public class PlayerOld : MonoBehaviour {
 	/// <summary>
 	/// Clamps to plus or minus maxRunSpeed / 1.5; with 10 that is about 6.67.
 	/// </summary>
-	float moduleMax(float dig) {
+	float moduleMax(float value) {
 		float max = maxRunSpeed / 1.5f;
-		if (dig > 0) {
-			if (dig > max) {
-				dig = max;
+		if (value > 0) {
+			if (value > max) {
+				value = max;
 			}
-		} else if (dig < 0) {
-			if (dig < -max) {
-				dig = -max;
+		} else if (value < 0) {
+			if (value < -max) {
+				value = -max;
 			}
 		}
-		return dig;
+		return value;
 	}
 
 	/// <summary>
