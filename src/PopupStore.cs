@@ -211,12 +211,12 @@ public class PopupStore : Popup {
 				// A zero price, for example one that couldn't be parsed, hides the profit badge.
 				if (currentPrice != 0 && lowerGradePrice != 0)
 				{
-					int profitClue = Mathf.FloorToInt(100 - currentPrice * 100 / (lowerGradePrice * valueFactor));
+					int profitPercent = Mathf.FloorToInt(100 - currentPrice * 100 / (lowerGradePrice * valueFactor));
 
 
 					profit.gameObject.SetActive(true);
 					profit.setEnd("%");
-					profit.setCount(profitClue);
+					profit.setCount(profitPercent);
 
 				}
 			}

@@ -80,7 +80,7 @@ public class Prize : CollectedItem {
 			correct[0] = new StringIntData(_prize.bonusType.ToString(),1);
 			return correct;
 		}else{
-			int egg = _prize.prizeGrade;
+			int grade = _prize.prizeGrade;
 			// One to three rewards, since the upper bound of the int Random.Range is exclusive.
 			StringIntData[] result = new StringIntData[Random.Range(1,4)];
 			Product[] fruitsArr = Store.getInnerConsumableProducts();
@@ -105,7 +105,7 @@ public class Prize : CollectedItem {
 			chance = Random.Range(0f, 1f);
 
 			for(int i = 0; i < result.Length; i++){
-				if(egg == 1){
+				if(grade == 1){
 					// The more slots, the smaller the count: with three slots Range(1,2) always
 					// gives 1, with one slot it gives 1 to 3.
 					int coun = Random.Range(1, 5 - result.Length);
@@ -124,7 +124,7 @@ public class Prize : CollectedItem {
 						result[i] = new StringIntData(fruits[index].ID,coun);
 						fruits.RemoveAt(index);
 					}
-				}else if(egg == 2){
+				}else if(grade == 2){
 					if(i == 0){
 						if(chance <= 0.1f && locations.Count > 0){
 							index = Random.Range(0, locations.Count);
@@ -140,7 +140,7 @@ public class Prize : CollectedItem {
 						result[i] = new StringIntData(fruits[index].ID,Random.Range(3, 6));
 						fruits.RemoveAt(index);
 					}
-				}else if(egg == 3){
+				}else if(grade == 3){
 					if(i == 0){
 						// Grade 3 always gives a location while one is left, otherwise 10 to 30
 						// crystals.

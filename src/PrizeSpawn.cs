@@ -55,8 +55,7 @@ public class PrizeSpawn : MonoBehaviour {
 	public Prize getPrize(){
 		// Reads the loaded prefab, not the spawned copy, and prize is null when nothing was
 		// loaded.
-		Prize _cur = prize.transform.GetChild(0).GetComponent<Prize>();
-		return _cur;
+		return prize.transform.GetChild(0).GetComponent<Prize>();
 	}
 
 	public void prizeCallback(){

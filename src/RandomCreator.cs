@@ -13,15 +13,15 @@ public class RandomCreator : MonoBehaviour{
 	}
 
 	private void TurnOn(){
-		int num = -1;
+		int index = -1;
 		// With one entry the pick is always index 0; empty leaves -1 so nothing is created.
 		if(objs.Length > 1){
-			num = Random.Range(0,objs.Length);
+			index = Random.Range(0,objs.Length);
 		}else
 		if(objs.Length == 1){
-			num = 0;
+			index = 0;
 		}
-		createAtIdex(num);
+		createAtIdex(index);
 	}
 	
 	private void createAtIdex(int _index){
