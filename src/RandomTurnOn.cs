@@ -14,14 +14,14 @@ public class RandomTurnOn : MonoBehaviour{
 	}
 
 	private void TurnOn(){
-		int num = -1;
+		int index = -1;
 		if(objs.Length > 1){
-			num = Random.Range(0,objs.Length);
+			index = Random.Range(0,objs.Length);
 		}else
 		if(objs.Length == 1){
-			num = 0;
+			index = 0;
 		}
-		sendMessageAtIndex(num);
+		sendMessageAtIndex(index);
 	}
 	
 	private void sendMessageAtIndex(int _index){

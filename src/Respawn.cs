@@ -10,10 +10,10 @@ public class Respawn : MonoBehaviour {
     void OnTriggerEnter(Collider coll){
             // Every "Respawn"-tagged object must carry Respawn, or r is null here. Clearing all
             // others first keeps at most one checkpoint active.
-            GameObject[] g = GameObject.FindGameObjectsWithTag("Respawn");
+            GameObject[] checkpoints = GameObject.FindGameObjectsWithTag("Respawn");
 		
-		    foreach(GameObject t in g){
-                Respawn r = t.GetComponent<Respawn>();
+		    foreach(GameObject checkpoint in checkpoints){
+                Respawn r = checkpoint.GetComponent<Respawn>();
                 if (r.isActive()) {
                     r.deactivate();
                 }

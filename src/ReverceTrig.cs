@@ -18,13 +18,13 @@ public class ReverceTrig : MonoBehaviour {
 
         // The comparison goes by enum name, so renaming a ReverceMode member silently turns that
         // branch into a no-op.
-        string m = mode.ToString();
+        string modeName = mode.ToString();
 
-        if (m == "Toggle") {
+        if (modeName == "Toggle") {
             player.turnToggle();
-        } else if (m == "Forward") {
+        } else if (modeName == "Forward") {
             player.turnForward();
-        } else if (m == "Backward") {
+        } else if (modeName == "Backward") {
             player.turnBack();
         }
     }
@@ -51,13 +51,13 @@ public class ReverceTrig : MonoBehaviour {
     /// </summary>
     public static void setPlayerDirection(ReverceMode _mode, bool instant = false) {
         Player player = Player.obj;
-        string m = _mode.ToString();
+        string modeName = _mode.ToString();
 
-        if (m == "Toggle") {
+        if (modeName == "Toggle") {
             player.turnToggle(instant);
-        } else if (m == "Forward") {
+        } else if (modeName == "Forward") {
             player.turnForward(instant);
-        } else if (m == "Backward") {
+        } else if (modeName == "Backward") {
             player.turnBack(instant);
         }
     }

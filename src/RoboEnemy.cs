@@ -143,16 +143,16 @@ public class RoboEnemy : MonoBehaviour {
                 // weight sits exactly at 0 or 1, so a fade already running is never restarted.
                 RaycastHit[] hits = Physics.RaycastAll(lookAt.solver.head.transform.position, pos, dist);
 
-                bool res = true;
+                bool inSight = true;
 
                 foreach (RaycastHit r in hits) {
                     if (r.collider.tag == "Ground") {
-                        res = false;
+                        inSight = false;
                         break;
                     }
                 }
 
-                if (!res) {
+                if (!inSight) {
                     if (lookAt.solver.IKPositionWeight == 1f) {
                         StartCoroutine(LookAtFromTo(0f, 0.5f));
                     }

@@ -122,9 +122,9 @@ public class RocketLauncher : MonoBehaviour {
             targetPos += target.rigidbody.velocity * Time.fixedDeltaTime * 10f;
         }
 
-		Vector3 laserPos = transform.InverseTransformPoint(targetPos);
-		Vector3 one = laserPos - foot.localPosition;
-		Quaternion look = Quaternion.Slerp(foot.localRotation, Quaternion.LookRotation(one), rotSpeed * Time.deltaTime);
+		Vector3 localTargetPos = transform.InverseTransformPoint(targetPos);
+		Vector3 dir = localTargetPos - foot.localPosition;
+		Quaternion look = Quaternion.Slerp(foot.localRotation, Quaternion.LookRotation(dir), rotSpeed * Time.deltaTime);
 		// The foot keeps only yaw and the body only pitch, which splits the aim between the two
 		// joints.
 		foot.localEulerAngles = new Vector3(0f, look.eulerAngles.y , 0f);
@@ -139,9 +139,9 @@ public class RocketLauncher : MonoBehaviour {
             targetPos += target.rigidbody.velocity * Time.fixedDeltaTime * 3f;
         }
 
-		Vector3 laserPos = transform.InverseTransformPoint(targetPos);
-		Vector3 one = laserPos - transform.InverseTransformPoint(laser.position);
-		Quaternion look = Quaternion.Slerp(body.localRotation, Quaternion.LookRotation(one), rotSpeed * Time.deltaTime);
+		Vector3 localTargetPos = transform.InverseTransformPoint(targetPos);
+		Vector3 dir = localTargetPos - transform.InverseTransformPoint(laser.position);
+		Quaternion look = Quaternion.Slerp(body.localRotation, Quaternion.LookRotation(dir), rotSpeed * Time.deltaTime);
 		body.localEulerAngles = new Vector3(look.eulerAngles.x, 0f, 0f);
 	}
 	

@@ -115,7 +115,7 @@ public class RopeController : MonoBehaviour
 		inTake = true;
 		float startTime = Time.time;
 		yield return new WaitForEndOfFrame();
-		Vector3 tmpScale = hook.transform.localScale;
+		Vector3 startScale = hook.transform.localScale;
 		while (Time.time <= startTime + takeSpeed)
 		{
 			if (player.isDie || rigidHinge == null || hook == null)
@@ -124,7 +124,7 @@ public class RopeController : MonoBehaviour
 			// Lerps from the current position each frame, so the hook eases toward the root rather
 			// than moving at a linear rate.
 			hook.transform.position = Vector3.Lerp(hook.transform.position, root.position, delta);
-			hook.transform.localScale = Vector3.Lerp(tmpScale, hookScale, delta);
+			hook.transform.localScale = Vector3.Lerp(startScale, hookScale, delta);
 			line.SetPosition(0, transform.position);
 			line.SetPosition(1, hook.transform.position);
 			setMaterialTile();

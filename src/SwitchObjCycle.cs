@@ -11,7 +11,7 @@ public class SwitchObjCycle : MonoBehaviour
     private bool activate = false;
     public ObjectsInCycle[] objInCycle;
     public int playTimes = 1;
-    private int pt = 1;
+    private int round = 1;
 
     private void turnOn()
     {
@@ -23,11 +23,11 @@ public class SwitchObjCycle : MonoBehaviour
 
     private IEnumerator waitSeconds()
     {
-        // pt starts at 1 and is never reset, so the cycle can run only once per component
+        // round starts at 1 and is never reset, so the cycle can run only once per component
         // lifetime; a second turnOn does nothing.
-        while (pt <= playTimes)
+        while (round <= playTimes)
         {
-            pt++;
+            round++;
 
             for (int i = 0; i < objInCycle.Length; i++)
             {

@@ -64,7 +64,7 @@ public class Train : MonoBehaviour {
 	
 	void FixedUpdate () 
 	{
-		float dist = Mathf.Abs(rigidbody.velocity.z);
+		float absSpeed = Mathf.Abs(rigidbody.velocity.z);
 		for(var i = 0; i < wheels.Length; i++)
 		{
 			if(go)
@@ -78,7 +78,7 @@ public class Train : MonoBehaviour {
 				wheels[i].motorTorque = 0;
 			}
 
-			if(dist > 0)
+			if(absSpeed > 0)
 			{
 				WheelHit hit;
 

@@ -53,8 +53,8 @@ public class Tripod : MonoBehaviour {
 		// the victim every physics step.
 		if(target!=null)
 		{
-			Quaternion delta=Quaternion.LookRotation(target.position-head.transform.position,Vector3.up);
-			head.rigidbody.MoveRotation(delta);
+			Quaternion look=Quaternion.LookRotation(target.position-head.transform.position,Vector3.up);
+			head.rigidbody.MoveRotation(look);
 		}
 	}
 
@@ -104,12 +104,12 @@ public class Tripod : MonoBehaviour {
 	/// </summary>
 	void  lerpColor(MeshRenderer rend,string property)
 	{
-		Color delta=rend.material.GetColor(property);
-		Color c=Color.red;
-		c.a=delta.a;
-		delta=Color.Lerp(delta,c,Time.deltaTime*4);
+		Color color=rend.material.GetColor(property);
+		Color red=Color.red;
+		red.a=color.a;
+		color=Color.Lerp(color,red,Time.deltaTime*4);
 		
-		rend.material.SetColor(property,delta);
+		rend.material.SetColor(property,color);
 
 	}
 	

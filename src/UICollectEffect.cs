@@ -85,14 +85,14 @@ public class UICollectEffect : MonoBehaviour
         }
         else
         {
-            doIt();
+            creditReward();
         }
     }
 
     /// <summary>
     /// done guards against crediting twice, since both arrival and OnDestroy call this.
     /// </summary>
-    void doIt()
+    void creditReward()
     {
         if (!done)
         {
@@ -137,7 +137,7 @@ public class UICollectEffect : MonoBehaviour
 
     void OnDestroy()
     {
-        doIt();
+        creditReward();
     }
 
     //-----------------------------
@@ -148,10 +148,10 @@ public class UICollectEffect : MonoBehaviour
     {
         // The prefab path is built from the enum name, so renaming a CollectEffectType member
         // needs the matching resource renamed.
-        GameObject lol = Resources.Load<GameObject>("Popup/UICollect" + _type);
-        if (lol != null)
+        GameObject prefab = Resources.Load<GameObject>("Popup/UICollect" + _type);
+        if (prefab != null)
         {
-            GameObject go = Instantiate(lol) as GameObject;
+            GameObject go = Instantiate(prefab) as GameObject;
             go.transform.parent = Menu.getMenu() != null ? Menu.getMenu().transform : Interface.obj.transform;
             UICollectEffect p = go.GetComponent<UICollectEffect>();
             p.setDelegate(_cb);

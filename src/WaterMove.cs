@@ -47,11 +47,11 @@ public class WaterMove : MonoBehaviour{
 				
 				float distance = Vector3.Distance(hits[n].point, vertexPosition);
 				float distToCastPos = Vector3.Distance(hits[n].point, raysStart);
-				float dist2 = Vector3.Distance(vertexPosition,raysStart);
+				float vertexDistToCastPos = Vector3.Distance(vertexPosition,raysStart);
 				
 				// A hit nearer the ray start than the vertex lies in front of it along the normal,
 				// so blue is added. Channels are not clamped, so blue can reach 2.
-				if( dist2 > distToCastPos ){
+				if( vertexDistToCastPos > distToCastPos ){
 					Color blueness = Color.blue;
 					blueness.a = 0.0f;
 					colors[i] = colors[i] + blueness;
@@ -89,10 +89,10 @@ public class WaterMove : MonoBehaviour{
 	
 	void Update () {
 		float offset = Time.time * scrollSpeed;	
-		float offf = Time.time * foamScrollSpeed;
+		float foamOffset = Time.time * foamScrollSpeed;
 
 		renderer.material.SetTextureOffset("_MainTex", new Vector2(0,offset));
-		renderer.material.SetTextureOffset("_Foam", new Vector2(offf*2,offf*2));
+		renderer.material.SetTextureOffset("_Foam", new Vector2(foamOffset*2,foamOffset*2));
 	}
 	
 }
