@@ -14,8 +14,7 @@ public class SlowMo : Bonus
 	
 	protected override void setPicture()
 	{
-		var sp = Resources.Load<Sprite>("Bonuses/SlowMo") as Sprite;
-		ico.sprite = sp;
+		ico.sprite = Resources.Load<Sprite>("Bonuses/SlowMo");
 		show();
 	}
 	
@@ -33,7 +32,7 @@ public class SlowMo : Bonus
 		// then does nothing.
 		if (boostTimerObj == null)
 		{	
-			GameObject gamePrefabsObj = Resources.Load<GameObject>("Bonuses/BonusTimer") as GameObject;
+			GameObject gamePrefabsObj = Resources.Load<GameObject>("Bonuses/BonusTimer");
 			if (gamePrefabsObj != null)
 			{
 				boostTimerObj = Instantiate(gamePrefabsObj) as GameObject;

@@ -431,7 +431,7 @@ public class UberMind : MonoBehaviour {
 			return;
 		}
 
-		var prefub = Resources.Load<GameObject>("Popup/CrystalCounter") as GameObject;
+		var prefub = Resources.Load<GameObject>("Popup/CrystalCounter");
 		if(prefub != null)
 		{
 			var cCounter = Instantiate(prefub) as GameObject;
