@@ -154,11 +154,9 @@ public class RopeController : MonoBehaviour
 		Destroy(hook.GetComponent<ConfigurableJoint>());
 		for (int i = 0; i < pieces.Length; i++)
 		{
-			ConfigurableJoint conJ = pieces[i].GetComponent<ConfigurableJoint>();
-			Destroy(conJ);
+			Destroy(pieces[i].GetComponent<ConfigurableJoint>());
 			Destroy(pieces[i].rigidbody);
-			Rope r = pieces[i].GetComponent<Rope>();
-			Destroy(r);
+			Destroy(pieces[i].GetComponent<Rope>());
 			Destroy(pieces[i].collider);
 		}
 		yield return new WaitForEndOfFrame();

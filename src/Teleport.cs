@@ -31,8 +31,7 @@ public class Teleport : MonoBehaviour
         {
             if (randomOut)
             {
-                int r = UnityEngine.Random.Range(0, _points.Length);
-                point = _points[r];
+                point = _points[UnityEngine.Random.Range(0, _points.Length)];
             }
             else if (outIndex < _points.Length)
             {
@@ -99,11 +98,9 @@ public class Teleport : MonoBehaviour
         {
             float delta = (Time.time - startTime) / duration;
 
-            Vector3 scale = Vector3.Lerp(Vector3.zero, Vector3.one, delta);
-            player.transform.localScale = scale;
+            player.transform.localScale = Vector3.Lerp(Vector3.zero, Vector3.one, delta);
 
-            Vector3 pos = Vector3.Lerp(epicenterOut.position, outPoint.position, delta);
-            player.transform.position = pos;
+            player.transform.position = Vector3.Lerp(epicenterOut.position, outPoint.position, delta);
             yield return new WaitForEndOfFrame();
         }
 

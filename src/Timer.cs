@@ -110,14 +110,12 @@ public class Timer : MonoBehaviour
         // 125.7 s gives minute 2, second 5, shown "02:05".
         int minute = Mathf.FloorToInt(_t / 60);
         int second = Mathf.FloorToInt(_t - minute * 60);
-        string stringTime = string.Format("{0:00}:{1:00}", minute, second);
-        return stringTime;
+        return string.Format("{0:00}:{1:00}", minute, second);
     }
 
     public static string formatTimeWithH(System.TimeSpan t)
     {
         // Total hours are not wrapped at 24: 90000 s shows "25:00:00".
-        string lol = string.Format("{0:D1}:{1:D2}:{2:D2}", (int)t.TotalHours, t.Minutes, t.Seconds);
-        return lol;
+        return string.Format("{0:D1}:{1:D2}:{2:D2}", (int)t.TotalHours, t.Minutes, t.Seconds);
     }
 }

@@ -163,8 +163,7 @@ public class UICollectEffect : MonoBehaviour
     public static void addCrystal(Transform _from, Transform _to, CollectEffectType _type, int _count, float _duration = 0.9f)
     {
         // Returns null when the prefab is missing, and show then throws.
-        UICollectEffect lol = getUICollectEffect(_type);
-        lol.show(_from, _to, _duration, EffetColorType.Crystal, _count);
+        getUICollectEffect(_type).show(_from, _to, _duration, EffetColorType.Crystal, _count);
     }
 
     public static Color getColorByType(EffetColorType colorType)
