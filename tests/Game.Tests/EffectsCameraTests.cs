@@ -1,9 +1,9 @@
-// Tests of jobs that run on the engine alone: the tilt camera (J36) and a pulsing material (J41).
+// Tests of jobs that run on the engine alone: the tilt camera and a pulsing material.
 using UnityEngine;
 using Xunit;
 
 public class EffectsCameraTests {
-	// J36: tilting the device turns the camera toward 10° of yaw per unit of x tilt, easing in.
+	// Tilting the device turns the camera toward 10° of yaw per unit of x tilt, easing in.
 	[Fact]
 	public void TiltTurnsTheCamera() {
 		Host.Reset();
@@ -17,7 +17,7 @@ public class EffectsCameraTests {
 		Assert.Equal(359f, cam.transform.localEulerAngles.x, 1);
 	}
 
-	// J41: ColorPulce ping-pongs its renderer's own material between the two colours, one way a second.
+	// ColorPulce ping-pongs its renderer's own material between the two colours, one way a second.
 	[Fact]
 	public void ColorPulsesOnTheRenderersMaterial() {
 		Host.Reset();

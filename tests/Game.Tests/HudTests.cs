@@ -1,4 +1,4 @@
-// Tests of the HUD and level flow (J24), bonuses (J25), boosts and shields (J26), collectibles (J27) and the level end (J30).
+// Tests of the HUD and level flow, bonuses, boosts and shields, collectibles and the level end.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -165,7 +165,7 @@ public class HudTests {
 		GameObject.Find(name).transform.Find(button).GetComponent<UIButton>().onClick.Invoke();
 	}
 
-	// J24: the level opens with the bonus popup, which the HUD's bonus button opens again; Go starts the timer and the
+	// The level opens with the bonus popup, which the HUD's bonus button opens again; Go starts the timer and the
 	// run; the pause button stops time under PopupPause, its play button brings time back; the timer stopped and started
 	// again counts from zero; the Cancel key pauses too.
 	[Fact]
@@ -217,7 +217,7 @@ public class HudTests {
 		});
 	}
 
-	// J25: the popup shows the stock; picking slow-mo fills two slots from a stock of two; after Go the bonus button
+	// The popup shows the stock; picking slow-mo fills two slots from a stock of two; after Go the bonus button
 	// slows time for a while, uses up one of the stock and frees its slot.
 	[Fact]
 	public void PickedSlowMoSlowsTimeAndIsUsedUp() {
@@ -257,7 +257,7 @@ public class HudTests {
 		noErrors();
 	}
 
-	// J25: a checkpoint can't be put in the first 2 s of the run; then the bonus button puts the ghost where the
+	// A checkpoint can't be put in the first 2 s of the run; then the bonus button puts the ghost where the
 	// player stands, uses up one of the stock and frees its slot.
 	[Fact]
 	public void CheckpointBonusPutsTheGhost() {
@@ -288,7 +288,7 @@ public class HudTests {
 		item.SendMessage("OnTriggerEnter", Player.obj.collider);
 	}
 
-	// J26: the player runs into a speed boost: it flies to him and goes; his speed rises to 1.5 with fire at his feet, a
+	// The player runs into a speed boost: it flies to him and goes; his speed rises to 1.5 with fire at his feet, a
 	// tooltip and a draining timer on the HUD; after 3.7 s he is back to normal speed, then the boost and timer go.
 	[Fact]
 	public void SpeedBoostSpeedsThePlayerUpForAWhile() {
@@ -316,7 +316,7 @@ public class HudTests {
 		noErrors();
 	}
 
-	// J26: a magnet widens every pickup's reach six times; a ground-trap shield picked up then ends the magnet (reach
+	// A magnet widens every pickup's reach six times; a ground-trap shield picked up then ends the magnet (reach
 	// back) and holds off a ground trap the player stands in, which springs once the shield is gone.
 	[Fact]
 	public void MagnetWidensReachAndShieldHoldsTrapsOff() {
@@ -360,7 +360,7 @@ public class HudTests {
 		noErrors();
 	}
 
-	// J26: a slow-mo boost eases time down to 0.3 and back; a death in the middle ends it at once.
+	// A slow-mo boost eases time down to 0.3 and back; a death in the middle ends it at once.
 	[Fact]
 	public void SlowMoBoostSlowsTimeUntilDeath() {
 		Host.Reset();
@@ -379,7 +379,7 @@ public class HudTests {
 		noErrors();
 	}
 
-	// J27: buttons the player runs into fly to him and go, adding their rating to the HUD counter and the player's
+	// Buttons the player runs into fly to him and go, adding their rating to the HUD counter and the player's
 	// total and marking their holders collected; the artefact is noted; a coin follows him and is gone in 4 s.
 	[Fact]
 	public void CollectiblesAreCountedAndKept() {
@@ -420,7 +420,7 @@ public class HudTests {
 		noErrors();
 	}
 
-	// J30: a player whose record of level 1-5 is one star (300) reaches its end with both buttons and the artefact in
+	// A player whose record of level 1-5 is one star (300) reaches its end with both buttons and the artefact in
 	// 5 s: the record becomes 3 stars and 2*50 + 84*10 + 500, the total score swaps one for the other, the HUD goes;
 	// after the victory dance the win popup counts up, shows the stars and the artefact and flies the crystals of the
 	// two new stars and the artefact (2 + 5) to the counter; Next opens level 6.
@@ -474,7 +474,7 @@ public class HudTests {
 		noErrors();
 	}
 
-	// J24: before Go the back key closes the bonus popup; an OS pause opens the pause popup at once, its map button
+	// Before Go the back key closes the bonus popup; an OS pause opens the pause popup at once, its map button
 	// locked until two levels are passed; its Reload reloads the level, which gives back the picked bonuses unasked.
 	[Fact]
 	public void BackKeyOsPauseAndReloadKeepingBonuses() {
@@ -499,7 +499,7 @@ public class HudTests {
 		noErrors();
 	}
 
-	// J25: in the slow-mo lesson (level 2) the popup can't be closed and only slow-mo can be picked; picking it
+	// In the slow-mo lesson (level 2) the popup can't be closed and only slow-mo can be picked; picking it
 	// unlocks the close button, and a second tap can't drop it.
 	[Fact]
 	public void SlowMoLessonLocksThePopupUntilPicked() {
@@ -522,7 +522,7 @@ public class HudTests {
 		noErrors();
 	}
 
-	// J30: the last desert level finished with fewer stars than its record keeps the record, and its stars, earned
+	// The last desert level finished with fewer stars than its record keeps the record, and its stars, earned
 	// before, give no crystals; with every desert level done in 3 stars the desert counts as passed, perfectly; the
 	// popup comes without the dance (popupNow); a tap during the count-up shows the end at once, with no crystals for an
 	// artefact of "0" (none), the next goes to the menu.

@@ -1,4 +1,4 @@
-// Tests of levels from asset bundles (J4), level navigation (J5) and the cut-scenes and intro video (J43).
+// Tests of levels from asset bundles, level navigation and the cut-scenes and intro video.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -87,7 +87,7 @@ public class LevelFlowTests {
 		return watch.seen;
 	}
 
-	// J4: a level scene downloads its bundle under the loading popup, caches it and instantiates the level from it.
+	// A level scene downloads its bundle under the loading popup, caches it and instantiates the level from it.
 	[Fact]
 	public void LevelComesFromItsBundle() {
 		run(server => {
@@ -133,7 +133,7 @@ public class LevelFlowTests {
 		});
 	}
 
-	// J5: the reload button keeps the checkpoint; the erase button asks first, and on yes drops it and reloads.
+	// The reload button keeps the checkpoint; the erase button asks first, and on yes drops it and reloads.
 	[Fact]
 	public void ErasingTheCheckpointReloadsTheLevelFromItsStart() {
 		run(server => {
@@ -214,7 +214,7 @@ public class LevelFlowTests {
 		});
 	}
 
-	// J43: a first start goes to the intro cut-scene; its director switches cameras and plays the player's
+	// A first start goes to the intro cut-scene; its director switches cameras and plays the player's
 	// cinematic and the scene's animations; two taps skip it to level 1, which then plays.
 	[Fact]
 	public void FirstStartPlaysTheIntroCutSceneUntilSkipped() {

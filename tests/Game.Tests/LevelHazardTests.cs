@@ -1,5 +1,5 @@
-// Tests of checkpoints (J28), death (J29) with its ad (J15), analytics (J16) and Life (J25), level triggers and switches (J31),
-// traps (J32) and enemies (J33) in a level scene.
+// Tests of checkpoints, death with its ad, analytics and Life, level triggers and switches,
+// traps and enemies in a level scene.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -103,7 +103,7 @@ public static class HazardLevel {
 }
 
 public class LevelHazardTests {
-	// J28: after a death the checkpoint brings back the place, buttons, time, artefact, collected items (and those not
+	// After a death the checkpoint brings back the place, buttons, time, artefact, collected items (and those not
 	// collected) and pressed button.
 	[Fact]
 	public void CheckpointBringsTheLevelBackAfterDeath() {
@@ -156,7 +156,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J28: refused while an enemy holds the player (the bonus stays); a ButtonCallback replays its button after the reload.
+	// A checkpoint is refused while an enemy holds the player (the bonus stays); a ButtonCallback replays its button after the reload.
 	[Fact]
 	public void CheckpointRules() {
 		Button gate = null;
@@ -192,7 +192,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J29, J16: a fire trap burns the player, the counters rise, the death reaches analytics with the level and time, and 3 s later the level reloads.
+	// A fire trap burns the player, the counters rise, the death reaches analytics with the level and time, and 3 s later the level reloads.
 	[Fact]
 	public void FireTrapBurnsThePlayerAndTheLevelReloads() {
 		GameObject t = null;
@@ -215,7 +215,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J29: each death scenario counts the player's death under its kind, once.
+	// Each death scenario counts the player's death under its kind, once.
 	[Fact]
 	public void EachDeathScenarioCountsItsKind() {
 		foreach(string kind in "ElectricDie:electricDieCount PoisonDie:poisonDieCount PierceMeat:pierceDieCount ExplosionDie:bombDieCount ScarabeyBath:eatedDieCount FallDie:fallDieCount".Split(' ')) {
@@ -236,7 +236,7 @@ public class LevelHazardTests {
 		}
 	}
 
-	// J29, J25: a Life takes the blow: the player comes back 2 units up, immortal for 2 s, without a reload.
+	// A Life takes the blow: the player comes back 2 units up, immortal for 2 s, without a reload.
 	[Fact]
 	public void LifeTakesTheBlowAndBringsThePlayerBack() {
 		GameObject t = null;
@@ -264,7 +264,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J15, J29: past the deaths allowed without an ad, an ignored offer reloads the level; an ad tapped late holds the reload until it
+	// Past the deaths allowed without an ad, an ignored offer reloads the level; an ad tapped late holds the reload until it
 	// ends and, watched, brings the player back, once a level.
 	[Fact]
 	public void AnAdBringsThePlayerBackOnceALevel() {
@@ -295,7 +295,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J29: eternal life spares the player, an enemy's weapon spares enemies; a pit arms the fall, a hard landing then kills.
+	// Eternal life spares the player, an enemy's weapon spares enemies; a pit arms the fall, a hard landing then kills.
 	[Fact]
 	public void DeathRules() {
 		GameObject t = null, spear = null, pit = null;
@@ -337,7 +337,7 @@ public class LevelHazardTests {
 		Assert.Equal(1, DB.obj.getPlayerInfo().dieCount);
 		Assert.Empty(Host.exceptions);
 	}
-	// J33: the activator wakes the enemy (no checkpoint meanwhile); he chases, attacks near, and dies by a trap as a rag doll.
+	// The activator wakes the enemy (no checkpoint meanwhile); he chases, attacks near, and dies by a trap as a rag doll.
 	[Fact]
 	public void EnemyWakesChasesAttacksAndDies() {
 		Enemy e = null, sleeper = null, bare = null;
@@ -377,7 +377,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J33: AZ runs to the waypoint the player passed, then at the player, spears him near; dead, he sends his last message.
+	// AZ runs to the waypoint the player passed, then at the player, spears him near; dead, he sends his last message.
 	[Fact]
 	public void AZChasesStrikesAndDies() {
 		AZ az = null;
@@ -431,7 +431,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J33: a trigger wakes the robot: he leaves his stand, runs at the far player, strikes near, stands when the player is dead.
+	// A trigger wakes the robot: he leaves his stand, runs at the far player, strikes near, stands when the player is dead.
 	[Fact]
 	public void RobotWakesRunsAndStrikes() {
 		RoboEnemy robo = null;
@@ -469,7 +469,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J33: the tripod patrols; the player in its sight makes it fire the death ray, on for 0.5 s, which kills; so does a
+	// The tripod patrols; the player in its sight makes it fire the death ray, on for 0.5 s, which kills; so does a
 	// silent one that searches at random its only point. The sight waits for the player to be active.
 	[Fact]
 	public void TripodSeesThePlayerAndFiresItsRay() {
@@ -522,7 +522,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J33: Rockzilla wakes with his walk, runs faster the farther the player is, bites within 5 units, stops when he is dead.
+	// Rockzilla wakes with his walk, runs faster the farther the player is, bites within 5 units, stops when he is dead.
 	[Fact]
 	public void RockzillaWakesRunsAndBites() {
 		Rockzilla rz = null;
@@ -560,7 +560,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J33: a gun shoots its canon's bullets, a thrown weapon flies at its target, a ledge makes the enemy jump, slow motion eases.
+	// A gun shoots its canon's bullets, a thrown weapon flies at its target, a ledge makes the enemy jump, slow motion eases.
 	[Fact]
 	public void WeaponsJumpsAndSlowMotion() {
 		start();
@@ -599,7 +599,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J31: a trigger wakes its bodies, recursively its children's children too, each pushed once.
+	// A trigger wakes its bodies, recursively its children's children too, each pushed once.
 	[Fact]
 	public void ActivateRigidbodyPushesEachBodyOnce() {
 		start();
@@ -617,7 +617,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J31: a floor button stops the player, shows the camera its point and works its switch; raised again it turns it off.
+	// A floor button stops the player, shows the camera its point and works its switch; raised again it turns it off.
 	[Fact]
 	public void FloorButtonWorksItsSwitch() {
 		Button b = null;
@@ -656,7 +656,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J31: trigger scripts fire for their tag only; a ground trap waits while the player's shield holds; a long message list sends each message.
+	// Trigger scripts fire for their tag only; a ground trap waits while the player's shield holds; a long message list sends each message.
 	[Fact]
 	public void TriggersFireForTheirTag() {
 		start();
@@ -732,7 +732,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J31, J32: a TimeSpan cycles a laser twice, a laser with nothing ahead is as long as its beam; random scripts pick from their lists; a cycle and a switch show their objects.
+	// A TimeSpan cycles a laser twice, a laser with nothing ahead is as long as its beam; random scripts pick from their lists; a cycle and a switch show their objects.
 	[Fact]
 	public void CyclesRandomsAndSwitches() {
 		start();
@@ -788,7 +788,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J32: the launcher sees the player, fires its missile 0.7 s later, once; the missile blows up where it hits.
+	// The launcher sees the player, fires its missile 0.7 s later, once; the missile blows up where it hits.
 	[Fact]
 	public void RocketLauncherFiresAtThePlayer() {
 		RocketLauncher rl = null;
@@ -829,7 +829,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J32: a button makes the canon shoot; a tap at the TNT blows the bomb and ends the cinematic, with or without a delay; a charge blows its pieces.
+	// A button makes the canon shoot; a tap at the TNT blows the bomb and ends the cinematic, with or without a delay; a charge blows its pieces.
 	[Fact]
 	public void CanonTntAndCharges() {
 		Button b = null;
@@ -900,7 +900,7 @@ public class LevelHazardTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J32: fire wall, brittle pot, random spikes, oil, falling platform, joint trigger and an animated trap with a round collider.
+	// Fire wall, brittle pot, random spikes, oil, falling platform, joint trigger and an animated trap with a round collider.
 	[Fact]
 	public void FireBreakingSpikesOilAndDrops() {
 		FireWall wall = null;

@@ -1,4 +1,4 @@
-// Tests of the main menu (J6), the level map and locations (J7), the options (J8), localisation (J18) and tutorials (J20).
+// Tests of the main menu, the level map and locations, the options, localisation and tutorials.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -143,7 +143,7 @@ public class MenuTests {
 		Host.Reset(true);
 	}
 
-	// J6: each screen's button flies the camera to its point, Back flies it home; Back on the default screen asks before quitting and Yes quits.
+	// Each screen's button flies the camera to its point, Back flies it home; Back on the default screen asks before quitting and Yes quits.
 	[Fact]
 	public void MenuScreensBackAndExit() {
 		Host.Reset();
@@ -169,7 +169,7 @@ public class MenuTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J6: Resume plays the level after the progress; with every level done, the one after the last entered, wrapping to the first.
+	// Resume plays the level after the progress; with every level done, the one after the last entered, wrapping to the first.
 	[Theory]
 	[InlineData(5, 0, 6)]
 	[InlineData(43, 26, 27)]
@@ -184,7 +184,7 @@ public class MenuTests {
 		Assert.Equal(expected, Application.loadedLevel);
 	}
 
-	// J6: Back closes the top popup before it steps back; a return from a level with toMap starts on the map at once.
+	// Back closes the top popup before it steps back; a return from a level with toMap starts on the map at once.
 	[Fact]
 	public void BackClosesThePopupFirstAndToMapStartsOnTheMap() {
 		Host.Reset();
@@ -202,7 +202,7 @@ public class MenuTests {
 		Assert.Equal(CameraPoint.Default, m.getState());
 	}
 
-	// J7: on the map an open location shows its levels page by page, open up to the one after progress; a level button plays it.
+	// On the map an open location shows its levels page by page, open up to the one after progress; a level button plays it.
 	[Fact]
 	public void MapShowsALocationsLevelsPageByPage() {
 		progress(3);
@@ -232,7 +232,7 @@ public class MenuTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J7: a location past progress offers itself for 100 crystals or an ad; too few crystals are told so.
+	// A location past progress offers itself for 100 crystals or an ad; too few crystals are told so.
 	[Fact]
 	public void LockedLocationIsBoughtWithCrystalsOrAnAd() {
 		progress(2, 150);
@@ -278,7 +278,7 @@ public class MenuTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J7: the map opens a point per completed level and the next, puts the player's pin on it and one friend pin a level, three an area, coloured by area.
+	// The map opens a point per completed level and the next, puts the player's pin on it and one friend pin a level, three an area, coloured by area.
 	[Fact]
 	public void MapPinsThePlayerAndFriends() {
 		progress(2);
@@ -323,7 +323,7 @@ public class MenuTests {
 		return p;
 	}
 
-	// J8: the options screen shows the saved options; sliders set the music and sound volumes and the quality, kept for the next run.
+	// The options screen shows the saved options; sliders set the music and sound volumes and the quality, kept for the next run.
 	[Fact]
 	public void OptionsAreAppliedAndSaved() {
 		Host.Reset();
@@ -358,7 +358,7 @@ public class MenuTests {
 		Assert.Equal(3, DB.getQualityLevel());
 	}
 
-	// J8: the eternal-life toggle shows only once the tape cheat (left, right six times, left) is on; it sets eternal life.
+	// The eternal-life toggle shows only once the tape cheat (left, right six times, left) is on; it sets eternal life.
 	[Fact]
 	public void EternalLifeToggleShowsOnlyWithCheats() {
 		Host.Reset();
@@ -386,7 +386,7 @@ public class MenuTests {
 		Assert.False(GlobalVariables.eternalLife);
 	}
 
-	// J18: a text by key shows in the current language (with its line breaks), a level title by its location and index; a missing key shows itself and is reported.
+	// A text by key shows in the current language (with its line breaks), a level title by its location and index; a missing key shows itself and is reported.
 	[Fact]
 	public void TextsShowInTheLanguageAndAMissingKeyShowsItself() {
 		Host.Reset();
@@ -405,7 +405,7 @@ public class MenuTests {
 		Assert.Equal("Коридоры фараона", text(popup.title));
 	}
 
-	// J18: every key the code asks for resolves in the default language: fixed keys, level titles, achievements, bonus descriptions and shields.
+	// Every key the code asks for resolves in the default language: fixed keys, level titles, achievements, bonus descriptions and shields.
 	[Fact]
 	public void EveryKeyTheCodeAsksForResolves() {
 		Host.Reset();
@@ -425,7 +425,7 @@ public class MenuTests {
 		Assert.Empty(keys.FindAll(k => lang.getLangString(k) == k));
 	}
 
-	// The level of J20: the Menu-tagged canvas with the HUD's tooltip, the player, and a hint trigger with its icon.
+	// A tutorial level: the Menu-tagged canvas with the HUD's tooltip, the player, and a hint trigger with its icon.
 	static TeachJump teach(TutorialType type, bool teachBonus, out Collider hero) {
 		TeachJump t = null;
 		Collider c = null;
@@ -454,7 +454,7 @@ public class MenuTests {
 		return t;
 	}
 
-	// J20: entering the hint trigger slows time to 0.01 and shows the hint; leaving it brings time back, hides the hint and records the tutorial done.
+	// Entering the hint trigger slows time to 0.01 and shows the hint; leaving it brings time back, hides the hint and records the tutorial done.
 	[Fact]
 	public void TeachJumpSlowsTimeAndShowsTheHint() {
 		Host.Reset();
@@ -477,7 +477,7 @@ public class MenuTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J20: a hint whose tutorial is done doesn't come back; the bonus hint waits for a bonus and leaves the recording to it.
+	// A hint whose tutorial is done doesn't come back; the bonus hint waits for a bonus and leaves the recording to it.
 	[Fact]
 	public void DoneHintsStayAwayAndTheBonusHintWaitsForABonus() {
 		Host.Reset();
@@ -498,7 +498,7 @@ public class MenuTests {
 		Assert.False(DB.getTutorDoneByType(TutorialType.UseCheckpoint));
 	}
 
-	// J20: the menu's tutorial arrows: achievements to collect point at the achievements screen, then at its list; crystals after the slow-mo
+	// The menu's tutorial arrows: achievements to collect point at the achievements screen, then at its list; crystals after the slow-mo
 	// tutorial point at the store, then at the bonuses; a second skin points at the dressing room. Other screens wait meanwhile.
 	[Fact]
 	public void MenuTutorialArrowsLeadThePlayer() {
@@ -547,7 +547,7 @@ public class MenuTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J20: the path hint fades in over 0.7 s of real time when the player enters, and out when he leaves.
+	// The path hint fades in over 0.7 s of real time when the player enters, and out when he leaves.
 	[Fact]
 	public void TutorialPathFadesInAndOut() {
 		Host.Reset();

@@ -1,4 +1,4 @@
-// Tests of the hero's moves: control (J21), ropes (J22), swimming (J23), mine cart (J34), platforms (J35), cameras (J36).
+// Tests of the hero's moves: control, ropes, swimming, mine cart, platforms, cameras.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -129,7 +129,7 @@ public class PlayerMovesTests : System.IDisposable {
 		return new ObjectWithString[] { new ObjectWithString { obj = to.transform, newString = message } };
 	}
 
-	// J21: the animator's run speed drives the hero on ground and leg slides (leaning him down them either way he faces,
+	// The animator's run speed drives the hero on ground and leg slides (leaning him down them either way he faces,
 	// his ground aura off); a tap jumps him.
 	[Fact]
 	public void HeroRunsAndJumpsOnTap() {
@@ -168,7 +168,7 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.True(p.transform.position.y > y + 2f);
 	}
 
-	// J21: in the air against a wall (side and head touching) the hero clings and a tap kicks him off it backward; with a
+	// In the air against a wall (side and head touching) the hero clings and a tap kicks him off it backward; with a
 	// ledge at his hands (head free) he hangs still and a tap climbs him onto it.
 	[Fact]
 	public void HeroClingsToWallsAndClimbsLedges() {
@@ -199,7 +199,7 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.True(!p.rigidbody.isKinematic && p.getSpring()._activated);
 	}
 
-	// J21: two spread fingers are a bonus touch, not a jump; in a ControlTrigg zone taps do nothing; a ReverceTrig turns
+	// Two spread fingers are a bonus touch, not a jump; in a ControlTrigg zone taps do nothing; a ReverceTrig turns
 	// the hero round, and jumps go backward.
 	[Fact]
 	public void FingersAndZonesSteerTheControl() {
@@ -226,7 +226,7 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.Equal(-7.5f, p.rigidbody.velocity.z, 2);
 	}
 
-	// J22: by a hook hinge a tap in the air throws the hook: a rope of pieces reaches the hinge and its messages go out;
+	// By a hook hinge a tap in the air throws the hook: a rope of pieces reaches the hinge and its messages go out;
 	// the hero hangs on the piece he touches; a tap jumps him off, the hinge hears "uncatch", the hook comes back. A
 	// throw cut short by leaving the hinge's area brings the hook back too. A hinge nearer than a piece's length gets a
 	// rope of one piece; a throw the hero dies in builds none.
@@ -307,7 +307,7 @@ public class PlayerMovesTests : System.IDisposable {
 		return line.GetComponentsInChildren<Rope>();
 	}
 
-	// J22: a level rope is caught by the segment nearest the hands and can't be caught for a second after a jump off. One
+	// A level rope is caught by the segment nearest the hands and can't be caught for a second after a jump off. One
 	// that breaks at the first catch (or at a RopeBreakTrigg) loses its joints, and once let go is no rope. A slide rope
 	// carries him down along it at its speed without gravity and lets him go past its lower end.
 	[Fact]
@@ -355,7 +355,7 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.True(p.transform.position.z > 8f);
 	}
 
-	// J22: a chain is built of links from its top to its end; let go, it damps its swing and is ready after a second. A
+	// A chain is built of links from its top to its end; let go, it damps its swing and is ready after a second. A
 	// RopeBreakTrigg on a chain loosens the link's joint and throws the hero off.
 	[Fact]
 	public void ChainRopeIsBuiltCaughtAndBroken() {
@@ -415,7 +415,7 @@ public class PlayerMovesTests : System.IDisposable {
 		return System.Array.Exists(SoundManager.obj.GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == clip && a.isPlaying);
 	}
 
-	// J23: falling into water the hero dives (drag 10, bubbles on him, the underwater ambience; the camera's water fog and
+	// Falling into water the hero dives (drag 10, bubbles on him, the underwater ambience; the camera's water fog and
 	// plane); a held finger pulls him toward it without gravity, let go he sinks; leaving, he jumps out toward the finger.
 	[Fact]
 	public void HeroDivesSwimsAndLeavesTheWater() {
@@ -450,7 +450,7 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.Single(Object.FindObjectsOfType<Bubbles>());
 	}
 
-	// J23: under an UnderwaterForceTrig the hero can't leave the water; leaving within 0.8 s of a dive gives no jump. A
+	// Under an UnderwaterForceTrig the hero can't leave the water; leaving within 0.8 s of a dive gives no jump. A
 	// Floater under its water level is lifted. A water cave fades the fog and the water over its time, then hides the
 	// camera's water plane.
 	[Fact]
@@ -527,7 +527,7 @@ public class PlayerMovesTests : System.IDisposable {
 		return c;
 	}
 
-	// J34: swapped into the mine cart the hero is hidden in it, the stick shows, the camera follows the cart; on a rail the
+	// Swapped into the mine cart the hero is hidden in it, the stick shows, the camera follows the cart; on a rail the
 	// cart runs along it at its start speed and goes free past its end; the reverse switch hides the stick and lets the hero
 	// out with its throw, followed by the camera, a trigger for 0.3 s; a crash hides the train and throws the wreck on with
 	// the cart's velocity.
@@ -569,7 +569,7 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.True(!wreck.isKinematic && wreck.velocity == v(0f, 0f, 8f));
 	}
 
-	// J34: dragged down past half way the stick takes the lower rail at a switch, up the upper one; dragged left it brakes.
+	// Dragged down past half way the stick takes the lower rail at a switch, up the upper one; dragged left it brakes.
 	[Fact]
 	public void StickPicksTheRailAndBrakes() {
 		Player p = build();
@@ -612,7 +612,7 @@ public class PlayerMovesTests : System.IDisposable {
 		return m;
 	}
 
-	// J35: a switched-on moving platform eases through its points and at the end of its run throws the hero standing on
+	// A switched-on moving platform eases through its points and at the end of its run throws the hero standing on
 	// it forward and up. A cycling one, started after its delay, turns back and goes on; a RelativeMove body keeps up.
 	[Fact]
 	public void MovingPlatformsCarryAndThrow() {
@@ -646,7 +646,7 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.InRange(m.platform.position.y, 0.5f, 2f);
 	}
 
-	// J35: JointThisShit hangs the hero on a carrier (kinematic, his scripts off, a pose) and lets him go; a
+	// JointThisShit hangs the hero on a carrier (kinematic, his scripts off, a pose) and lets him go; a
 	// RigidbodyMagnet draws a body onto its magnet in its time, keeps it there, and after letting go sends its message;
 	// let go while still drawing, it draws the body no more.
 	[Fact]
@@ -688,7 +688,7 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.True(magnet.obj.position.y < 5f);
 	}
 
-	// J35: a teleport shrinks the hero into it, stopped, and grows him out at its out point turned back, going again. A
+	// A teleport shrinks the hero into it, stopped, and grows him out at its out point turned back, going again. A
 	// bounce pad's animation end launches him; a fan pushes him along its axis (spring off, Fun on); a catch-and-jump zone
 	// holds his rise at maxLift and pushes him on as he leaves.
 	[Fact]
@@ -745,7 +745,7 @@ public class PlayerMovesTests : System.IDisposable {
 		Assert.Equal(9f, p.rigidbody.velocity.z);
 	}
 
-	// J36: before Go the camera stands 7 beside, 2 above and 4 ahead of the hero; then it eases after him with a lead of 3
+	// Before Go the camera stands 7 beside, 2 above and 4 ahead of the hero; then it eases after him with a lead of 3
 	// the way he faces; a shake (above the lowest quality) jolts the view, which settles back. TMPCam eases to 8 beside
 	// and 2 above him; a LookAtCamera object faces the follow camera.
 	[Fact]
@@ -777,7 +777,7 @@ public class PlayerMovesTests : System.IDisposable {
 		near(rest, cam.subCamera.localPosition, 0.001f);
 	}
 
-	// J36: in a CameraDistanceChange zone the camera stands at the zone's distance and height with its objects hidden;
+	// In a CameraDistanceChange zone the camera stands at the zone's distance and height with its objects hidden;
 	// leaving it gives the camera back its own distance and height (also where the height follows the hero's vertical
 	// speed), and the objects. Leaving a path zone gives the camera back its follow.
 	[Fact]
@@ -807,7 +807,7 @@ public class PlayerMovesTests : System.IDisposable {
 		near(v(7f, 2f, 13f), cam.transform.position, 0.1f);
 	}
 
-	// J36: a second after the level opens, a cinema camera takes over from the main camera with black bars, flies to its
+	// A second after the level opens, a cinema camera takes over from the main camera with black bars, flies to its
 	// point, waits, flies back and gives the view back, with its messages at the start, the show and the end.
 	[Fact]
 	public void CinemaCameraShowsItsPointAndGivesTheViewBack() {

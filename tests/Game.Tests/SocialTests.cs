@@ -1,4 +1,4 @@
-// Tests of achievements (J11), Facebook (J13), the leaderboard (J14), analytics (J16) and push (J17).
+// Tests of achievements, Facebook, the leaderboard, analytics and push.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +26,7 @@ public class SocialTests {
 	static T popup<T>() where T : Popup { return Object.FindObjectsOfType<T>().Single(); }
 	static UnityEngine.UI.Button button(Component root, string path) { return root.transform.Find(path).GetComponent<UnityEngine.UI.Button>(); }
 
-	// J11: new stats queue one popup per completed achievement, shown one after another; the menu's counter shows the rewards waiting, the list puts them first, and a reward is paid once.
+	// New stats queue one popup per completed achievement, shown one after another; the menu's counter shows the rewards waiting, the list puts them first, and a reward is paid once.
 	[Fact]
 	public void AchievementsPopUpOneByOneAndPayTheirRewardOnce() {
 		GameServer server = Scenes.server();
@@ -91,7 +91,7 @@ public class SocialTests {
 		Environment.SetEnvironmentVariable("FB_USER_NAME", id == null ? null : "Ann");
 	}
 
-	// J11: a completed achievement is saved, so the next run neither queues it again nor forgets it; a collected one goes to the end of the list with its check; rows show progress (play time in minutes) and the pre-description until done.
+	// A completed achievement is saved, so the next run neither queues it again nor forgets it; a collected one goes to the end of the list with its check; rows show progress (play time in minutes) and the pre-description until done.
 	[Fact]
 	public void AchievementStatesSurviveARunAndOrderTheList() {
 		GameServer server = Scenes.server();
@@ -137,7 +137,7 @@ public class SocialTests {
 		finally { server.stop(); }
 	}
 
-	// J11: the room's badges show the earned achievements; tapping one opens its popup, but not while another popup is open.
+	// The room's badges show the earned achievements; tapping one opens its popup, but not while another popup is open.
 	[Fact]
 	public void EarnedBadgesShowAndOpenTheirAchievement() {
 		GameServer server = Scenes.server();
@@ -170,7 +170,7 @@ public class SocialTests {
 		finally { server.stop(); }
 	}
 
-	// J13: the menu's Facebook button logs in, the profile goes to the server, friends come back with avatars, and the first login pays crystals, which fly to the counter.
+	// The menu's Facebook button logs in, the profile goes to the server, friends come back with avatars, and the first login pays crystals, which fly to the counter.
 	[Fact]
 	public void FacebookLoginLoadsFriendsWithAvatarsAndPaysOnce() {
 		GameServer server = Scenes.server();
@@ -202,7 +202,7 @@ public class SocialTests {
 		finally { server.stop(); facebookUser(null); }
 	}
 
-	// J13: a cancelled login pays nothing and loads nobody; on the next run an unchanged profile is not sent again, friends load straight away, and the first-login crystals are not paid twice.
+	// A cancelled login pays nothing and loads nobody; on the next run an unchanged profile is not sent again, friends load straight away, and the first-login crystals are not paid twice.
 	[Fact]
 	public void CancelledLoginPaysNothingAndAnUnchangedProfileIsNotSentAgain() {
 		GameServer server = Scenes.server();
@@ -238,7 +238,7 @@ public class SocialTests {
 		finally { server.stop(); facebookUser(null); }
 	}
 
-	// J13: the level's snapshot zone takes a shot after its delay; the win popup's snapshot popup shows it, and posting logs in, pays the first login once and shares it.
+	// The level's snapshot zone takes a shot after its delay; the win popup's snapshot popup shows it, and posting logs in, pays the first login once and shares it.
 	[Fact]
 	public void SnapshotZoneShotIsSharedAfterLogin() {
 		GameServer server = Scenes.server();
@@ -279,7 +279,7 @@ public class SocialTests {
 		finally { server.stop(); facebookUser(null); }
 	}
 
-	// J14: the menu's leaderboard has a row per Facebook friend the server knows, with name, score and avatar, once each after coming back from a level.
+	// The menu's leaderboard has a row per Facebook friend the server knows, with name, score and avatar, once each after coming back from a level.
 	[Fact]
 	public void LeaderBoardListsFriendsWithScoresAndAvatars() {
 		GameServer server = Scenes.server();
@@ -339,7 +339,7 @@ public class SocialTests {
 		return end;
 	}
 
-	// J14, J16: a level completed with a new record reports the total score to Game Center and a LevelCompeted event with its fields to analytics.
+	// A level completed with a new record reports the total score to Game Center and a LevelCompeted event with its fields to analytics.
 	[Fact]
 	public void LevelEndReportsTheScoreToGameCenterAndAnalytics() {
 		GameServer server = Scenes.server();
@@ -357,7 +357,7 @@ public class SocialTests {
 		finally { server.stop(); }
 	}
 
-	// J17: the first start registers for push and keeps the server's token; the next start keeps the last push the server reports and gives its id; registerPush schedules a local notification.
+	// The first start registers for push and keeps the server's token; the next start keeps the last push the server reports and gives its id; registerPush schedules a local notification.
 	[Fact]
 	public void PushTokenIsSentAndTheLastPushKept() {
 		GameServer server = Scenes.server();
@@ -386,7 +386,7 @@ public class SocialTests {
 		finally { server.stop(); }
 	}
 
-	// J16: each event goes through AnalyticsManager to Unity Analytics with its own fields (times floored); a bought crystal pack is a transaction, priced 0 when its price does not parse.
+	// Each event goes through AnalyticsManager to Unity Analytics with its own fields (times floored); a bought crystal pack is a transaction, priced 0 when its price does not parse.
 	[Fact]
 	public void EveryAnalyticsEventReachesTheBackEndWithItsFields() {
 		Host.Reset();
@@ -412,7 +412,7 @@ public class SocialTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J17: only a push with an id and a text is kept, and its id is given at once; a failed token upload keeps the device's own token.
+	// Only a push with an id and a text is kept, and its id is given at once; a failed token upload keeps the device's own token.
 	[Fact]
 	public void OnlyARealPushIsKeptAndAFailedTokenUploadKeepsTheOwnToken() {
 		Host.Reset();

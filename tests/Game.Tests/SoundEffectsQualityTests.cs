@@ -1,4 +1,4 @@
-// Tests of sound and music (J19), cloth (J40), visual effects (J41) and graphics quality (J42).
+// Tests of sound and music, cloth, visual effects and graphics quality.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,7 +14,7 @@ public class SoundEffectsQualityTests {
 		return go.AddComponent<T>();
 	}
 
-	// J19: the level's relax music fades into the main theme when play starts and goes on into the next
+	// The level's relax music fades into the main theme when play starts and goes on into the next
 	// scene; the win theme comes at once, unlooped.
 	[Fact]
 	public void MusicFadesToTheMainThemeAndGoesOnIntoTheNextScene() {
@@ -49,7 +49,7 @@ public class SoundEffectsQualityTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J19: a one-shot plays its clip (shortened by pitch) on the real clock, paused or not; a looped sound replaces the
+	// A one-shot plays its clip (shortened by pitch) on the real clock, paused or not; a looped sound replaces the
 	// channel's sound until stopped; a muted channel stays muted till the next scene; muting the sound leaves the music
 	// and back; an unknown name is reported.
 	[Fact]
@@ -98,7 +98,7 @@ public class SoundEffectsQualityTests {
 		Assert.Contains("No sound clip named Nope", Host.log);
 	}
 
-	// J19: walking into an ambience zone eases the ambience to the zone's volume and leaving eases it
+	// Walking into an ambience zone eases the ambience to the zone's volume and leaving eases it
 	// back to full; the camera counts instead of the player when the zone says so.
 	[Fact]
 	public void AmbienceZoneEasesTheVolume() {
@@ -126,7 +126,7 @@ public class SoundEffectsQualityTests {
 		Assert.Equal(1f, channel(1).volume, 3);
 	}
 
-	// J19: a level's sound object plays its clip at its volume times the sound volume and is silenced
+	// A level's sound object plays its clip at its volume times the sound volume and is silenced
 	// while the game is paused unless it ignores mute; playSound plays it after its delay; the player's
 	// voice plays by chance and not over itself.
 	[Fact]
@@ -176,7 +176,7 @@ public class SoundEffectsQualityTests {
 		return p;
 	}
 
-	// J19: the player's footsteps take their sound from the ground's physic material (a NoFriction
+	// The player's footsteps take their sound from the ground's physic material (a NoFriction
 	// material shares its set, others fall back to def, here missing) at most every 0.33 s; one landing
 	// sounds until reset; a cave trigger switches the reverb on and off.
 	[Fact]
@@ -224,7 +224,7 @@ public class SoundEffectsQualityTests {
 		Assert.False(reverb.enabled);
 	}
 
-	// J40: the level's cloth rests while the game is paused and moves again after.
+	// The level's cloth rests while the game is paused and moves again after.
 	[Fact]
 	public void ClothRestsWhilePaused() {
 		Host.Reset();
@@ -240,7 +240,7 @@ public class SoundEffectsQualityTests {
 		Assert.True(flag.enabled);
 	}
 
-	// J40: the player running through pushes the cloth: a ClothForce trigger with its own force at its
+	// The player running through pushes the cloth: a ClothForce trigger with its own force at its
 	// marker, ClothTear and Test with the player's velocity scaled up at the player; other tags don't.
 	[Fact]
 	public void PlayerPushesTheCloth() {
@@ -297,7 +297,7 @@ public class SoundEffectsQualityTests {
 		return string.Join(" ", on);
 	}
 
-	// J42: the quality level saved in the options shows the objects of that level once the level is made.
+	// The quality level saved in the options shows the objects of that level once the level is made.
 	[Fact]
 	public void SavedQualityShowsItsObjects() {
 		Dictionary<string, GameObject> objs = qualityScene();
@@ -310,7 +310,7 @@ public class SoundEffectsQualityTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J42: level 1 shows the _LowRes objects, 2 the _MidRes and _MidHighRes ones (3 is in
+	// Level 1 shows the _LowRes objects, 2 the _MidRes and _MidHighRes ones (3 is in
 	// SavedQualityShowsItsObjects); _NoAndroid ones stay hidden, others are left alone. The options keep a level of
 	// at least 1; with none saved the default is UberMind's 2.
 	[Fact]
@@ -330,7 +330,7 @@ public class SoundEffectsQualityTests {
 		Assert.Equal(1, DB.getQualityLevel());
 	}
 
-	// J42: time spent under 40 fps divides the emission of the level's particles of the current quality
+	// Time spent under 40 fps divides the emission of the level's particles of the current quality
 	// (and the common ones) by 5, time under 50 fps by 2; a system under 5 a second is switched off.
 	// The cut is kept for the level and made again when it is loaded anew.
 	[Fact]
@@ -374,7 +374,7 @@ public class SoundEffectsQualityTests {
 		return v;
 	}
 
-	// J41: textures scroll with game time: AnimateBump on its material slot at speed/100 a second with
+	// Textures scroll with game time: AnimateBump on its material slot at speed/100 a second with
 	// the axes swapped, the normal and glow maps together; water scrolls its surface and foam;
 	// caustics cycle their frames on the projector at their fps and wrap. Water colours its vertices
 	// by the depth of the solid ground under them.
@@ -419,7 +419,7 @@ public class SoundEffectsQualityTests {
 		Assert.Equal(new Vector2(t * 0.05f * 2, t * 0.05f * 2), (Vector2)prop(water.renderer.sharedMaterial, "_Foam.offset"));
 	}
 
-	// J41: switched on, AnimateDistortion eases its renderer's distortion to the end value over its
+	// Switched on, AnimateDistortion eases its renderer's distortion to the end value over its
 	// duration; leaving a fog zone forward fades the fog to the zone's, leaving it backward fades it
 	// back; a lightmap switch sets its objects' lightmaps at Start and flips them when switched; a light
 	// ramps from its minimum to its maximum intensity on each entry.
@@ -477,7 +477,7 @@ public class SoundEffectsQualityTests {
 		}
 	}
 
-	// J41: a torch's light flickers within its range every 0.1 s; a shaking object drifts for its shake
+	// A torch's light flickers within its range every 0.1 s; a shaking object drifts for its shake
 	// time of real time, paused or not; an oil bubble rises to just under a bubbling vertex of the oil,
 	// bursts into particles for their lifetime, then rises again.
 	[Fact]
@@ -530,7 +530,7 @@ public class SoundEffectsQualityTests {
 		return new Collision { collider = c, contacts = new[] { new ContactPoint { point = at } } };
 	}
 
-	// J41: a hit spawns a copy of the object's dust where it was hit; a heavy object makes dust only
+	// A hit spawns a copy of the object's dust where it was hit; a heavy object makes dust only
 	// once armed and only on the ground, the first time (a dynamic one a copy at each contact), and its
 	// quality dust only in the children the quality left shown; a sand patch puffs and sounds when the
 	// player steps in, the sound stopping after its time, once if so set.
@@ -591,7 +591,7 @@ public class SoundEffectsQualityTests {
 		Assert.False(puff.isPlaying);
 	}
 
-	// J41: each background layer gets a copy one tile further on, moves against the camera at its
+	// Each background layer gets a copy one tile further on, moves against the camera at its
 	// speed, and once a tile has passed a whole tile width the two leapfrog; a random layer shows one
 	// of its pieces in each tile.
 	[Fact]

@@ -1,10 +1,10 @@
-// Tests of the start (J1), the saved data (J2) and the sync with the game server (J3).
+// Tests of the start, the saved data and the sync with the game server.
 using System;
 using UnityEngine;
 using Xunit;
 
 public class StartTests {
-	// J1: scene 0 goes to the splash (after the levels) and back; the second time the quality is read and UberMind starts its
+	// Scene 0 goes to the splash (after the levels) and back; the second time the quality is read and UberMind starts its
 	// services.
 	[Fact]
 	public void StartGoesThroughTheSplashAndStartsUberMind() {
@@ -28,7 +28,7 @@ public class StartTests {
 		finally { server.stop(); }
 	}
 
-	// J2: player stats, bonus stock, options, level records, bought products, tutorial flags and dates come back on the next run.
+	// Player stats, bonus stock, options, level records, bought products, tutorial flags and dates come back on the next run.
 	[Fact]
 	public void SavedDataComesBackOnTheNextRun() {
 		Host.Reset();
@@ -65,7 +65,7 @@ public class StartTests {
 		Assert.Equal(unlock, db.getUnlockDate(true));
 	}
 
-	// J3: a first start registers the device, keeps its ids and applies the server's bundle version and URL; the next start only sends the player info.
+	// A first start registers the device, keeps its ids and applies the server's bundle version and URL; the next start only sends the player info.
 	[Fact]
 	public void FirstStartRegistersTheDeviceAndTheNextOnlyReports() {
 		GameServer server = Scenes.server();

@@ -1,4 +1,4 @@
-// Tests of the store (J9), skins (J10), chests and the daily bonus (J12) and rewarded ads (J15).
+// Tests of the store, skins, chests and the daily bonus and rewarded ads.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -52,7 +52,7 @@ public class StoreTests {
 		return view.transform.Find(path).GetComponent<Text>().text;
 	}
 
-	// J9: in the store's bonuses the counter sets how many, the price follows, a confirmed purchase pays crystals and stocks the bonus,
+	// In the store's bonuses the counter sets how many, the price follows, a confirmed purchase pays crystals and stocks the bonus,
 	// the next page buys what it shows, and with too few crystals left the player is told so.
 	[Fact]
 	public void BonusesAreBoughtForCrystals() {
@@ -88,7 +88,7 @@ public class StoreTests {
 		finally { server.stop(); }
 	}
 
-	// J9: the server's sale shows on the sale button with its countdown; its crystal shop offers the sale packs at their regular and sale
+	// The server's sale shows on the sale button with its countdown; its crystal shop offers the sale packs at their regular and sale
 	// prices, and buying one goes to the billing, which answers unpaid, so no crystals come.
 	[Fact]
 	public void CrystalPacksOnSaleGoToTheBilling() {
@@ -122,7 +122,7 @@ public class StoreTests {
 		finally { server.stop(); }
 	}
 
-	// J9: short of crystals while the billing lists its packs, the store offers the smallest pack that covers the shortfall; a paid answer
+	// Short of crystals while the billing lists its packs, the store offers the smallest pack that covers the shortfall; a paid answer
 	// (here the test's own billing) adds its crystals.
 	[Fact]
 	public void ShortCrystalsOfferAPackAndAPaidOneIsGranted() {
@@ -147,7 +147,7 @@ public class StoreTests {
 		return RoomPlayer.obj.transform.Find(part);
 	}
 
-	// J10: in the dressing room the arrows cycle each slot through the parts of the free and the bought skins on the room character;
+	// In the dressing room the arrows cycle each slot through the parts of the free and the bought skins on the room character;
 	// leaving asks to keep the new outfit, which is saved and worn again on the next run; Back steps out of the next submenu, then out of the store.
 	[Fact]
 	public void TheDressingRoomDressesAndKeepsTheOutfit() {
@@ -191,7 +191,7 @@ public class StoreTests {
 		finally { server.stop(); }
 	}
 
-	// J10: leaving the dressing room unchanged asks nothing; a changed outfit not kept goes back to the saved one, and nothing is saved.
+	// Leaving the dressing room unchanged asks nothing; a changed outfit not kept goes back to the saved one, and nothing is saved.
 	[Fact]
 	public void AnOutfitNotKeptIsReverted() {
 		GameServer server = Scenes.server();
@@ -218,7 +218,7 @@ public class StoreTests {
 		finally { server.stop(); }
 	}
 
-	// J9/J10: a skin in the store is tried on the room character; buying it pays, keeps it and saves the outfit; for a bought skin the
+	// A skin in the store is tried on the room character; buying it pays, keeps it and saves the outfit; for a bought skin the
 	// same button puts its last part on (saved by its part name) and then takes it off again; a location shown there is bought as well.
 	[Fact]
 	public void SkinsAreTriedOnBoughtAndWorn() {
@@ -267,7 +267,7 @@ public class StoreTests {
 		return chest;
 	}
 
-	// J12: the first menu of the day grants the daily bonus; the room's chest is locked with a three-hour timer kept in DB, unlocked here
+	// The first menu of the day grants the daily bonus; the room's chest is locked with a three-hour timer kept in DB, unlocked here
 	// for its grade in crystals; opening it grants every prize it shows and sets the next chest a day later.
 	[Fact]
 	public void TheDailyBonusAndTheRoomChest() {
@@ -319,7 +319,7 @@ public class StoreTests {
 		finally { server.stop(); }
 	}
 
-	// J12: a level's prize: the first time through level 1 the slow-mo prize lies at a spawn point; collected, the level end opens it,
+	// A level's prize: the first time through level 1 the slow-mo prize lies at a spawn point; collected, the level end opens it,
 	// which grants it and marks the level's prize collected. Later levels spawn their chest, a medium one opened as well, until theirs is collected.
 	[Fact]
 	public void LevelsSpawnPrizesThatTheLevelEndGrants() {
@@ -362,7 +362,7 @@ public class StoreTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J15: the store's ad button plays an ad (a second of unscaled time, while the menu's back is ignored), then two crystals fly to the
+	// The store's ad button plays an ad (a second of unscaled time, while the menu's back is ignored), then two crystals fly to the
 	// counter; its first tap ends the ad tutorial.
 	[Fact]
 	public void AnAdInTheStoreGivesTwoCrystals() {
@@ -391,7 +391,7 @@ public class StoreTests {
 		finally { server.stop(); }
 	}
 
-	// J12/J15: the locked chest unlocks after a confirmed ad, or tells the player when no ad is ready; its crystal button can't be
+	// The locked chest unlocks after a confirmed ad, or tells the player when no ad is ready; its crystal button can't be
 	// pressed without the crystals; once its timer has run out in DB the chest is open without the popup.
 	[Fact]
 	public void TheChestUnlocksByAdOrByItsTimer() {

@@ -1,4 +1,4 @@
-// Tests of the tween helper (J39), the splines (J38) and the FinalIK look-at core (J37), through the game's scripts.
+// Tests of the tween helper, the splines and the FinalIK look-at core, through the game's scripts.
 using RootMotion.FinalIK;
 using SplineUtilities;
 using UnityEngine;
@@ -14,7 +14,7 @@ public class TweenSplineIKTests {
 		Assert.True((expected - actual).magnitude <= tolerance, "expected " + expected + " got " + actual);
 	}
 
-	// J39: the menu camera flies to a view point; the 2 s turn calls back, the 2.3 s move ends exactly on the point.
+	// The menu camera flies to a view point; the 2 s turn calls back, the 2.3 s move ends exactly on the point.
 	[Fact]
 	public void MenuCameraFliesToViewPointAndCallsBack() {
 		Host.Reset();
@@ -44,7 +44,7 @@ public class TweenSplineIKTests {
 		Assert.Empty(Host.exceptions);
 	}
 
-	// J39: AnimatedButtonScale hides to zero and shows back to one through the named easings, a request during a run queued.
+	// AnimatedButtonScale hides to zero and shows back to one through the named easings, a request during a run queued.
 	[Fact]
 	public void AnimatedButtonScaleHidesAndShows() {
 		Host.Reset();
@@ -119,7 +119,7 @@ public class TweenSplineIKTests {
 		return spline;
 	}
 
-	// J38: SplineAnimator carries an object along a rail of SplineNodes at even speed, facing along it, and stops at the end.
+	// SplineAnimator carries an object along a rail of SplineNodes at even speed, facing along it, and stops at the end.
 	[Fact]
 	public void SplineAnimatorFollowsTheNodes() {
 		Host.Reset();
@@ -163,7 +163,7 @@ public class TweenSplineIKTests {
 		Assert.Equal(0.5f, SplineUtils.WrapValue(0.5f, 0f, 1f, WrapMode.Clamp));
 	}
 
-	// J37: LookAtIK turns the head toward IKPosition by IKPositionWeight, from the same pose each frame.
+	// LookAtIK turns the head toward IKPosition by IKPositionWeight, from the same pose each frame.
 	[Fact]
 	public void LookAtIKTurnsTheHeadTowardThePoint() {
 		Host.Reset();
