@@ -285,7 +285,7 @@ public class LevelHazardTests {
 		Host.Run(2.7f);
 		Assert.True(!p.isDie && p.immortal);
 		Assert.True(ad == null);
-		Assert.True(DB.obj.isAdsWatchedForLevel(2));
+		Assert.True(DB.obj.isAdsWatchedForLevel(index));
 		Host.Run(2f);
 		enter(t2);
 		Host.Run(0.5f);
