@@ -55,8 +55,8 @@ namespace UnityEngine {
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) {
 			int dot = stateName.IndexOf('.');
 			if(layer < 0) layer = 0;
-			Layer y = at(layer);
-			y.state = dot < 0 ? y.name + "." + stateName : stateName;
+			Layer target = at(layer);
+			target.state = dot < 0 ? target.name + "." + stateName : stateName;
 		}
 
 		public Quaternion rootRotation { get { return transform.rotation; } }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Scrollbar: value and size (0..1), with onValueChanged sent when the value changes.
+// Stand-in for UnityEngine.UI.Scrollbar: a plain control.
 using System;
 using UnityEngine.Events;
 

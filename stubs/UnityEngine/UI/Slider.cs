@@ -10,7 +10,7 @@ namespace UnityEngine.UI {
 		float _minValue, _maxValue = 1f, _value;
 		bool _wholeNumbers;
 
-		// In a view, set minValue, maxValue and wholeNumbers before value: these keep the value in range without sending the event.
+		// In a view, set maxValue and wholeNumbers before value: these keep the value in range without sending the event.
 		public float maxValue { get { return _maxValue; } set { _maxValue = value; _value = clamp(_value); } }
 		public bool wholeNumbers { get { return _wholeNumbers; } set { _wholeNumbers = value; _value = clamp(_value); } }
 		public float value {
