@@ -7,6 +7,7 @@ using Xunit;
 
 public class SoundEffectsQualityTests {
 	static AudioSource channel(int i) { return SoundManager.obj.GetComponents<AudioSource>()[i]; }
+	static AudioSource channel(ChannelType type) { return channel((int)type); }
 
 	static T make<T>(string name, string tag = "Untagged") where T : Component {
 		GameObject go = new GameObject(name);
@@ -22,7 +23,7 @@ public class SoundEffectsQualityTests {
 		Scenes.canvas();
 		SoundManager.obj.playRelaxMusic(false);
 		SoundManager.obj.playAmbienceTheme();
-		AudioSource music = channel(3), ambience = channel((int)ChannelType.Ambience);
+		AudioSource music = channel(3), ambience = channel(ChannelType.Ambience);
 		Host.Frame();
 		Assert.Equal("RelaxMusic", music.clip.name);
 		Assert.True(music.isPlaying && music.loop && ambience.isPlaying);
@@ -67,32 +68,32 @@ public class SoundEffectsQualityTests {
 		sm.playLoopedAudio("ScoreCounter", ChannelType.Support, 0.5f);
 		Host.Run(2f);
 		Assert.True(sm.isChannelPlaying(ChannelType.Support));
-		Assert.Equal(0.5f, channel((int)ChannelType.Support).volume);
+		Assert.Equal(0.5f, channel(ChannelType.Support).volume);
 		sm.stopPlayer(ChannelType.Support);
 		Assert.False(sm.isChannelPlaying(ChannelType.Support));
 
 		sm.playLoopedAudio("Underwater", ChannelType.Ambience, 0.3f);
 		sm.playAmbienceTheme();
-		Assert.Equal("AmbienceTheme", channel((int)ChannelType.Ambience).clip.name);
+		Assert.Equal("AmbienceTheme", channel(ChannelType.Ambience).clip.name);
 		sm.mutePlayer(ChannelType.Ambience);
 		Host.Frame();
-		Assert.True(channel((int)ChannelType.Ambience).mute && channel((int)ChannelType.Ambience).isPlaying);
+		Assert.True(channel(ChannelType.Ambience).mute && channel(ChannelType.Ambience).isPlaying);
 
 		sm.playMainTheme();
 		sm.muteSound();
 		Host.Frame();
-		Assert.True(channel((int)ChannelType.Default).mute);
+		Assert.True(channel(ChannelType.Default).mute);
 		Assert.False(channel(3).mute);
 		sm.unMuteSound();
 		sm.muteMusic();
 		Host.Frame();
 		Assert.True(channel(3).mute);
-		Assert.False(channel((int)ChannelType.Default).mute);
+		Assert.False(channel(ChannelType.Default).mute);
 
 		Host.scenes[1] = () => { };
 		Host.LoadLevel(1);
 		Host.Frame();
-		Assert.False(channel((int)ChannelType.Ambience).mute || channel((int)ChannelType.Ambience).isPlaying);
+		Assert.False(channel(ChannelType.Ambience).mute || channel(ChannelType.Ambience).isPlaying);
 
 		sm.playAudio("Nope");
 		Assert.Contains("No sound clip named Nope", Host.log);
@@ -111,19 +112,19 @@ public class SoundEffectsQualityTests {
 		Collider hero = make<BoxCollider>("Player", "Player"), cam = make<BoxCollider>("Camera", "MainCamera");
 		zone.SendMessage("OnTriggerEnter", cam);
 		Host.Run(0.5f);
-		Assert.Equal(1f, channel((int)ChannelType.Ambience).volume);
+		Assert.Equal(1f, channel(ChannelType.Ambience).volume);
 		zone.SendMessage("OnTriggerEnter", hero);
 		Host.Run(0.5f);
-		Assert.InRange(channel((int)ChannelType.Ambience).volume, 0.55f, 0.65f);
+		Assert.InRange(channel(ChannelType.Ambience).volume, 0.55f, 0.65f);
 		Host.Run(0.6f);
-		Assert.Equal(0.2f, channel((int)ChannelType.Ambience).volume, 3);
+		Assert.Equal(0.2f, channel(ChannelType.Ambience).volume, 3);
 		zone.SendMessage("OnTriggerExit", hero);
 		Host.Run(0.6f);
-		Assert.Equal(1f, channel((int)ChannelType.Ambience).volume, 3);
+		Assert.Equal(1f, channel(ChannelType.Ambience).volume, 3);
 		zone.ambientWithCamera = true;
 		zone.SendMessage("OnTriggerEnter", hero);
 		Host.Frame();
-		Assert.Equal(1f, channel((int)ChannelType.Ambience).volume, 3);
+		Assert.Equal(1f, channel(ChannelType.Ambience).volume, 3);
 	}
 
 	// A level's sound object plays its clip at its volume times the sound volume and is silenced
